@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common.Managers;
+using Newtonsoft.Json;
+using UnityEngine;
+using Solsalor.GameCore;
+
+/// <summary>
+/// Tracks minigame progress and maps level numbers and names to design files and cached designs.
+/// </summary>
+public class MinigameManager : Manager {
+	public bool loadLevelsAtStart;
+
+	public bool bagRandomization;
+
+	public const string MINIGAME_SAVE_KEY = "minigame_save_key";
+
+	public MinigameManager.MinigameData currentData;
+
+	public int maxLevelNumber = 202;
+
+	private int randomizableLevels = 140;
+
+	public Dictionary<string, LevelDesign> nameToDesign = new Dictionary<string, LevelDesign> ();
+
+	public Dictionary<int, LevelDesign> indexToDesign = new Dictionary<int, LevelDesign> ();
+
+	public Dictionary<string, string> nameToFile = new Dictionary<string, string> ();
+
+	public Dictionary<int, string> indexToFile = new Dictionary<int, string> ();
+
+	private Dictionary<string, int> nameToIndex = new Dictionary<string, int> ();
+
+	private Dictionary<int, string> indexToName = new Dictionary<int, string> ();
+
+	public override void Init () {
+		this.currentData = this.Load ();
+		// Load must come first, because currentData is read before the map is used.
+		this.LoadLevelMap ();
+	}
+
+	public void LoadLevelMap () {
+		this.nameToDesign = new Dictionary<string, LevelDesign> ();
+		this.indexToDesign = new Dictionary<int, LevelDesign> ();
+		this.nameToFile = new Dictionary<string, string> ();
+		this.indexToFile = new Dictionary<int, string> ();
+		this.nameToIndex = new Dictionary<string, int> ();
+		this.indexToName = new Dictionary<int, string> ();
+		string value;
+		string path = Path.Combine (Application.persistentDataPath, "levelMap");
+		// A map in persistent data, such as one from a downloaded pack, overrides the built-in
+		// resource.
+		if (new FileInfo (path).Exists) {
+			value = File.ReadAllText (path);
+		} else {
+			value = Resources.Load<TextAsset> ("levelMap").text;
+		}
+		List<MinigameManager.LevelInfo> list = JsonConvert.DeserializeObject<List<MinigameManager.LevelInfo>> (value);
+		foreach (MinigameManager.LevelInfo current in list) {
+			// Later duplicates overwrite earlier ones for the same name or number.
+			this.nameToFile[current.levelName] = current.fileName;
+			this.indexToFile[current.levelNumber] = current.fileName;
+			this.nameToIndex[current.levelName] = current.levelNumber;
+			this.indexToName[current.levelNumber] = current.levelName;
+		}
+	}
+
+	public MinigameManager.MinigameData Load () {
+		string @string = PlayerPrefs.GetString ("minigame_save_key", string.Empty);
+		// No save starts at level 1 with zero streaks.
+		if (string.IsNullOrEmpty (@string)) {
+			return new MinigameManager.MinigameData (1);
+		}
+		return JsonConvert.DeserializeObject<MinigameManager.MinigameData> (@string);
+	}
+
+	public void Save () {
+		string value = JsonConvert.SerializeObject (this.currentData);
+		PlayerPrefs.SetString ("minigame_save_key", value);
+	}
+
+	public void OnFail () {
+		// winStreak is a running net count. realWinStreak resets to 0 on the first loss after
+		// wins, then counts down: 3 becomes 0, then -1, -2.
+		this.currentData.winStreak--;
+		this.currentData.realWinStreak = ((this.currentData.realWinStreak > 0) ? 0 : (this.currentData.realWinStreak - 1));
+		this.Save ();
+	}
+
+	public void OnSuccess () {
+		this.currentData.currentLevel++;
+		this.currentData.winStreak++;
+		// Mirrors OnFail: the first win after a loss run resets to 0, then counts up.
+		this.currentData.realWinStreak = ((this.currentData.realWinStreak < 0) ? 0 : (this.currentData.realWinStreak + 1));
+		this.Save ();
+	}
+
+	public LevelDesign GetDesignAt (int number) {
+		// Every design lookup also sets the global bag randomization flag.
+		ChipBag.active = this.bagRandomization;
+		if (this.indexToDesign.ContainsKey (number)) {
+			return this.indexToDesign[number];
+		}
+		return this.LoadByIndex (number);
+	}
+
+	public LevelDesign LoadByName (string name) {
+		if (!this.nameToIndex.ContainsKey (name)) {
+			return null;
+		}
+		return this.LoadByIndex (this.nameToIndex[name]);
+	}
+
+	/// <summary>
+	/// Levels above maxLevelNumber have no design; GetDesign returns null for them.
+	/// </summary>
+	public bool IsToHigh (int levelNumber) {
+		return levelNumber > this.maxLevelNumber;
+	}
+
+	public LevelDesign LoadByIndex (int number) {
+		if (this.indexToFile.ContainsKey (number)) {
+			// Caches the loaded design under both its name and its number. Unknown numbers return
+			// null and cache nothing.
+			LevelDesign designFromResources = MonoBehaviourAssistant<LevelAssistant>.main.LoadDesignFromResources (this.indexToFile[number]);
+			this.nameToDesign[designFromResources.name] = designFromResources;
+			this.indexToDesign[number] = designFromResources;
+			return designFromResources;
+		}
+		return null;
+	}
+
+	public LevelDesign GetDesign () {
+		int levelNumberToShow = this.GetLevelNumberToShow ();
+		if (this.IsToHigh (levelNumberToShow)) {
+			return null;
+		}
+		return this.GetDesignAt (this.GetLevelNumberToShow ());
+	}
+
+	public LevelDesign GetDesignWithName (string name) {
+		if (this.nameToDesign.ContainsKey (name)) {
+			return this.nameToDesign[name];
+		}
+		return this.LoadByName (name);
+	}
+
+	public int GetLevelNumberToShow () {
+		return this.currentData.currentLevel;
+	}
+
+	public class MinigameData {
+		public MinigameData () {
+		}
+
+		public MinigameData (int currentLevel) {
+			this.currentLevel = currentLevel;
+		}
+
+		public int currentLevel;
+
+		public int winStreak;
+
+		public int realWinStreak;
+	}
+
+	public class LevelInfo {
+		public string levelName;
+
+		public int levelNumber;
+
+		public string fileName;
+
+		public HashSet<string> goals;
+
+		public HashSet<string> extensions;
+
+		public HashSet<string> obstacles;
+
+		[NonSerialized]
+		public List<string> filterNames = new List<string> {
+			"SimpleChip",
+			"Generator",
+			"Dialogue",
+			"Cake",
+			"GeneratorExtended",
+			"IngredientHolder"
+		};
+
+		public LevelInfo (string levelName, int levelNumber, string fileName) {
+			this.levelName = levelName;
+			this.levelNumber = levelNumber;
+			this.fileName = fileName;
+			this.goals = new HashSet<string> ();
+			this.obstacles = new HashSet<string> ();
+			this.extensions = new HashSet<string> ();
+		}
+
+		/// <summary>
+		/// Produces "number,name,goals,obstacles,extensions". Each list is sorted and joined with
+		/// "|". For example: "5,Lvl,Ice|Lock,,".
+		/// </summary>
+		public string ToCSV () {
+			System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder ();
+			stringBuilder.Append (this.levelNumber);
+			stringBuilder.Append (",");
+			stringBuilder.Append (this.levelName);
+			stringBuilder.Append (",");
+			List<string> list = new List<string> (this.goals);
+			list.Sort ();
+			bool flag = false;
+			foreach (string current in list) {
+				if (!this.filterNames.Contains (current)) {
+					stringBuilder.Append (current);
+					stringBuilder.Append ("|");
+					flag = true;
+				}
+			}
+			if (flag) {
+				// Drops the trailing "|" only when something was written.
+				stringBuilder.Length--;
+			}
+			stringBuilder.Append (",");
+			List<string> list2 = new List<string> (this.obstacles);
+			list2.Sort ();
+			flag = false;
+			foreach (string current2 in list2) {
+				if (!this.filterNames.Contains (current2)) {
+					stringBuilder.Append (current2);
+					stringBuilder.Append ("|");
+					flag = true;
+				}
+			}
+			if (flag) {
+				stringBuilder.Length--;
+			}
+			stringBuilder.Append (",");
+			List<string> list3 = new List<string> (this.extensions);
+			list3.Sort ();
+			flag = false;
+			foreach (string current3 in list3) {
+				if (!this.filterNames.Contains (current3)) {
+					stringBuilder.Append (current3);
+					stringBuilder.Append ("|");
+					flag = true;
+				}
+			}
+			if (flag) {
+				stringBuilder.Length--;
+			}
+			return stringBuilder.ToString ();
+		}
+	}
+}

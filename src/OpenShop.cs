@@ -1,0 +1,14 @@
+using Common.Managers;
+using States;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class OpenShop : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+        Button button = GetComponent<Button>();
+        // The small shop is pushed on top of the current state rather than replacing it.
+        button.AddClickListener(() => {Manager.Get<StateMachineManager>().PushState<SmallShop>(); });
+	}
+}
