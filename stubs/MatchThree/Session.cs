@@ -1,0 +1,492 @@
+// Stand-in for the match-three engine's session and rules (Yurowm.GameCore / Solsalor.GameCore): moves, goals, reactions, the swap rule with its events, AI players.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UniRx;
+using UnityEngine;
+using Yurowm.GameCore;
+
+/// <summary>
+/// One play of a level design. Moves left are the design's real number of moves less the burned ones;
+/// AddMove gives one back. Reactions are every concrete Reaction of the game, plus those added.
+/// </summary>
+public class SessionInfo
+{
+    public static SessionInfo current;
+    internal static SessionInfo running;
+
+    public LevelDesign design;
+    public LevelRule rule;
+    public SessionSettings settings = new SessionSettings();
+    public Dictionary<ItemColor, ItemColor> colorMask = new Dictionary<ItemColor, ItemColor>();
+    public int burnedMoves;
+    public int score;
+    public readonly MovesEvent movesEvent = new MovesEvent();
+    readonly List<ILevelGoal> goals = new List<ILevelGoal>();
+    internal readonly List<Reaction> reactions = GameCoreTypes.Create<Reaction>();
+
+    public SessionInfo(LevelDesign design)
+    {
+        this.design = design;
+        LevelDesign.selected = design;
+        for (int i = 0; i < design.colorCount; i++)
+            colorMask[(ItemColor)i] = (ItemColor)i;
+        foreach (var info in design.goals)
+        {
+            var goal = Content.Emit(info.prefab);
+            goal.Setup(info);
+            goals.Add(goal);
+        }
+        rule = new GameObject("Rule").AddComponent<MatchThreeSwapRule>();
+        rule.session = this;
+    }
+
+    public int movesLeft => design.GetRealNumberOfMoves() - burnedMoves;
+
+    public void AddMove()
+    {
+        burnedMoves--;
+        movesEvent.subject.OnNext(movesLeft);
+    }
+
+    internal void BurnMove()
+    {
+        burnedMoves++;
+        movesEvent.subject.OnNext(movesLeft);
+    }
+
+    public void AddReaction(Reaction reaction)
+    {
+        reactions.Add(reaction);
+    }
+
+    public List<ILevelGoal> GetGoals()
+    {
+        return goals;
+    }
+
+    /// <summary>
+    /// Stops the rule and clears the board; the session stays readable.
+    /// </summary>
+    internal void End()
+    {
+        if (running == this)
+            running = null;
+        if (rule)
+        {
+            rule.StopAllCoroutines();
+            UnityEngine.Object.Destroy(rule.gameObject);
+        }
+        goals.ForEach(g => { if (g) g.Kill(); });
+        if (FieldAssistant.main)
+            FieldAssistant.main.Clear();
+    }
+
+    public class SessionSettings
+    {
+        public bool allowsToSave = true;
+    }
+
+    /// <summary>
+    /// Moves left, given to each subscriber at once and on every change. Subscribe(Action) and AddTo are
+    /// also instance members, so callers that don't import UniRx can use them.
+    /// </summary>
+    public class MovesEvent : IObservable<int>
+    {
+        internal readonly BehaviorSubject<int> subject = new BehaviorSubject<int>(0);
+
+        public IDisposable Subscribe(IObserver<int> observer)
+        {
+            return subject.Subscribe(observer);
+        }
+
+        public Subscription Subscribe(Action<int> onNext)
+        {
+            return new Subscription(UniRx.ObservableExtensions.Subscribe(subject, onNext));
+        }
+
+        public class Subscription : IDisposable
+        {
+            readonly IDisposable inner;
+
+            internal Subscription(IDisposable inner)
+            {
+                this.inner = inner;
+            }
+
+            public void Dispose()
+            {
+                inner.Dispose();
+            }
+
+            public Subscription AddTo(GameObject gameObject)
+            {
+                inner.AddTo(gameObject);
+                return this;
+            }
+        }
+    }
+}
+
+public enum PlayingMode { Gravity, Wait, Shuffle }
+public enum ReactionType { Match, Move }
+public enum ReactionResult { Gravity, GravityAndRepeate }
+
+/// <summary>
+/// Runs after the board settles: Match reactions after a match, Move reactions after a move. A
+/// ReactionResult yielded from React lets the board settle again; GravityAndRepeate runs it once more.
+/// </summary>
+public abstract class Reaction
+{
+    public abstract int GetPriority();
+    public abstract ReactionType GetReactionType();
+    public abstract IEnumerator React();
+}
+
+public struct IntRange
+{
+    public int min, max;
+
+    public IntRange(int min, int max)
+    {
+        this.min = min;
+        this.max = max;
+    }
+
+    public static implicit operator IntRange(int value)
+    {
+        return new IntRange(value, value);
+    }
+
+    internal int Next()
+    {
+        return UnityEngine.Random.Range(min, max + 1);
+    }
+}
+
+/// <summary>
+/// Puts chips of the given kinds in place of simple chips: AddChips at once, and as a reaction a
+/// `count` of them every `period` moves.
+/// </summary>
+public class ChipsProvider : Reaction
+{
+    readonly IntRange period, count;
+    readonly IChip[] chips;
+    int wait;
+
+    public ChipsProvider(IntRange period, IntRange count, IChip[] chips)
+    {
+        this.period = period;
+        this.count = count;
+        this.chips = chips;
+        wait = period.Next();
+    }
+
+    public override int GetPriority() { return 0; }
+    public override ReactionType GetReactionType() { return ReactionType.Move; }
+
+    public override IEnumerator React()
+    {
+        if (--wait > 0)
+            yield break;
+        wait = period.Next();
+        yield return AddChips(count.Next());
+    }
+
+    public IEnumerator AddChips(int count)
+    {
+        var targets = Slot.allActive.Values.Where(s => !s.block && s.chip is IDefaultSlotContent && !s.chip.destroying).ToList();
+        for (int i = 0; i < count && targets.Count > 0; i++)
+        {
+            var slot = targets.GetAndRemoveRandomItem();
+            slot.chip.DestroyHard();
+            FieldAssistant.main.Add(chips[UnityEngine.Random.Range(0, chips.Length)], slot);
+            yield return new WaitForSeconds(0.1f);
+        }
+    }
+}
+
+public abstract class AIPlayer
+{
+    public abstract bool IsSuitableFor(SessionInfo session);
+    public abstract IEnumerator Work(SessionInfo session);
+}
+
+public interface ILevelRuleExclusive
+{
+    bool IsCompatibleWith(LevelRule rule);
+}
+
+/// <summary>
+/// Drives a session on the board. Events: noMovesEvent when the moves run out, onBonusEvent then
+/// onSuccessEvent when every goal is complete (bonus only with moves left), onLoseEvent when no
+/// shuffle gives a move.
+/// </summary>
+public abstract class LevelRule : MonoBehaviour
+{
+    public List<IBooster> passiveBoosters;
+    public int matchDate;
+    internal SessionInfo session;
+    protected PlayingMode mode = PlayingMode.Wait;
+    protected readonly Subject<Unit> noMoves = new Subject<Unit>(), success = new Subject<Unit>(),
+        lose = new Subject<Unit>(), bonus = new Subject<Unit>();
+
+    public IObservable<Unit> noMovesEvent => noMoves;
+    public IObservable<Unit> onSuccessEvent => success;
+    public IObservable<Unit> onLoseEvent => lose;
+    public IObservable<Unit> onBonusEvent => bonus;
+
+    public abstract void Run();
+
+    public PlayingMode GetMode()
+    {
+        return mode;
+    }
+
+    /// <summary>
+    /// The board loop takes the new mode on its next frame; `immediate` changes nothing here.
+    /// </summary>
+    public void SetMode(PlayingMode mode, bool immediate = true)
+    {
+        this.mode = mode;
+    }
+
+    public virtual void OnTouchRelease()
+    {
+    }
+}
+
+public abstract class MatchChainRule : LevelRule { }
+public abstract class MatchClickRule : LevelRule { }
+
+/// <summary>
+/// Swap two neighbouring chips to line up three or more of a colour. Gravity: matches are hit, chips
+/// fall and the board refills until nothing more happens, then reactions run. Wait: the player's turn.
+/// Shuffle: colours are mixed until a move exists.
+/// </summary>
+public class MatchThreeSwapRule : LevelRule
+{
+    static readonly int2[] lines = { new int2(1, 0), new int2(0, 1) };
+    bool moved;
+
+    public class Move
+    {
+        public int2 from, to;
+        public Solution solution;
+    }
+
+    public class Solution
+    {
+        public int potential;
+        public List<ISlotContent> contents;
+    }
+
+    public override void Run()
+    {
+        if (SessionInfo.running != null && SessionInfo.running != session)
+            SessionInfo.running.End();
+        SessionInfo.running = session;
+        FieldAssistant.main.CreateField(session);
+        StartCoroutine(Logic());
+    }
+
+    IEnumerator Logic()
+    {
+        session.movesEvent.subject.OnNext(session.movesLeft);
+        mode = PlayingMode.Gravity;
+        yield return Settle();
+        if (passiveBoosters != null && BoosterAssistant.main)
+            foreach (var booster in passiveBoosters)
+                yield return BoosterAssistant.main.Run(booster);
+        bool outOfMoves = false;
+        while (true)
+        {
+            if (mode == PlayingMode.Gravity)
+            {
+                yield return Settle();
+                var goals = session.GetGoals();
+                if (goals.Count > 0 && goals.All(g => g.IsComplete()))
+                {
+                    if (session.movesLeft > 0)
+                        bonus.OnNext(Unit.Default);
+                    success.OnNext(Unit.Default);
+                    yield break;
+                }
+                mode = FindMoves().Count > 0 ? PlayingMode.Wait : PlayingMode.Shuffle;
+            }
+            else if (mode == PlayingMode.Shuffle)
+            {
+                if (!Shuffle())
+                {
+                    lose.OnNext(Unit.Default);
+                    yield break;
+                }
+                mode = PlayingMode.Gravity;
+            }
+            else
+            {
+                if (session.movesLeft <= 0 && !outOfMoves)
+                    noMoves.OnNext(Unit.Default);
+                outOfMoves = session.movesLeft <= 0;
+                // Boosters hit and replace contents while the player's turn lasts.
+                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                    mode = PlayingMode.Gravity;
+                yield return null;
+            }
+        }
+    }
+
+    IEnumerator Settle()
+    {
+        bool matched = false;
+        List<Reaction> pending = null;
+        while (true)
+        {
+            while (ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                yield return null;
+            if (FieldAssistant.main.Fall(session))
+            {
+                yield return new WaitForSeconds(0.2f);
+                continue;
+            }
+            var matches = FindMatches();
+            if (matches.Count > 0)
+            {
+                matched = true;
+                var context = new HitContext(HitReason.Matching);
+                matches.ForEach(s => s.HitAndScore(context));
+                yield return null;
+                continue;
+            }
+            if (pending == null)
+            {
+                pending = session.reactions.Where(r => r.GetReactionType() == ReactionType.Match ? matched : moved)
+                    .OrderByDescending(r => r.GetPriority()).ToList();
+                moved = false;
+            }
+            if (pending.Count == 0)
+                yield break;
+            ReactionResult? result = null;
+            var reaction = pending[0].React();
+            while (reaction.MoveNext())
+            {
+                if (reaction.Current is ReactionResult)
+                    result = (ReactionResult)reaction.Current;
+                else
+                    yield return reaction.Current;
+            }
+            if (result != ReactionResult.GravityAndRepeate)
+                pending.RemoveAt(0);
+        }
+    }
+
+    static ItemColor ColorOf(Slot slot)
+    {
+        return slot.chip && !slot.chip.destroying && slot.canHoldChip ? slot.chip.color : ItemColor.Unknown;
+    }
+
+    static bool Swappable(Slot slot)
+    {
+        return slot.chip && slot.chip.gravityEnabled && !slot.chip.destroying && slot.canHoldChip;
+    }
+
+    /// <summary>
+    /// Slots in lines of three or more of one colour; `color` can tell a hypothetical colour per slot.
+    /// </summary>
+    internal static List<Slot> FindMatches(Func<Slot, ItemColor> color = null)
+    {
+        color = color ?? ColorOf;
+        var result = new HashSet<Slot>();
+        foreach (var slot in Slot.allActive.Values)
+        {
+            var c = color(slot);
+            if (!ItemColorUtils.IsPhysicalColor(c))
+                continue;
+            foreach (var line in lines)
+            {
+                Slot next;
+                if (Slot.allActive.TryGetValue(slot.position - line, out next) && color(next) == c)
+                    continue;
+                var run = new List<Slot> { slot };
+                while (Slot.allActive.TryGetValue(run[run.Count - 1].position + line, out next) && color(next) == c)
+                    run.Add(next);
+                if (run.Count >= 3)
+                    result.UnionWith(run);
+            }
+        }
+        return result.ToList();
+    }
+
+    public List<Move> FindMoves()
+    {
+        var moves = new List<Move>();
+        foreach (var a in Slot.allActive.Values.Where(Swappable).ToList())
+            foreach (var line in lines)
+            {
+                Slot b;
+                if (!Slot.allActive.TryGetValue(a.position + line, out b) || !Swappable(b))
+                    continue;
+                var matches = FindMatches(s => ColorOf(s == a ? b : s == b ? a : s));
+                if (matches.Count == 0)
+                    continue;
+                moves.Add(new Move
+                {
+                    from = a.position,
+                    to = b.position,
+                    solution = new Solution
+                    {
+                        potential = matches.Count,
+                        contents = matches.Select(s => (ISlotContent)(s == a ? b.chip : s == b ? a.chip : s.chip)).ToList()
+                    }
+                });
+            }
+        return moves;
+    }
+
+    static void Swap(Slot a, Slot b)
+    {
+        var chip = a.chip;
+        a.chip = b.chip;
+        b.chip = chip;
+        a.chip.slot = a;
+        b.chip.slot = b;
+        a.chip.transform.position = a.transform.position;
+        b.chip.transform.position = b.transform.position;
+    }
+
+    /// <summary>
+    /// A player's swap: kept (one move burned) only if it makes a match, else undone.
+    /// </summary>
+    public IEnumerator SwapByPlayerRoutine(Slot a, Slot b)
+    {
+        if (mode != PlayingMode.Wait || session.movesLeft <= 0 || a.position.FourSideDistanceTo(b.position) != 1
+            || !Swappable(a) || !Swappable(b))
+            yield break;
+        Swap(a, b);
+        if (FindMatches().Count == 0)
+        {
+            Swap(a, b);
+            yield break;
+        }
+        matchDate++;
+        moved = true;
+        session.BurnMove();
+        mode = PlayingMode.Gravity;
+    }
+
+    bool Shuffle()
+    {
+        var chips = Slot.allActive.Values.Where(Swappable).Select(s => s.chip)
+            .Where(c => ItemColorUtils.IsPhysicalColor(c.color)).ToList();
+        for (int attempt = 0; attempt < 100; attempt++)
+        {
+            var colors = chips.Select(c => c.color).ToList();
+            foreach (var chip in chips)
+                chip.color = colors.GetAndRemoveRandomItem();
+            if (FindMatches().Count == 0 && FindMoves().Count > 0)
+                return true;
+        }
+        return false;
+    }
+}
