@@ -70,7 +70,7 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
         FurnitureExtension[] extensions = this.GetComponents<FurnitureExtension>();
         foreach(FurnitureExtension extension in extensions)
         {
-            extension.Apply();
+            extension.Apply(true);
         }
     }
     /// <summary>

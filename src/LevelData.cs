@@ -33,7 +33,7 @@ public class LevelRuntimeData
         dirtyData = new Subject<LevelRuntimeData>();
     }
 
-    public UniRx.IObservable<LevelRuntimeData> dirtyDataEvent { get { return dirtyData.AsObservable(); } }
+    public IObservable<LevelRuntimeData> dirtyDataEvent { get { return dirtyData.AsObservable(); } }
     /// <summary>
     /// Only emits when the value actually changes, which avoids redundant saves.
     /// </summary>
@@ -106,7 +106,7 @@ public class LevelRuntimeData
             return false;
         }
 
-        if (Common.Managers.Manager.Get<CurrencyManager>().TryToBuyCurrency(cost))
+        if (Common.Managers.Manager.Get<CurrencyManager>().TryToBuyCurrency(cost, true))
         {
            
             // Adding an item here does not emit dirtyData, so the purchase is only saved by a

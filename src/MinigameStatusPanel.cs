@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Common.Managers;
 using TMPro;
+using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 

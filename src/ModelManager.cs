@@ -81,24 +81,24 @@ public class ModelManager : AbstractModelManager
         // kept by the base class.
         List<ModelModule> modules = new List<ModelModule>
         {
-            timeBasedRateUs = new TimeBasedRateUsReminderModule(),
-            sog = new SeeOtherGamesModule(),
-            adsFree = new AdsFreeModule(),
-            iOSAppURL = new IOSAppURLModule(),
+            (timeBasedRateUs = new TimeBasedRateUsReminderModule()),
+            (sog = new SeeOtherGamesModule()),
+            (adsFree = new AdsFreeModule()),
+            (iOSAppURL = new IOSAppURLModule()),
             
-            currency = new CurrencyModel(),
-            energy = new EnergyModel(),
-            items = new ItemModel(),
-            minigame = new MinigameModel(),
-            iap = new IAPModel(),
-            levels = new LevelsModel(),
-            chest = new ChestModel(),
-            skill = new PlayerSkillModel(),
-            passiveBoosters = new PassiveBoostersModel(),
-            rateUs = new RateUsModel(),
+            (currency = new CurrencyModel()),
+            (energy = new EnergyModel()),
+            (items = new ItemModel()),
+            (minigame = new MinigameModel()),
+            (iap = new IAPModel()),
+            (levels = new LevelsModel()),
+            (chest = new ChestModel()),
+            (skill = new PlayerSkillModel()),
+            (passiveBoosters = new PassiveBoostersModel()),
+            (rateUs = new RateUsModel()),
             new TapjoyPlacementsModule("Common", "Rewarded"),
             new AdWaterfallOrdersModule(),
-            globalBanner = new GlobalBannerModule()
+            (globalBanner = new GlobalBannerModule())
         };
 
         return modules;

@@ -9,7 +9,7 @@ public static class ObservableExtensions
     /// The callback is added to every ObservableStateMachineTrigger on the animator, and the
     /// subscriptions end with obj. A missing object or animator does nothing.
     /// </summary>
-    public static void AddStateMachineObserableEnter(GameObject obj, Action<ObservableStateMachineTrigger.OnStateInfo> onInfoAction)
+    public static void AddStateMachineObserableEnter(this GameObject obj, Action<ObservableStateMachineTrigger.OnStateInfo> onInfoAction)
     {
         if (obj == null)
             return;

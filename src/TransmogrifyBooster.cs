@@ -23,7 +23,7 @@ class TransmogrifyBooster : IMultipleUseBooster {
 
     void CreateParticles(Slot target) {
         showParticlesInst = Instantiate(showParticles, target.transform.position, Quaternion.identity);
-        showParticlesInst.EndEmitAndDestroy(2, 0);
+        UtilScript.EndEmitAndDestroy(showParticlesInst, 2, 0);
     }
   
     public override IEnumerator Run() {

@@ -46,7 +46,7 @@ public class UtilScript : MonoBehaviourSingleton<UtilScript>
     }
 
     public Subject<bool> touchRealase = new Subject<bool>();
-    public UniRx.IObservable<bool> onTouchRealase
+    public IObservable<bool> onTouchRealase
     {
         get
         {

@@ -44,7 +44,7 @@ namespace States
                 // int.Parse and float.Parse throw on empty or malformed input, and then the panel
                 // stays open. float.Parse follows the device culture's decimal separator.
                 Singleton<ChipBag>.get.SetValues(int.Parse(bagSize.text), int.Parse(sequenceSize.text), float.Parse(bombProb.text),
-                    float.Parse(chipProb.text));
+                    float.Parse(chipProb.text), LevelDesign.selected);
                 Manager.Get<StateMachineManager>().PopState();
             });
 

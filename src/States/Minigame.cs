@@ -107,7 +107,7 @@ namespace States
 			{
 				passiveBoosters = startParam.boosters;
 				GameCamera.camera.depth = 1f;
-				connector.background.Init(init: true, global::Common.Managers.Manager.Get<ModelManager>().levels.IsLevelHard(design.name));
+				connector.background.Init(showFloor: true, global::Common.Managers.Manager.Get<ModelManager>().levels.IsLevelHard(design.name));
 			}
 		}
 
@@ -478,7 +478,7 @@ namespace States
 			EndMinigame();
 			// The skill value is recalculated after the session is quit. It still reads
 			// SessionInfo.current for the burned moves.
-			playerSkillManager.RecalculateSkillValue(playerSkillManager.HasPlayerEverBoughtAnything(), success: false, boughtMovesCounter, design.GetRealNumberOfMoves() - SessionInfo.current.burnedMoves, boostersUsed);
+			playerSkillManager.RecalculateSkillValue(playerSkillManager.HasPlayerEverBoughtAnything(), gameWon: false, boughtMovesCounter, design.GetRealNumberOfMoves() - SessionInfo.current.burnedMoves, boostersUsed);
 		}
 
 		private void OnSuccess()
@@ -500,7 +500,7 @@ namespace States
 					ShowWinWindow();
 				}
 				connector.DestroyTapToSkip();
-				playerSkillManager.RecalculateSkillValue(playerSkillManager.HasPlayerEverBoughtAnything(), success: true, boughtMovesCounter, design.GetRealNumberOfMoves() - SessionInfo.current.burnedMoves, boostersUsed);
+				playerSkillManager.RecalculateSkillValue(playerSkillManager.HasPlayerEverBoughtAnything(), gameWon: true, boughtMovesCounter, design.GetRealNumberOfMoves() - SessionInfo.current.burnedMoves, boostersUsed);
 			}
 		}
 

@@ -1,0 +1,53 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Xml.Linq;
+
+/// <summary>
+/// One step of a dialogue script. Each root child of the script names its action type, e.g.
+/// &lt;ActionHighlightBooster boosterName="CrossBooster"/&gt;; the attributes go to Deserialize.
+/// </summary>
+public abstract class ActionInfo
+{
+    public Dialogue dialogue;
+
+    public virtual void OnDialogueCreated() { }
+
+    public virtual void OnDialogueStart() { }
+
+    public virtual void OnActionStart(ActionInfo action) { }
+
+    public virtual IEnumerator Logic()
+    {
+        yield break;
+    }
+
+    public virtual void OnActionComplete(ActionInfo action) { }
+
+    public virtual void OnDialogueComplete() { }
+
+    public virtual string GetDetails()
+    {
+        return GetType().Name;
+    }
+
+    public virtual void Serialize(XElement xml) { }
+
+    public virtual void Deserialize(XElement xml) { }
+
+    /// <summary>
+    /// Null when no action type has the element's name (with or without the "Action" prefix).
+    /// </summary>
+    public static ActionInfo Parse(XElement xml)
+    {
+        string name = xml.Name.LocalName;
+        Type type = typeof(ActionInfo).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(ActionInfo).IsAssignableFrom(t) && (t.Name == name || t.Name == "Action" + name));
+        if (type == null)
+        {
+            return null;
+        }
+        ActionInfo action = (ActionInfo)Activator.CreateInstance(type);
+        action.Deserialize(xml);
+        return action;
+    }
+}

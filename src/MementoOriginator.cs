@@ -1,0 +1,5 @@
+public interface MementoOriginator
+{
+    void SetMemento(Memento memento);
+    Memento CreateMemento();
+}

@@ -1,0 +1,7 @@
+public static class ObjectExtensions
+{
+    public static bool HasValue(object obj)
+    {
+        return obj != null;
+    }
+}
