@@ -1,0 +1,139 @@
+using System.Collections.Generic;
+using com.ootii.Cameras;
+using Common.Managers;
+using Common.Managers.States;
+using States;
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+using Yurowm.GameCore;
+
+namespace Host
+{
+    /// <summary>
+    /// The main scene, built in code: what Unity's player would load from the scene file, with the
+    /// inspector values that the game's code reads.
+    /// </summary>
+    public static class MainScene
+    {
+        public static readonly string[] ContentItems =
+        {
+            "Content/BuyBooster", "Content/Goal", "Content/PassiveBoosters", "Content/OutOfMoves",
+            "Content/OutOfEnergy", "Content/ExitLevel", "Content/NoDiamonds", "Content/NoConnection",
+            "Content/WinCoins", "Content/WinCurrency"
+        };
+
+        public static void Build(string serverUrl)
+        {
+            RenderSettings.skybox = new Material((Shader) null);
+
+            var rig = new GameObject("CameraRig");
+            var mainCamera = new GameObject("Main Camera", typeof(Camera), typeof(GameCamera));
+            mainCamera.tag = "MainCamera";
+            mainCamera.transform.SetParent(rig.transform);
+
+            var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+            canvas.GetComponent<Canvas>().worldCamera = mainCamera.GetComponent<Camera>();
+
+            var levelThings = BuildLevelThings();
+
+            var engine = new GameObject("MatchThree");
+            engine.AddComponent<FieldAssistant>();
+            engine.AddComponent<BoosterAssistant>();
+            engine.AddComponent<ControlAssistant>();
+            engine.AddComponent<LevelAssistant>();
+            engine.AddComponent<SessionAssistant>();
+            engine.AddComponent<AudioAssistant>();
+            engine.AddComponent<LocalizationAssistant>();
+            engine.AddComponent<Online>();
+
+            var managers = new GameObject("Managers");
+            managers.SetActive(false);
+            managers.AddComponent<ManagersContainer>();
+            var connection = managers.AddComponent<ConnectionInfoManager>();
+            connection.serverURL = serverUrl;
+            managers.AddComponent<TranslationsManager>().translations[SystemLanguage.English] = new Dictionary<string, string>
+            {
+                { "house.cottage.title", "Seaside Cottage" },
+                { "house.cottage.description", "A small cottage by the sea, waiting for its furniture." },
+                { "house.villa.title", "Hillside Villa" },
+                { "house.villa.description", "A bright villa among the vineyards." }
+            };
+            managers.AddComponent<ColorManager>();
+            managers.AddComponent<CanvasManager>().canvas = canvas.GetComponent<Canvas>();
+            managers.AddComponent<FacebookManager>();
+            managers.AddComponent<FeedbackManager>();
+            managers.AddComponent<LocalNotificationsManager>();
+            managers.AddComponent<StatsManager>();
+            managers.AddComponent<ModelManager>();
+            managers.AddComponent<IAPManager>();
+            managers.AddComponent<PlayerDataManager>();
+            managers.AddComponent<LevelDownloadManager>().enable = false;
+            managers.AddComponent<CurrencyManager>();
+            managers.AddComponent<EnergyManager>();
+            var boosters = managers.AddComponent<BoosterManager>();
+            boosters.listOfBoosters = new List<IBooster>();
+            boosters.listOfPassiveBoosters = new List<IBooster>();
+            boosters.boosterName = new List<string>();
+            boosters.enabledLevel = new List<int>();
+            boosters.passiveBoostersEnabledLevel = new List<int>();
+            managers.AddComponent<ContentManager>().contentItems = new List<string>(ContentItems);
+            managers.AddComponent<DialogueManager>();
+            managers.AddComponent<GraphicVersionManager>();
+            var levels = managers.AddComponent<LevelManager>();
+            levels.levelThings = levelThings;
+            levels.levelsToLoad = Resources.Load<ResourcesList>("Houses/Houses");
+            managers.AddComponent<MinigameManager>();
+            managers.AddComponent<ChestManager>();
+            managers.AddComponent<OneSignalManager>().appId = "stand-in";
+            managers.AddComponent<ParticleManager>().possibleParticles = new List<GameObject>
+            {
+                Resources.Load<GameObject>("Particles/CloudFx")
+            };
+            managers.AddComponent<PlayerSkillManager>();
+            managers.AddComponent<RateUsManager>();
+            managers.AddComponent<TutorialManager>();
+            managers.AddComponent<OverlayManager>();
+            managers.AddComponent<AppsFlyerManager>();
+
+            var stateMachine = new GameObject("StateMachine", typeof(StateMachineManager));
+            stateMachine.transform.SetParent(managers.transform);
+            AddState<InitialLoading>(stateMachine, "UI/InitialLoading");
+            AddState<PolicyPopupState>(stateMachine, "UI/PolicyPopup");
+            AddState<LevelChooser>(stateMachine, "UI/LevelChooser");
+            AddState<Gameplay>(stateMachine, "UI/Gameplay");
+            AddState<GenericPopup>(stateMachine, null).prefabsPaths = new List<string> { "UI/GenericPopup" };
+
+            managers.SetActive(true);
+            new GameObject("UtilScript", typeof(UtilScript));
+        }
+
+        static T AddState<T>(GameObject stateMachine, string prefab) where T : MonoBehaviour
+        {
+            var state = new GameObject(typeof(T).Name);
+            state.transform.SetParent(stateMachine.transform);
+            var component = state.AddComponent<T>();
+            typeof(T).GetField("uiPrefabResource").SetValue(component, prefab);
+            return component;
+        }
+
+        // The houses' ring with its camera; the camera's controller flies into a house and reports
+        // the end of each motor to the container, as the scene's event binding does.
+        static LevelThingsContainer BuildLevelThings()
+        {
+            var root = new GameObject("LevelThings");
+            root.SetActive(false);
+            var container = root.AddComponent<LevelThingsContainer>();
+            var camera = new GameObject("LevelCamera", typeof(Camera), typeof(ColorCorrectionLut2D));
+            camera.transform.SetParent(root.transform);
+            var controller = camera.AddComponent<CameraController>();
+            controller.Motors.Add(new FixedMotor { Name = "Chooser", Anchor = root.transform });
+            controller.Motors.Add(new SplineMotor { Name = "LevelEnter", ActivateMotorIndex = 2 });
+            controller.Motors.Add(new FixedMotor { Name = "Level" });
+            controller.MotorDeactivatedEvent.AddListener(container.OnMotorEnd);
+            container.levelCamera = camera.GetComponent<Camera>();
+            container.cameraController = controller;
+            root.SetActive(true);
+            return container;
+        }
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Common.Managers;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+    /// <summary>
+    /// Does the Unity player's part: starts the game's server stand-in, builds the main scene, runs
+    /// the player loop and takes typed commands from standard input or a file:
+    /// click NAME, tap X Y, frames N, screen, quit.
+    /// Options: --data DIR (persistent data, default .game-data), --port N (server, default 0 = any
+    /// free port), --verbose (print every log line).
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = ".game-data", script = null;
+            int port = 0;
+            bool verbose = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data") data = args[++i];
+                else if (args[i] == "--port") port = int.Parse(args[++i]);
+                else if (args[i] == "--verbose") verbose = true;
+                else script = args[i];
+            }
+
+            var session = new Session(Path.GetFullPath(data), port, Console.Out, verbose);
+            TextReader input = script == null ? Console.In : new StreamReader(script);
+            string line;
+            while ((line = input.ReadLine()) != null && session.Run(line))
+            {
+            }
+            session.Stop();
+            return 0;
+        }
+    }
+
+    /// <summary>
+    /// One run of the game: the server, the scene and the command interpreter.
+    /// </summary>
+    public class Session
+    {
+        readonly TextWriter output;
+        string stack = "";
+
+        public Session(string dataPath, int port, TextWriter output, bool verbose = false)
+        {
+            this.output = output;
+            Directory.CreateDirectory(dataPath);
+            if (port == 0)
+            {
+                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            string url = GameServer.Start(port, GameServerData());
+            Application.logMessageReceived += (text, trace, type) =>
+            {
+                if (text.StartsWith("State: ")) this.stack = text.Substring(text.IndexOf("(stack: ") + 8).TrimEnd(')');
+                if (verbose || text.StartsWith("State: ")) output.WriteLine(text);
+            };
+            Player.Reset(dataPath);
+            MainScene.Build(url);
+            Player.Frame();
+        }
+
+        // The server's data folder, found like the resources folder: up from the working folder
+        // or from the program's own.
+        static string GameServerData()
+        {
+            foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            {
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    string path = Path.Combine(dir.FullName, "stubs", "GameServer", "data");
+                    if (Directory.Exists(path)) return path;
+                }
+            }
+            throw new DirectoryNotFoundException("stubs/GameServer/data");
+        }
+
+        public void Stop()
+        {
+            GameServer.Stop();
+        }
+
+        /// <summary>
+        /// Runs one command; false on quit.
+        /// </summary>
+        public bool Run(string line)
+        {
+            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) return true;
+            output.WriteLine("> " + line.Trim());
+            switch (words[0])
+            {
+                case "quit":
+                    return false;
+                case "frames":
+                    Player.Frames(int.Parse(words[1]));
+                    break;
+                case "click":
+                    Click(string.Join(" ", words.Skip(1)));
+                    break;
+                case "tap":
+                    ControlAssistant.main.Tap(int.Parse(words[1]), int.Parse(words[2]));
+                    Player.Frame();
+                    break;
+                case "screen":
+                    output.Write(Screen());
+                    break;
+                default:
+                    output.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+            return true;
+        }
+
+        void Click(string name)
+        {
+            var button = UnityEngine.Object.FindObjectsOfType<Button>()
+                .FirstOrDefault(b => b.gameObject.name == name && b.interactable);
+            if (button == null)
+            {
+                output.WriteLine("no active button named " + name);
+                return;
+            }
+            button.onClick.Invoke();
+            Player.Frame();
+        }
+
+        /// <summary>
+        /// The state stack and what the active UI shows: texts and buttons, in tree order.
+        /// </summary>
+        public string Screen()
+        {
+            var text = new StringWriter();
+            text.WriteLine("states: " + stack);
+            var canvas = Manager.Get<CanvasManager>().canvas.transform;
+            Print(canvas, text, 0);
+            return text.ToString();
+        }
+
+        static void Print(Transform node, TextWriter text, int depth)
+        {
+            if (!node.gameObject.activeSelf) return;
+            var shown = new List<string>();
+            var button = node.GetComponent<Button>();
+            if (button != null) shown.Add(button.interactable ? "[button]" : "[button, disabled]");
+            var label = node.GetComponent<Text>();
+            if (label != null && !string.IsNullOrEmpty(label.text)) shown.Add("\"" + label.text + "\"");
+            var tmp = node.GetComponent<TMPro.TextMeshProUGUI>();
+            if (tmp != null && !string.IsNullOrEmpty(tmp.text)) shown.Add("\"" + tmp.text + "\"");
+            if (shown.Count > 0 || depth == 1)
+            {
+                text.WriteLine(new string(' ', depth * 2) + node.name + " " + string.Join(" ", shown));
+            }
+            foreach (Transform child in node)
+            {
+                Print(child, text, depth + 1);
+            }
+        }
+    }
+}
