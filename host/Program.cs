@@ -30,44 +30,37 @@ namespace Host
                 else script = args[i];
             }
 
-            var session = new Session(Path.GetFullPath(data), port, Console.Out, verbose);
+            string url = Session.StartServer(port);
+            var session = new Session(Path.GetFullPath(data), url, Console.Out, verbose);
             TextReader input = script == null ? Console.In : new StreamReader(script);
             string line;
             while ((line = input.ReadLine()) != null && session.Run(line))
             {
             }
-            session.Stop();
+            GameServer.Stop();
             return 0;
         }
     }
 
     /// <summary>
-    /// One run of the game: the server, the scene and the command interpreter.
+    /// One launch of the game on a running server: the scene and the command interpreter.
     /// </summary>
     public class Session
     {
         readonly TextWriter output;
         string stack = "";
 
-        public Session(string dataPath, int port, TextWriter output, bool verbose = false)
+        public Session(string dataPath, string serverUrl, TextWriter output, bool verbose = false)
         {
             this.output = output;
             Directory.CreateDirectory(dataPath);
-            if (port == 0)
-            {
-                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            string url = GameServer.Start(port, GameServerData());
             Application.logMessageReceived += (text, trace, type) =>
             {
                 if (text.StartsWith("State: ")) this.stack = text.Substring(text.IndexOf("(stack: ") + 8).TrimEnd(')');
                 if (verbose || text.StartsWith("State: ")) output.WriteLine(text);
             };
             Player.Reset(dataPath);
-            MainScene.Build(url);
+            MainScene.Build(serverUrl);
             Player.Frame();
         }
 
@@ -86,9 +79,19 @@ namespace Host
             throw new DirectoryNotFoundException("stubs/GameServer/data");
         }
 
-        public void Stop()
+        /// <summary>
+        /// Starts the game's server stand-in on 127.0.0.1 (port 0: a free one) and gives its URL.
+        /// </summary>
+        public static string StartServer(int port)
         {
-            GameServer.Stop();
+            if (port == 0)
+            {
+                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            return GameServer.Start(port, GameServerData());
         }
 
         /// <summary>

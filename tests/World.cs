@@ -9,24 +9,29 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs the game as the host does, in a folder of its own; Restart plays a second launch on the
-    /// same saved data.
+    /// Runs the game as the host does, on its own server and data folder in the temporary folder.
     /// </summary>
     public sealed class World : IDisposable
     {
-        public readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        public string dataPath;
         public StringWriter output;
+        readonly string serverUrl = Session.StartServer(0);
+        readonly string id = Guid.NewGuid().ToString("N");
         Session session;
 
         public World()
         {
-            Start();
+            Start(true);
         }
 
-        void Start()
+        void Start(bool freshInstall)
         {
+            if (freshInstall)
+            {
+                dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + id, Guid.NewGuid().ToString("N"));
+            }
             output = new StringWriter();
-            session = new Session(dataPath, 0, output);
+            session = new Session(dataPath, serverUrl, output);
         }
 
         public string Run(params string[] commands)
@@ -47,16 +52,18 @@ namespace Tests
             return this;
         }
 
-        public void Restart()
+        /// <summary>
+        /// A second launch on the same server, with the saved data or as a fresh install.
+        /// </summary>
+        public void Restart(bool freshInstall = false)
         {
-            session.Stop();
-            Start();
+            Start(freshInstall);
         }
 
         public void Dispose()
         {
-            session.Stop();
-            Directory.Delete(dataPath, true);
+            GameServer.Stop();
+            Directory.Delete(Path.GetDirectoryName(dataPath), true);
         }
     }
 }
