@@ -71,13 +71,15 @@ namespace Host
             managers.AddComponent<CurrencyManager>();
             managers.AddComponent<EnergyManager>();
             var boosters = managers.AddComponent<BoosterManager>();
-            boosters.listOfBoosters = new List<IBooster>();
-            boosters.listOfPassiveBoosters = new List<IBooster>();
-            boosters.boosterName = new List<string>();
-            boosters.enabledLevel = new List<int>();
-            boosters.passiveBoostersEnabledLevel = new List<int>();
+            boosters.boosterName = new List<string> { "CrossBooster", "GloveBooster", "ObjectSwapBooster", "TransmogrifyBooster" };
+            boosters.enabledLevel = new List<int> { 3, 1, 5, 8 };
+            boosters.listOfBoosters = boosters.boosterName.ConvertAll(LoadBooster);
+            boosters.listOfPassiveBoosters = new List<IBooster> { LoadBooster("PearlBooster"), LoadBooster("SurpriseBooster") };
+            boosters.passiveBoostersEnabledLevel = new List<int> { 2, 4 };
+            boosters.boosterShopPrefab = boosters.passiveBoosterShopPrefab = Resources.Load<GameObject>("UI/BoosterShop");
+            boosters.levelNotEnoughPrefab = Resources.Load<GameObject>("UI/LevelNotEnough");
             managers.AddComponent<ContentManager>().contentItems = new List<string>(ContentItems);
-            managers.AddComponent<DialogueManager>();
+            managers.AddComponent<DialogueManager>().dialoguePrefab = Resources.Load<GameObject>("UI/Dialogue");
             managers.AddComponent<GraphicVersionManager>();
             var levels = managers.AddComponent<LevelManager>();
             levels.levelThings = levelThings;
@@ -101,10 +103,18 @@ namespace Host
             AddState<PolicyPopupState>(stateMachine, "UI/PolicyPopup");
             AddState<LevelChooser>(stateMachine, "UI/LevelChooser");
             AddState<Gameplay>(stateMachine, "UI/Gameplay");
-            AddState<GenericPopup>(stateMachine, null).prefabsPaths = new List<string> { "UI/GenericPopup" };
+            var popup = AddState<GenericPopup>(stateMachine, null);
+            popup.prefabsPaths = new List<string> { "UI/GenericPopup" };
+            popup.ribbonPink = new Color(1f, 0.44f, 0.68f);
+            popup.ribbonRed = new Color(0.9f, 0.2f, 0.2f);
 
             managers.SetActive(true);
             new GameObject("UtilScript", typeof(UtilScript));
+        }
+
+        static IBooster LoadBooster(string name)
+        {
+            return Resources.Load<IBooster>("Boosters/" + name);
         }
 
         static T AddState<T>(GameObject stateMachine, string prefab) where T : MonoBehaviour
