@@ -114,6 +114,24 @@ namespace UnityEngine
             return !typeof(Delegate).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System") && t.IsDefined(typeof(SerializableAttribute), false);
         }
 
+        // What Unity's deserialization leaves in a loaded object's unset serialized fields: "" for a string, an
+        // empty array or list, a new instance of a [Serializable] class.
+        internal static void FillUnset(object o, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var t = o.GetType(); t != null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!Copies(f) || f.GetValue(o) != null || typeof(Object).IsAssignableFrom(f.FieldType)) continue;
+                    var ft = f.FieldType;
+                    object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0)
+                        : ft.IsClass && !ft.IsAbstract ? New(ft) : null;
+                    if (v == null) continue;
+                    f.SetValue(o, v);
+                    if (ElementType(ft) == null && ft != typeof(string)) FillUnset(v, depth + 1);
+                }
+        }
+
         internal static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             for (var t = src.GetType(); t != null && t != typeof(object) && !IsEngineBase(t); t = t.BaseType)

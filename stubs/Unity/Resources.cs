@@ -143,6 +143,7 @@ namespace UnityEngine
             var pending = new List<Pending>();
             var root = Build(json, name, pending);
             foreach (var p in pending) SetFields(p.target, p.fields, root);
+            foreach (var c in root.GetComponentsInChildren<Component>(true)) Cloner.FillUnset(c);
             return root;
         }
 
@@ -187,6 +188,7 @@ namespace UnityEngine
             var so = ScriptableObject.CreateInstance(FindType((string)json["type"]));
             so.name = name;
             if (json["fields"] is JObject f) SetFields(so, f, null);
+            Cloner.FillUnset(so);
             return so;
         }
 
