@@ -182,7 +182,7 @@ public class PlayerSkillManager : Manager
 		}
 		boostersValue *= gameWon ? 1 : -1;
 
-		ModifySkillValue(victory + extraMoves + movesLeftValue + winStreakValue);
+		ModifySkillValue(victory + extraMoves + movesLeftValue + winStreakValue + boostersValue);
 	}
 
 	public void ForceDifficulty(bool enabled, float value)
