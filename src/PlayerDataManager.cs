@@ -210,7 +210,8 @@ public class PlayerDataManager : Manager {
 
             if (!string.IsNullOrEmpty(boosters))
             {
-                Get<BoosterManager>().TryToLoad(boosters);
+                foreach (var booster in Get<BoosterManager>().TryToLoad(boosters))
+                    Get<BoosterManager>().AddBooster(booster.Key, booster.Value - Get<BoosterManager>().GetBoosterCount(booster.Key));
             }
 
             if (!string.IsNullOrEmpty(levels))

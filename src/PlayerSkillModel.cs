@@ -62,7 +62,7 @@ public class PlayerSkillModel : ModelModule
 
     private string GetDefaultDifficultyRaw()
     {
-        return settings.GetString(keyDifficulty + "default");
+        return settings.GetString(keyDifficulty + "default", string.Empty);
     }
 
     public bool IsEnabled()

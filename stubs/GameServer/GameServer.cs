@@ -78,7 +78,14 @@ public static class GameServer
             }
             catch (Exception e)
             {
-                Respond(context, 500, Encoding.UTF8.GetBytes(e.Message));
+                // Answering fails too when the client or the listener (a stopped server) has gone.
+                try
+                {
+                    Respond(context, 500, Encoding.UTF8.GetBytes(e.Message));
+                }
+                catch (Exception)
+                {
+                }
             }
         }
     }

@@ -46,6 +46,13 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
     }
 
+    public static class SystemInfo
+    {
+        // The device's id: the same for every install on this machine.
+        public static string deviceUniqueIdentifier => new Guid(System.Security.Cryptography.MD5.HashData(
+            System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToString("N");
+    }
+
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,

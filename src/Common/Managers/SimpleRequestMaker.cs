@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using UniRx;
 using UnityEngine;
@@ -8,8 +9,8 @@ using UnityEngine;
 namespace Common.Managers
 {
     /// <summary>
-    /// Posts form requests to the game's server on a worker thread. The callbacks run on the main
-    /// thread.
+    /// Posts form requests to the game's server without blocking a thread. The callbacks run on the
+    /// main thread.
     /// </summary>
     public static class SimpleRequestMaker
     {
@@ -37,16 +38,16 @@ namespace Common.Managers
                 form[pair.Key] = pair.Value as string ?? JsonConvert.SerializeObject(pair.Value);
             }
 
-            Observable.Start(() => Post(url, form))
+            Post(url, form).ToObservable()
                 .ObserveOnMainThread()
                 .Subscribe(text => onSuccess(new Result { text = text }), e => onError(url + ": " + e.Message));
         }
 
-        static string Post(string url, Dictionary<string, string> form)
+        static async Task<string> Post(string url, Dictionary<string, string> form)
         {
-            using (HttpResponseMessage response = client.PostAsync(url, new FormUrlEncodedContent(form)).GetAwaiter().GetResult())
+            using (HttpResponseMessage response = await client.PostAsync(url, new FormUrlEncodedContent(form)))
             {
-                string text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                string text = await response.Content.ReadAsStringAsync();
                 if (!response.IsSuccessStatusCode)
                 {
                     throw new HttpRequestException((int)response.StatusCode + " " + text);

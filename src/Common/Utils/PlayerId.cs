@@ -1,24 +1,15 @@
-using System;
 using UnityEngine;
 
 namespace Common.Utils
 {
     /// <summary>
-    /// An id made once per install and kept in PlayerPrefs.
+    /// The player is known by the device, so a new install finds its data on the server.
     /// </summary>
     public static class PlayerId
     {
-        private const string KEY = "player_id";
-
         public static string GetId()
         {
-            string id = PlayerPrefs.GetString(KEY, string.Empty);
-            if (string.IsNullOrEmpty(id))
-            {
-                id = Guid.NewGuid().ToString("N");
-                PlayerPrefs.SetString(KEY, id);
-            }
-            return id;
+            return SystemInfo.deviceUniqueIdentifier;
         }
     }
 }

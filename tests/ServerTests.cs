@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Common.Managers;
+using Common.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The jobs that go through the game's server: the model, player data, the level archive and
+    /// the AppsFlyer registration; and the game without its server.
+    /// </summary>
+    public class ServerTests
+    {
+        // The server answers on its own thread: runs frames, in real time, until done.
+        static void Wait(World world, Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); i++)
+            {
+                Thread.Sleep(10);
+                world.Run("frames 1");
+            }
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void TheServersModelReplacesTheDescribedStartingCoins()
+        {
+            using (var world = new World())
+            {
+                Wait(world, () => Manager.Get<ModelManager>().modelDownloaded);
+                world.Run("click AcceptButton", "frames 60");
+                // CurrencyModel describes 600; data/model.json sends 1000.
+                Assert.Equal(1000, Manager.Get<CurrencyManager>().currency.Value);
+            }
+        }
+
+        [Fact]
+        public void CoinsAndBoostersSavedToTheServerAreRecoveredByANewInstall()
+        {
+            using (var world = new World().Started())
+            {
+                var wallet = Manager.Get<CurrencyManager>();
+                PlayerDataManager.PlayerData saved = null;
+                Func<int, bool> serverHolds = coins =>
+                {
+                    Manager.Get<PlayerDataManager>().AsyncGetFullData(data => saved = data);
+                    return saved != null && saved.sc == coins.ToString();
+                };
+                // Saves are not ordered: lets the starting coins land before the next change.
+                Wait(world, () => serverHolds(wallet.currency.Value));
+                wallet.AddCurrency(250);
+                Manager.Get<BoosterManager>().AddBooster("GloveBooster", 4);
+                int gloves = Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster");
+                Wait(world, () => serverHolds(wallet.currency.Value) && saved.boosters?.Contains("\"GloveBooster\":" + gloves) == true);
+
+                int coins = wallet.currency.Value;
+                world.Restart(true);
+                Wait(world, () => Manager.Get<CurrencyManager>().currency.Value == coins);
+                Assert.Equal(gloves, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
+            }
+        }
+
+        [Fact]
+        public void ALevelMapFromTheServersArchiveIsUsedFromTheNextLaunch()
+        {
+            using (var world = new World().Started())
+            {
+                var download = Manager.Get<LevelDownloadManager>();
+                download.enable = true;
+                download.Init();
+                Wait(world, () => download.isUnpacked);
+                Assert.False(Manager.Get<MinigameManager>().indexToFile.ContainsKey(3));
+
+                world.Restart();
+                // The server's map adds a third level to the two built-in ones.
+                Assert.Equal("Levels/level1", Manager.Get<MinigameManager>().indexToFile[3]);
+                Assert.NotNull(Manager.Get<MinigameManager>().GetDesignAt(3));
+            }
+        }
+
+        [Fact]
+        public void TheAppsFlyerRegistrationReachesTheServerOncePerInstall()
+        {
+            int sent = 0;
+            Application.LogCallback count = (text, trace, type) => sent += text == "SEND: af_complete_registration" ? 1 : 0;
+            Application.logMessageReceived += count;
+            try
+            {
+                using (var world = new World().Started())
+                {
+                    string stored = null;
+                    var query = new Dictionary<string, object> { { "playerId", PlayerId.GetId() } };
+                    Wait(world, () =>
+                    {
+                        SimpleRequestMaker.MakeRequest(Manager.Get<ConnectionInfoManager>().homeURL, "match/getfullplayerdata", query, r => stored = r.text, e => { });
+                        return stored != null && stored.Contains("\"appsflyer_registration\":\"true\"");
+                    });
+                    world.Restart();
+                    Assert.Equal(1, sent);
+                }
+            }
+            finally
+            {
+                Application.logMessageReceived -= count;
+            }
+        }
+
+        [Fact]
+        public void WithoutTheServerTheGameStartsOnTheDescribedModelAndFailedSavesLeaveItRunning()
+        {
+            using (var world = new World())
+            {
+                // Lets the first launch's answers land before the server goes.
+                Wait(world, () => Manager.Get<ModelManager>().modelDownloaded);
+                GameServer.Stop();
+                world.Restart(true);
+                var model = Manager.Get<ModelManager>();
+                bool failed = false;
+                Wait(world, () =>
+                {
+                    model.CheckModelDownloadError(error => failed = true);
+                    return failed;
+                });
+                Assert.Contains("states: InitialLoading, PolicyPopupState", world.Run("screen"));
+
+                Assert.Contains("states: LevelChooser", world.Run("click AcceptButton", "frames 60", "screen"));
+                var wallet = Manager.Get<CurrencyManager>();
+                Assert.Equal(600, wallet.currency.Value);
+                // The skill model applies without "skill.difficulty.default", so a game's end counts.
+                var skill = Manager.Get<PlayerSkillManager>();
+                skill.RecalculateSkillValue(PlayerType.Normal, true, 0, 0, new Dictionary<string, int>());
+                Assert.True(skill.GetSkillValue() > 0);
+
+                // The save's request fails and comes back; the coins stay.
+                bool saveFailed = false;
+                Application.LogCallback seen = (text, trace, type) => saveFailed |= text.Contains("match/setfullcurrency");
+                Application.logMessageReceived += seen;
+                wallet.AddCurrency(100);
+                Wait(world, () => saveFailed);
+                Application.logMessageReceived -= seen;
+                Assert.Equal(700, wallet.currency.Value);
+                Assert.Contains("states: LevelChooser", world.Run("screen"));
+            }
+        }
+    }
+}
