@@ -107,6 +107,36 @@ namespace Host
             popup.prefabsPaths = new List<string> { "UI/GenericPopup" };
             popup.ribbonPink = new Color(1f, 0.44f, 0.68f);
             popup.ribbonRed = new Color(0.9f, 0.2f, 0.2f);
+            // The minigame and its states.
+            AddState<PassiveBoostersPopup>(stateMachine, "UI/PassiveBoostersPopup");
+            AddState<Minigame>(stateMachine, "UI/Minigame");
+            AddState<EndGame>(stateMachine, "UI/EndGame");
+            Content.Register(Resources.Load<GameObject>("UI/TargetCounter"));
+            var colors = managers.GetComponent<ColorManager>()._name2Color;
+            colors["normal"] = popup.ribbonPink;
+            colors["hard"] = new Color(0.55f, 0.3f, 0.85f);
+            colors["red"] = popup.ribbonRed;
+            colors["font_white"] = Color.white;
+            // The shops, settings and popups.
+            popup.prefabsPaths.Add("UI/GenericPopup"); // popup type 1: the out-of-energy and out-of-moves offers
+            var settings = AddState<SettingsState>(stateMachine, "UI/Settings");
+            settings.soundOnSprite = Resources.Load<Sprite>("Art/SoundOn");
+            settings.soundOffSprite = Resources.Load<Sprite>("Art/SoundOff");
+            var language = AddState<ChangeLanguageState>(stateMachine, "UI/ChangeLanguage");
+            language.languagePrefab = Resources.Load<GameObject>("UI/Language");
+            language.enabledLanguages = new[] { SystemLanguage.English, SystemLanguage.German };
+            language.flags = System.Array.ConvertAll(language.enabledLanguages, l => Resources.Load<Sprite>("Art/Flag" + l));
+            var translations = managers.GetComponent<TranslationsManager>().translations;
+            translations[SystemLanguage.English]["settings.language.english"] = "English";
+            translations[SystemLanguage.English]["settings.language.german"] = "Deutsch";
+            translations[SystemLanguage.German] = new Dictionary<string, string>(translations[SystemLanguage.English]) { ["settings.header"] = "EINSTELLUNGEN" };
+            AddState<FeedbackState>(stateMachine, "UI/Feedback");
+            AddState<Shop>(stateMachine, "UI/Shop");
+            AddState<SmallShop>(stateMachine, "UI/Shop");
+            AddState<HPShop>(stateMachine, "UI/HPShop");
+            AddState<ChestPopup>(stateMachine, "UI/ChestPopup");
+            AddState<RateUsState>(stateMachine, "UI/RateUs");
+            AddState<WatchAd>(stateMachine, "");
 
             managers.SetActive(true);
             new GameObject("UtilScript", typeof(UtilScript));

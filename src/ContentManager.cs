@@ -312,7 +312,7 @@ public class ContentManager : Common.Managers.Manager
                     else
                     {
                         // After a visit to the shop the purchase is tried once more. If it still
-                        // fails, onFail runs and gameplay is pushed again.
+                        // fails, onFail runs and gameplay starts again.
                         ShopStartParam shopOfferParam = new ShopStartParam(() =>
                         {
                             if (Manager.Get<CurrencyManager>().TryToBuyHardCurrency(costOfMoves, false))
@@ -323,7 +323,7 @@ public class ContentManager : Common.Managers.Manager
                             else
                             {
                                 onFail.Invoke();
-                                Manager.Get<StateMachineManager>().PushState<Gameplay>(new GameplayStartParam(false, false));
+                                Manager.Get<StateMachineManager>().SetState<Gameplay>(new GameplayStartParam(false, false));
                             }
                         });
 

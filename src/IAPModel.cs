@@ -224,6 +224,11 @@ public class IAPModel : ModelModule
 
     public override void FillModelDescription(ModelDescription descriptions)
     {
+        List<Package> packages = GetDefaultPackages();
+        for (int i = 0; i < packages.Count; i++)
+        {
+            descriptions.AddDescription(string.Format(IAPKEY, i), JsonConvert.SerializeObject(packages[i]));
+        }
     }
 
     /// <summary>

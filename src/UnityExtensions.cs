@@ -5,7 +5,8 @@ using UnityEngine.UI;
 public static class UnityExtensions
 {
     /// <summary>
-    /// With replace set, the listeners added before are dropped first.
+    /// With replace set, the listeners added before are dropped first. A null action is allowed:
+    /// popups and the minigame pass one for buttons whose click is handled elsewhere.
     /// </summary>
     public static void AddClickListener(this Button button, Action action, bool replace = false)
     {
@@ -13,7 +14,7 @@ public static class UnityExtensions
         {
             button.onClick.RemoveAllListeners();
         }
-        button.onClick.AddListener(() => action());
+        button.onClick.AddListener(() => action?.Invoke());
     }
 
     public static Vector3 Add(this Vector3 v, float x, float y, float z)

@@ -49,8 +49,6 @@ namespace States
             particles.SetActive(false);
             data = chest;
 
-            // Together with the listener added below, two close handlers end up registered on the
-            // same button.
             closeButton.AddClickListener(() =>
             {
                 CloseWithAnimation();
@@ -59,8 +57,7 @@ namespace States
             this.chest.chestImageOpened.sprite = chestObject.openSprite;
             
             GetComponent<Animator>().SetTrigger("Show");
-            
-            closeButton.AddClickListener(CloseWithAnimation);
+
             SetForChest(chest);
         }
 

@@ -140,7 +140,7 @@ namespace States
         private void EnterMinigame(MinigameStartParam minigameParam)
         {
             CloseItemPanel(false);
-            Manager.Get<StateMachineManager>().SetState<Minigame>(minigameParam);
+            Manager.Get<StateMachineManager>().PushState<Minigame>(minigameParam);
             Minigame minigame = Manager.Get<StateMachineManager>().currentState as Minigame;
             if (minigame != null)
             {

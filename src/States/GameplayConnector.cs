@@ -47,6 +47,7 @@ namespace States {
             toLevelChangeBtn.AddClickListener(() => toLevelChange(null));
             openDevSettings.AddClickListener(() => Manager.Get<StateMachineManager>().PushState<DevSettings>(null));
             clearDataBtn.AddClickListener(() => UtilScript.ClearThings());
+            settings.AddClickListener(() => Manager.Get<StateMachineManager>().PushState<SettingsState>());
             clickCatcher.onFingerDown = finger => onDownBackground();
             clickCatcher.onFingerStay = finger => onMove();
             clickCatcher.onFingerUp = finger => onClickAtBackground();

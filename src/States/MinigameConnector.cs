@@ -124,6 +124,8 @@ namespace States
 						boosterBG.gameObject.SetActive(false);
 				});
 
+			// The armed booster has been used up: one is taken from the player's stock.
+			Manager.Get<BoosterManager>().UseBooster(currentBoosterCounter);
 			boosterCounterButtons[currentBoosterCounter].UpdateText();
 			boosterCounterButtons[currentBoosterCounter].clicked = false;
 			// Cleared before EnableBooster so the status panel gets an empty name.
