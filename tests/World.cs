@@ -1,6 +1,12 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Threading;
+using Common.Managers;
 using Host;
+using States;
+using UniRx;
 using Xunit;
 
 // The game's world is static, as in Unity's player: one test at a time.
@@ -30,8 +36,26 @@ namespace Tests
             {
                 dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + id, Guid.NewGuid().ToString("N"));
             }
+            NewProcess();
             output = new StringWriter();
             session = new Session(dataPath, serverUrl, output);
+            // The model comes from the server in real time, while the player reads the policy.
+            for (var clock = Stopwatch.StartNew(); !Manager.Get<ModelManager>().modelDownloaded && clock.ElapsedMilliseconds < 10000;)
+            {
+                Thread.Sleep(5);
+                session.Run("frames 1");
+            }
+        }
+
+        // Each launch is a new process: the game's static state starts over.
+        static void NewProcess()
+        {
+            foreach (string flag in new[] { "iapInited", "checkInProgress" })
+            {
+                typeof(UtilScript).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
+            typeof(LevelChooser).GetField("visited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            Minigame.minigameWin = new Subject<bool>();
         }
 
         public string Run(params string[] commands)
