@@ -9,26 +9,6 @@ namespace Tests
 {
     public class MetaTests
     {
-        // Waits for the server's model: it comes in real time, not in frames, and until then the
-        // first launch runs on the described defaults.
-        static World Ready(World world)
-        {
-            var model = Manager.Get<ModelManager>();
-            for (int i = 0; i < 500 && !(model.modelDownloaded && model.timeToRefresh > 0); i++)
-            {
-                Thread.Sleep(10);
-                world.Run("frames 1");
-            }
-            world.Run("frames 60");
-            return world;
-        }
-
-        static void Relaunch(World world)
-        {
-            world.Restart();
-            Ready(world);
-        }
-
         // The chests' settings as the game's server would send them; the chests are built anew.
         static void ServeChests()
         {
@@ -46,19 +26,14 @@ namespace Tests
         // From the house: plays the next minigame and wins it with the minigame's win button.
         static string Win(World world)
         {
-            return world.Run("click Minigame", "frames 60", "click PlayButton", "frames 200", "click WinCheat", "frames 200",
+            return world.Shown("click Minigame", "frames 60", "click PlayButton", "frames 200", "click WinCheat", "frames 200",
                 "click MainButton", "frames 300", "screen");
-        }
-
-        static string LastScreen(string output)
-        {
-            return output.Substring(output.LastIndexOf("states:"));
         }
 
         [Fact]
         public void EnergyIsRefusedWhenEmptyRecoveredWhileAwaySpentOnAMinigameAndFreeInTheInfiniteWindow()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 var energy = Manager.Get<EnergyManager>();
                 for (int i = 0; i < 6; i++)
@@ -66,17 +41,17 @@ namespace Tests
                     energy.DecreaseEnergy();
                 }
                 Assert.Equal(0, energy.currentEnergy.Value);
-                string shown = world.Run("click EnterLevel", "frames 300", "click Minigame", "frames 60", "screen");
-                Assert.Contains("\"OUT OF ENERGY\"", LastScreen(shown));
+                world.InHouse();
+                Assert.Contains("\"OUT OF ENERGY\"", world.Shown("click Minigame", "frames 60", "screen"));
 
                 // Closed with the next refill due 2.5 refill times ago: three points on the next launch.
                 PlayerPrefs.SetString("energy_time", (Misc.GetTimeStampDouble() - 2.5 * energy.GetRecoveryTime()).ToString());
-                Relaunch(world);
+                world.Restart();
                 energy = Manager.Get<EnergyManager>();
                 Assert.Equal(3, energy.currentEnergy.Value);
                 Assert.InRange(energy.GetTimeToEnergy().TotalSeconds, 0, energy.GetRecoveryTime() / 2);
-                shown = world.Run("click EnterLevel", "frames 300", "click Minigame", "frames 60", "click PlayButton", "frames 200");
-                Assert.Contains("push Minigame", shown);
+                world.InHouse();
+                Assert.Contains("push Minigame", world.Shown("click Minigame", "frames 60", "click PlayButton", "frames 200"));
                 Assert.Equal(2, energy.currentEnergy.Value);
 
                 energy.SetInfiniteEnergy();
@@ -91,18 +66,18 @@ namespace Tests
         [Fact]
         public void LevelChestCountsWinsAcrossALaunchAndItsClaimGrantsTheContentAndRaisesTheGoal()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 ServeChests();
-                world.Run("click EnterLevel", "frames 300");
-                Assert.Contains("Progress \"1/2\"", LastScreen(Win(world)));
+                world.InHouse();
+                Assert.Contains("Progress \"1/2\"", Win(world));
                 Assert.False(LevelChest.IsReadyToClaim());
 
-                Relaunch(world);
+                world.Restart();
                 ServeChests();
                 Assert.Equal("1/2", LevelChest.ProgressString());
-                world.Run("click EnterLevel", "frames 300");
-                Assert.Contains("Progress \"2/2\"", LastScreen(Win(world)));
+                world.InHouse();
+                Assert.Contains("Progress \"2/2\"", Win(world));
 
                 var wallet = Manager.Get<CurrencyManager>();
                 int coins = wallet.currency.Value, gloves = Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster");
@@ -111,7 +86,7 @@ namespace Tests
                 Assert.Equal(coins + 100, wallet.currency.Value);
                 Assert.Equal(gloves + 1, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
                 Assert.Equal("0/3", LevelChest.ProgressString());
-                Relaunch(world);
+                world.Restart();
                 ServeChests();
                 Assert.Equal("0/3", LevelChest.ProgressString());
             }
@@ -120,7 +95,7 @@ namespace Tests
         [Fact]
         public void BoosterChestIsOpenForItsWindowAndCoolsDownAfterAClaimAcrossALaunch()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 ServeChests();
                 var chests = Manager.Get<ChestManager>();
@@ -135,7 +110,7 @@ namespace Tests
                 Assert.Equal(diamonds + 1, Manager.Get<CurrencyManager>().hardCurrency.Value);
                 Assert.True(chests.boosterChest.OnCooldown());
                 Assert.DoesNotContain(chests.boosterChest, chests.GetActiveChests());
-                Relaunch(world);
+                world.Restart();
                 ServeChests();
                 Assert.True(Manager.Get<ChestManager>().boosterChest.OnCooldown());
                 Assert.Equal(0, Manager.Get<ChestManager>().boosterChest.GetCurrentProgress());
@@ -145,7 +120,7 @@ namespace Tests
         [Fact]
         public void TutorialStepsAdvanceInOrderAreSavedAndCanBeSkippedAndRestored()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 var tutorial = Manager.Get<TutorialManager>();
                 Assert.Equal(TutorialEnum.EnterLevel, tutorial.GetStep());
@@ -157,14 +132,14 @@ namespace Tests
                 Assert.Equal(TutorialEnum.AnimateEnter, tutorial.GetStep());
                 Assert.Equal(coins + Manager.Get<ModelManager>().items.GetCostOfItem("a", "a"), wallet.currency.Value);
 
-                Relaunch(world);
+                world.Restart();
                 tutorial = Manager.Get<TutorialManager>();
                 Assert.Equal(TutorialEnum.EnterLevel, tutorial.GetStep());
-                world.Run("click EnterLevel", "frames 300");
+                world.InHouse();
                 Assert.Equal(TutorialEnum.Minigame, tutorial.GetStep());
                 Win(world);
                 Assert.True(tutorial.IsFinished());
-                Relaunch(world);
+                world.Restart();
                 Assert.True(Manager.Get<TutorialManager>().IsFinished());
             }
         }
@@ -172,13 +147,13 @@ namespace Tests
         [Fact]
         public void RateUsIsAskedAfterTheFifthWinThenEveryFifthAcrossLaunchesUpToTheModelsMaximum()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 for (int win = 1; win <= 15; win++)
                 {
                     if (win == 6)
                     {
-                        Relaunch(world);
+                        world.Restart();
                     }
                     if (win == 11)
                     {
@@ -194,13 +169,13 @@ namespace Tests
         [Fact]
         public void HouseCategoriesAreBoughtWithCoinsAndFinishingAHouseUnlocksTheNextAcrossALaunch()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
-                string shown = LastScreen(world.Run("click NextLevel", "frames 120", "screen"));
+                string shown = world.Shown("click NextLevel", "frames 120", "screen");
                 Assert.Contains("\"Hillside Villa\"", shown);
                 Assert.Contains("EnterLevel [button, disabled]", shown);
                 Assert.Contains("NextLevel [button, disabled]", shown);
-                shown = LastScreen(world.Run("click PreviousLevel", "frames 120", "screen"));
+                shown = world.Shown("click PreviousLevel", "frames 120", "screen");
                 Assert.Contains("\"Seaside Cottage\"", shown);
 
                 var wallet = Manager.Get<CurrencyManager>();
@@ -214,11 +189,11 @@ namespace Tests
                 house.FinishLevel(); // as placing the last category does
                 Manager.Get<LevelManager>().UnlockNextLevel();
 
-                Relaunch(world);
+                world.Restart();
                 house = Manager.Get<LevelManager>().GetLevel(0).data;
                 Assert.True(house.WasCategoryBought("Sofa"));
                 Assert.Equal(1, house.GetPlacedObject("Sofa"));
-                shown = LastScreen(world.Run("click NextLevel", "frames 120", "screen"));
+                shown = world.Shown("click NextLevel", "frames 120", "screen");
                 Assert.Contains("\"Hillside Villa\"", shown);
                 Assert.Contains("EnterLevel [button]", shown);
             }
@@ -227,7 +202,7 @@ namespace Tests
         [Fact]
         public void SkillRisesWithAWinFallsWithLossesAndPicksTheDifficultyBand()
         {
-            using (var world = Ready(new World().Started()))
+            using (var world = new World().Started())
             {
                 // Served without a default difficulty: the scene's own stays.
                 var model = Manager.Get<ModelManager>().skill;

@@ -12,8 +12,8 @@ namespace Tests
         // From the house: the minigame button, the passive booster popup's play button, the board.
         static World InMinigame()
         {
-            var world = new World().Started();
-            world.Run("click EnterLevel", "frames 400", "click Minigame", "frames 30", "click PlayButton", "frames 120");
+            var world = new World().Started().InHouse();
+            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
             return world;
         }
 
@@ -36,13 +36,6 @@ namespace Tests
             world.Run("frames 90");
         }
 
-        // What the commands printed.
-        static string Last(World world, params string[] commands)
-        {
-            string output = world.Run(commands);
-            return output.Substring(output.LastIndexOf("> " + commands[0]));
-        }
-
         [Fact]
         public void WinningTheMinigamePaysCoinsAndMovesLevelAndChestOn()
         {
@@ -51,17 +44,17 @@ namespace Tests
                 int coins = Manager.Get<CurrencyManager>().currency.Value;
                 int energy = Manager.Get<EnergyManager>().currentEnergy.Value;
                 int reward = Manager.Get<ModelManager>().minigame.GetLevelReward(1).soft;
-                Assert.Contains("Count \"25\"", Last(world, "screen"));
+                Assert.Contains("Count \"25\"", world.Shown("screen"));
                 Play(world);
-                string screen = Last(world, "screen");
+                string screen = world.Shown("screen");
                 Assert.Contains("\"YOU WIN!\"", screen);
                 Assert.Contains("Count \"" + reward + "\"", screen);
-                Assert.Contains("State: set Gameplay (stack: Gameplay)", Last(world, "click MainButton", "frames 120"));
+                Assert.Contains("State: set Gameplay (stack: Gameplay)", world.Shown("click MainButton", "frames 120"));
                 Assert.Equal(coins + reward, Manager.Get<CurrencyManager>().currency.Value);
                 Assert.Equal(energy + 1, Manager.Get<EnergyManager>().currentEnergy.Value);
                 Assert.Equal(2, Manager.Get<MinigameManager>().currentData.currentLevel);
                 Assert.Equal(1, Manager.Get<ChestManager>().levelChest.GetCurrentProgress());
-                Assert.Contains("Level \"2\"", Last(world, "screen"));
+                Assert.Contains("Level \"2\"", world.Shown("screen"));
             }
         }
 
@@ -77,16 +70,16 @@ namespace Tests
                 Assert.Equal(stock, boosters.GetBoosterCount("GloveBooster"));
                 Assert.Equal(ControlAssistant.ControlMode.Regular, ControlAssistant.main.GetMode());
 
-                Assert.Contains("GloveBooster", Last(world, "click BoosterCounter(Clone)", "frames 20", "screen"));
+                Assert.Contains("GloveBooster", world.Shown("click BoosterCounter(Clone)", "frames 20", "screen"));
                 var chip = Slot.allActive[new int2(3, 3)].chip;
-                string screen = Last(world, "tap 3 3", "frames 200", "screen");
+                string screen = world.Shown("tap 3 3", "frames 200", "screen");
                 Assert.False(chip);
                 Assert.Equal(stock - 1, boosters.GetBoosterCount("GloveBooster"));
                 Assert.Contains("Count \"" + (stock - 1) + "\"", screen);
                 Assert.Equal(moves, SessionInfo.current.movesLeft);
 
                 boosters.AddBooster("GloveBooster", 1 - stock);
-                Assert.Contains("BoosterShop(Clone)", Last(world, "click BoosterCounter(Clone)", "frames 20", "screen"));
+                Assert.Contains("BoosterShop(Clone)", world.Shown("click BoosterCounter(Clone)", "frames 20", "screen"));
                 Assert.Equal("", BoosterAssistant.main.GetCurrentBoosterName());
             }
         }
@@ -105,12 +98,12 @@ namespace Tests
                 int diamonds = currency.hardCurrency.Value;
                 int coins = currency.currency.Value;
                 Assert.True(diamonds < price);
-                Assert.Contains("\"OUT OF MOVES\"", Last(world, "click AddMovesCheat", "frames 30", "screen"));
-                Assert.Contains("\"NO DIAMONDS\"", Last(world, "click MainButton", "frames 30", "screen"));
+                Assert.Contains("\"OUT OF MOVES\"", world.Shown("click AddMovesCheat", "frames 30", "screen"));
+                Assert.Contains("\"NO DIAMONDS\"", world.Shown("click MainButton", "frames 30", "screen"));
                 Assert.Equal(diamonds, currency.hardCurrency.Value);
                 Assert.Equal(25, SessionInfo.current.movesLeft);
                 // The shop closed without buying: the purchase is tried again, fails, the level is lost.
-                string output = Last(world, "click MainButton", "frames 30", "click Close", "frames 120");
+                string output = world.Shown("click MainButton", "frames 30", "click Close", "frames 120");
                 Assert.Contains("State: pop Minigame (stack: Gameplay)", output);
                 Assert.EndsWith("State: set Gameplay (stack: Gameplay)", output.Trim());
                 Assert.Equal(-1, minigames.currentData.winStreak);
@@ -118,11 +111,11 @@ namespace Tests
                 world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
                 currency.AddHardCurrency(price);
                 world.Run("click AddMovesCheat", "frames 30");
-                Assert.Contains("(stack: Gameplay, Minigame)", Last(world, "click MainButton", "frames 30"));
+                Assert.Contains("(stack: Gameplay, Minigame)", world.Shown("click MainButton", "frames 30"));
                 Assert.Equal(diamonds, currency.hardCurrency.Value);
                 Assert.Equal(25 + Manager.Get<ModelManager>().minigame.buyMovementMoves, SessionInfo.current.movesLeft);
-                Assert.Contains("\"YOU LOSE\"", Last(world, "click AddMovesCheat", "frames 30", "screen"));
-                Assert.Contains("State: set Gameplay (stack: Gameplay)", Last(world, "click MainButton", "frames 120"));
+                Assert.Contains("\"YOU LOSE\"", world.Shown("click AddMovesCheat", "frames 30", "screen"));
+                Assert.Contains("State: set Gameplay (stack: Gameplay)", world.Shown("click MainButton", "frames 120"));
                 Assert.Equal(1, minigames.currentData.currentLevel);
                 Assert.Equal(-2, minigames.currentData.winStreak);
                 Assert.Equal(coins, currency.currency.Value);
@@ -135,10 +128,10 @@ namespace Tests
             using (var world = InMinigame())
             {
                 int energy = Manager.Get<EnergyManager>().currentEnergy.Value;
-                Assert.Contains("\"EXIT LEVEL\"", Last(world, "click Quit", "frames 30", "screen"));
-                Assert.Contains("(stack: Gameplay, Minigame)", Last(world, "click CancelButton", "frames 30"));
+                Assert.Contains("\"EXIT LEVEL\"", world.Shown("click Quit", "frames 30", "screen"));
+                Assert.Contains("(stack: Gameplay, Minigame)", world.Shown("click CancelButton", "frames 30"));
                 Assert.NotEmpty(Slot.allActive);
-                Assert.Contains("State: set Gameplay (stack: Gameplay)", Last(world, "click Quit", "frames 30", "click MainButton", "frames 120"));
+                Assert.Contains("State: set Gameplay (stack: Gameplay)", world.Shown("click Quit", "frames 30", "click MainButton", "frames 120"));
                 Assert.Empty(Slot.allActive);
                 Assert.Equal(1, Manager.Get<MinigameManager>().currentData.currentLevel);
                 Assert.Equal(-1, Manager.Get<MinigameManager>().currentData.winStreak);
@@ -151,7 +144,7 @@ namespace Tests
         {
             using (var world = new World().Started())
             {
-                world.Run("click EnterLevel", "frames 400");
+                world.InHouse();
                 int coins = Manager.Get<CurrencyManager>().currency.Value;
                 world.Run("click RunAI");
                 var supervisor = MonoBehaviourSingleton<AISupervisor>.get;
@@ -173,13 +166,13 @@ namespace Tests
         {
             using (var world = new World().Started())
             {
-                world.Run("click EnterLevel", "frames 400");
+                world.InHouse();
                 Manager.Get<MinigameManager>().OnSuccess();
                 Manager.Get<MinigameManager>().OnSuccess();
-                string screen = Last(world, "click Minigame", "frames 30", "click PlayButton", "frames 60", "screen");
+                string screen = world.Shown("click Minigame", "frames 30", "click PlayButton", "frames 60", "screen");
                 Assert.Contains("states: Gameplay, EndGame", screen);
                 Assert.Contains("\"CONTINUE\"", screen);
-                Assert.Contains("State: pop EndGame (stack: Gameplay)", Last(world, "click Continue", "frames 30"));
+                Assert.Contains("State: pop EndGame (stack: Gameplay)", world.Shown("click Continue", "frames 30"));
             }
         }
     }

@@ -14,23 +14,12 @@ namespace Tests
     /// </summary>
     public class ServerTests
     {
-        // The server answers on its own thread: runs frames, in real time, until done.
-        static void Wait(World world, Func<bool> done)
-        {
-            for (int i = 0; i < 1000 && !done(); i++)
-            {
-                Thread.Sleep(10);
-                world.Run("frames 1");
-            }
-            Assert.True(done());
-        }
-
         [Fact]
         public void TheServersModelReplacesTheDescribedStartingCoins()
         {
             using (var world = new World())
             {
-                Wait(world, () => Manager.Get<ModelManager>().modelDownloaded);
+                world.Wait(() => Manager.Get<ModelManager>().modelDownloaded);
                 world.Run("click AcceptButton", "frames 60");
                 // CurrencyModel describes 600; data/model.json sends 1000.
                 Assert.Equal(1000, Manager.Get<CurrencyManager>().currency.Value);
@@ -50,15 +39,15 @@ namespace Tests
                     return saved != null && saved.sc == coins.ToString();
                 };
                 // Saves are not ordered: lets the starting coins land before the next change.
-                Wait(world, () => serverHolds(wallet.currency.Value));
+                world.Wait(() => serverHolds(wallet.currency.Value));
                 wallet.AddCurrency(250);
                 Manager.Get<BoosterManager>().AddBooster("GloveBooster", 4);
                 int gloves = Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster");
-                Wait(world, () => serverHolds(wallet.currency.Value) && saved.boosters?.Contains("\"GloveBooster\":" + gloves) == true);
+                world.Wait(() => serverHolds(wallet.currency.Value) && saved.boosters?.Contains("\"GloveBooster\":" + gloves) == true);
 
                 int coins = wallet.currency.Value;
                 world.Restart(true);
-                Wait(world, () => Manager.Get<CurrencyManager>().currency.Value == coins);
+                world.Wait(() => Manager.Get<CurrencyManager>().currency.Value == coins);
                 Assert.Equal(gloves, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
             }
         }
@@ -71,7 +60,7 @@ namespace Tests
                 var download = Manager.Get<LevelDownloadManager>();
                 download.enable = true;
                 download.Init();
-                Wait(world, () => download.isUnpacked);
+                world.Wait(() => download.isUnpacked);
                 Assert.False(Manager.Get<MinigameManager>().indexToFile.ContainsKey(3));
 
                 world.Restart();
@@ -93,7 +82,7 @@ namespace Tests
                 {
                     string stored = null;
                     var query = new Dictionary<string, object> { { "playerId", PlayerId.GetId() } };
-                    Wait(world, () =>
+                    world.Wait(() =>
                     {
                         SimpleRequestMaker.MakeRequest(Manager.Get<ConnectionInfoManager>().homeURL, "match/getfullplayerdata", query, r => stored = r.text, e => { });
                         return stored != null && stored.Contains("\"appsflyer_registration\":\"true\"");
@@ -114,12 +103,12 @@ namespace Tests
             using (var world = new World())
             {
                 // Lets the first launch's answers land before the server goes.
-                Wait(world, () => Manager.Get<ModelManager>().modelDownloaded);
+                world.Wait(() => Manager.Get<ModelManager>().modelDownloaded);
                 GameServer.Stop();
                 world.Restart(true);
                 var model = Manager.Get<ModelManager>();
                 bool failed = false;
-                Wait(world, () =>
+                world.Wait(() =>
                 {
                     model.CheckModelDownloadError(error => failed = true);
                     return failed;
@@ -139,7 +128,7 @@ namespace Tests
                 Application.LogCallback seen = (text, trace, type) => saveFailed |= text.Contains("match/setfullcurrency");
                 Application.logMessageReceived += seen;
                 wallet.AddCurrency(100);
-                Wait(world, () => saveFailed);
+                world.Wait(() => saveFailed);
                 Application.logMessageReceived -= seen;
                 Assert.Equal(700, wallet.currency.Value);
                 Assert.Contains("states: LevelChooser", world.Run("screen"));

@@ -13,40 +13,10 @@ namespace Tests
     {
         static StateMachineManager Machine => Manager.Get<StateMachineManager>();
 
-        // The model comes from the game's server in real time (the player reads the policy meanwhile).
-        static World Launched(World world)
-        {
-            for (int i = 0; i < 500 && !Manager.Get<ModelManager>().modelDownloaded; i++)
-            {
-                Thread.Sleep(10);
-                world.Run("frames 1");
-            }
-            return world;
-        }
-
-        // Started, then into the first house (the Gameplay state).
-        static World InGameplay(World world)
-        {
-            world.Run("click EnterLevel");
-            for (int i = 0; i < 100 && !(Machine.currentState is Gameplay); i++)
-            {
-                world.Run("frames 10");
-            }
-            world.Run("frames 60");
-            return world;
-        }
-
-        // What the commands print.
-        static string Shown(World world, params string[] commands)
-        {
-            int from = world.output.ToString().Length;
-            return world.Run(commands).Substring(from);
-        }
-
         [Fact]
         public void SoundMusicAndLanguageChosenInSettingsAreKeptAcrossALaunch()
         {
-            using (var world = InGameplay(Launched(new World()).Started()))
+            using (var world = new World().Started().InHouse())
             {
                 world.Run("click Settings", "click Sound", "click Music");
                 var audio = AudioAssistant.main;
@@ -55,7 +25,7 @@ namespace Tests
 
                 world.Run("click Language");
                 Object.FindObjectsOfType<LanguageRepresentation>()[1].GetComponent<Button>().onClick.Invoke(); // Deutsch
-                Assert.Contains("Header \"EINSTELLUNGEN\"", Shown(world, "click Close", "screen"));
+                Assert.Contains("Header \"EINSTELLUNGEN\"", world.Shown("click Close", "screen"));
                 world.Run("click Support");
                 Assert.IsType<FeedbackState>(Machine.currentState);
                 world.Run("click Send");
@@ -64,7 +34,7 @@ namespace Tests
                 Assert.IsType<Gameplay>(Machine.currentState);
 
                 world.Restart();
-                InGameplay(Launched(world).Started()).Run("click Settings");
+                world.Started().InHouse().Run("click Settings");
                 var connector = ((SettingsState) Machine.currentState).connector;
                 Assert.Equal("SoundOff", connector.sound.GetComponent<Image>().sprite.name);
                 Assert.Equal("SoundOff", connector.music.GetComponent<Image>().sprite.name);
@@ -78,9 +48,7 @@ namespace Tests
         [Fact]
         public void AShopPurchaseIsRefusedWhileUnpaidAndGrantedWhenTheStorePays()
         {
-            // The store's products are registered once a process (a static flag); this is a new launch.
-            typeof(UtilScript).GetField("iapInited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            using (var world = InGameplay(Launched(new World()).Started()))
+            using (var world = new World().Started().InHouse())
             {
                 var diamonds = Manager.Get<CurrencyManager>().hardCurrency;
                 var boosters = Manager.Get<BoosterManager>();
@@ -90,7 +58,7 @@ namespace Tests
 
                 world.Run("click Buy", "frames 3"); // 15 diamonds, unpaid
                 Assert.Equal(start, diamonds.Value);
-                Assert.Contains("CONNECTION ERROR", Shown(world, "frames 900", "screen"));
+                Assert.Contains("CONNECTION ERROR", world.Shown("frames 900", "screen"));
                 world.Run("click MainButton", "frames 10");
 
                 StandInStore.approveNextPurchase = true;
@@ -100,14 +68,14 @@ namespace Tests
                 world.Run("click BuyBundle", "frames 3"); // bundle.01: 20 diamonds and one of each booster
                 Assert.Equal(start + 35, diamonds.Value);
                 Assert.Equal(crosses + 1, boosters.GetBoosterCount("CrossBooster"));
-                Assert.DoesNotContain("CONNECTION ERROR", Shown(world, "frames 900", "screen"));
+                Assert.DoesNotContain("CONNECTION ERROR", world.Shown("frames 900", "screen"));
             }
         }
 
         [Fact]
         public void EnergyIsBoughtWithDiamondsAndRefusedWhenShort()
         {
-            using (var world = InGameplay(Launched(new World()).Started()))
+            using (var world = new World().Started().InHouse())
             {
                 var energy = Manager.Get<EnergyManager>();
                 var diamonds = Manager.Get<CurrencyManager>().hardCurrency;
@@ -116,7 +84,7 @@ namespace Tests
                 {
                     energy.DecreaseEnergy(); // as five minigame starts do
                 }
-                string shown = Shown(world, "click Minigame", "frames 3", "screen", "click MainButton", "frames 10", "screen");
+                string shown = world.Shown("click Minigame", "frames 3", "screen", "click MainButton", "frames 10", "screen");
                 Assert.Contains("OUT OF ENERGY", shown);
                 Assert.Contains("NO DIAMONDS", shown);
                 Assert.Equal(0, energy.currentEnergy.Value);
@@ -143,12 +111,12 @@ namespace Tests
         [Fact]
         public void AFullChestIsClaimedFromItsPopup()
         {
-            using (var world = InGameplay(Launched(new World()).Started()))
+            using (var world = new World().Started().InHouse())
             {
                 var chest = Manager.Get<ChestManager>().levelChest;
                 var coins = Manager.Get<CurrencyManager>().currency;
                 int start = coins.Value;
-                Assert.Contains("Label \"CONTINUE\"", Shown(world, "click LevelChest", "frames 3", "screen"));
+                Assert.Contains("Label \"CONTINUE\"", world.Shown("click LevelChest", "frames 3", "screen"));
                 world.Run("click Close", "frames 40");
                 Assert.IsType<Gameplay>(Machine.currentState);
                 for (int i = 0; i < 3; i++)
@@ -168,7 +136,7 @@ namespace Tests
         [Fact]
         public void RateUsAfterTheFifthWinSendsThePlayerToTheStoreAndEndsTheMinigame()
         {
-            using (var world = InGameplay(Launched(new World()).Started()))
+            using (var world = new World().Started().InHouse())
             {
                 for (int i = 0; i < 4; i++)
                 {
@@ -177,7 +145,7 @@ namespace Tests
                 world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120", "click WinCheat", "frames 120", "click MainButton", "frames 10");
                 Assert.IsType<RateUsState>(Machine.currentState);
                 world.Run("click HappyStar(Clone)");
-                string stars = Shown(world, "screen");
+                string stars = world.Shown("screen");
                 Assert.Contains("SadStar(Clone)", stars);
                 Assert.Contains("EmptyStar(Clone)", stars);
                 Assert.DoesNotContain("HappyStar(Clone)", stars);

@@ -68,6 +68,28 @@ namespace Tests
         }
 
         /// <summary>
+        /// What these commands print.
+        /// </summary>
+        public string Shown(params string[] commands)
+        {
+            int from = output.ToString().Length;
+            return Run(commands).Substring(from);
+        }
+
+        /// <summary>
+        /// Runs frames in real time until done: the server answers on its own thread.
+        /// </summary>
+        public void Wait(Func<bool> done)
+        {
+            for (var clock = Stopwatch.StartNew(); !done() && clock.ElapsedMilliseconds < 10000;)
+            {
+                Thread.Sleep(5);
+                session.Run("frames 1");
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
         /// Accepts the policy popup and waits for LevelChooser.
         /// </summary>
         public World Started()
@@ -77,11 +99,26 @@ namespace Tests
         }
 
         /// <summary>
+        /// Enters the first house from LevelChooser and waits for its Gameplay state.
+        /// </summary>
+        public World InHouse()
+        {
+            Run("click EnterLevel");
+            for (int i = 0; i < 100 && !(Manager.Get<StateMachineManager>().currentState is Gameplay); i++)
+            {
+                Run("frames 10");
+            }
+            Run("frames 60");
+            return this;
+        }
+
+        /// <summary>
         /// A second launch on the same server, with the saved data or as a fresh install.
         /// </summary>
         public void Restart(bool freshInstall = false)
         {
             Start(freshInstall);
+            Run("frames 60");
         }
 
         public void Dispose()
