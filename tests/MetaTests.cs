@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using Common.Managers;
 using Common.Utils;
 using UnityEngine;

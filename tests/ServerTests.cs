@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using Common.Managers;
 using Common.Utils;
 using UnityEngine;

@@ -1,5 +1,3 @@
-using System.Reflection;
-using System.Threading;
 using Common.Managers;
 using States;
 using UnityEngine;
