@@ -11,7 +11,7 @@ namespace Host
     /// <summary>
     /// Does the Unity player's part: starts the game's server stand-in, builds the main scene, runs
     /// the player loop and takes typed commands from standard input or a file:
-    /// click NAME, tap X Y, frames N, screen, quit.
+    /// click NAME, tap X Y (a board slot), touch X Y (the screen, in fractions), frames N, screen, quit.
     /// Options: --data DIR (persistent data, default .game-data), --port N (server, default 0 = any
     /// free port), --verbose (print every log line).
     /// </summary>
@@ -116,6 +116,9 @@ namespace Host
                     ControlAssistant.main.Tap(int.Parse(words[1]), int.Parse(words[2]));
                     Player.Frame();
                     break;
+                case "touch":
+                    Touch(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(words[2], System.Globalization.CultureInfo.InvariantCulture));
+                    break;
                 case "screen":
                     output.Write(Screen());
                     break;
@@ -124,6 +127,26 @@ namespace Host
                     break;
             }
             return true;
+        }
+
+        /// <summary>
+        /// A finger taps the screen at X, Y (fractions of its size): it goes down on the topmost
+        /// active element that takes pointer events, as Unity's event system finds it, for a frame,
+        /// then comes up.
+        /// </summary>
+        void Touch(float x, float y)
+        {
+            var canvas = Manager.Get<CanvasManager>().canvas;
+            var target = canvas.GetComponentsInChildren<MonoBehaviour>()
+                .LastOrDefault(b => b is UnityEngine.EventSystems.IPointerDownHandler);
+            var position = new Vector2(x * UnityEngine.Screen.width, y * UnityEngine.Screen.height);
+            UnityEngine.Input.SetTouches(new UnityEngine.Touch { position = position, phase = TouchPhase.Began });
+            (target as UnityEngine.EventSystems.IPointerDownHandler)?.OnPointerDown(null);
+            Player.Frame();
+            UnityEngine.Input.SetTouches(new UnityEngine.Touch { position = position, phase = TouchPhase.Ended });
+            (target as UnityEngine.EventSystems.IPointerUpHandler)?.OnPointerUp(null);
+            Player.Frame();
+            UnityEngine.Input.SetTouches();
         }
 
         void Click(string name)
