@@ -103,6 +103,7 @@ namespace Host
             AddState<PolicyPopupState>(stateMachine, "UI/PolicyPopup");
             AddState<LevelChooser>(stateMachine, "UI/LevelChooser");
             AddState<Gameplay>(stateMachine, "UI/Gameplay");
+            AddState<DevSettings>(stateMachine, "UI/DevSettings");
             var popup = AddState<GenericPopup>(stateMachine, null);
             popup.prefabsPaths = new List<string> { "UI/GenericPopup" };
             popup.ribbonPink = new Color(1f, 0.44f, 0.68f);
