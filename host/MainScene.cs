@@ -35,6 +35,19 @@ namespace Host
             canvas.GetComponent<Canvas>().worldCamera = mainCamera.GetComponent<Camera>();
 
             var levelThings = BuildLevelThings();
+            // The item panel's previews: one camera for each variant button, away from the houses.
+            var itemsRender = new GameObject("ItemsRender");
+            itemsRender.SetActive(false);
+            itemsRender.transform.position = new Vector3(0, -100, 0);
+            var itemCameras = new Camera[3];
+            for (int i = 0; i < itemCameras.Length; i++)
+            {
+                itemCameras[i] = new GameObject("ItemCamera" + i, typeof(Camera)).GetComponent<Camera>();
+                itemCameras[i].transform.SetParent(itemsRender.transform, false);
+                itemCameras[i].transform.localPosition = new Vector3(i * 10, 0, 0);
+            }
+            itemsRender.AddComponent<ItemsRender>().cameras = itemCameras;
+            itemsRender.SetActive(true);
 
             var engine = new GameObject("MatchThree");
             engine.AddComponent<FieldAssistant>();
@@ -68,7 +81,7 @@ namespace Host
             managers.AddComponent<IAPManager>();
             managers.AddComponent<PlayerDataManager>();
             managers.AddComponent<LevelDownloadManager>().enable = false;
-            managers.AddComponent<CurrencyManager>();
+            managers.AddComponent<CurrencyManager>().textOverlayContent = Resources.Load<Common.Utils.TextOverlayContent>("UI/TextOverlay");
             managers.AddComponent<EnergyManager>();
             var boosters = managers.AddComponent<BoosterManager>();
             boosters.boosterName = new List<string> { "CrossBooster", "GloveBooster", "ObjectSwapBooster", "TransmogrifyBooster" };
@@ -94,7 +107,12 @@ namespace Host
             managers.AddComponent<PlayerSkillManager>();
             managers.AddComponent<RateUsManager>();
             managers.AddComponent<TutorialManager>();
-            managers.AddComponent<OverlayManager>();
+            // Short messages over everything, on a canvas of their own inside the main one.
+            var overlays = managers.AddComponent<OverlayManager>();
+            overlays.overlayCanvas = new GameObject("OverlayCanvas", typeof(RectTransform), typeof(Canvas)).GetComponent<Canvas>();
+            overlays.overlayCanvas.transform.SetParent(canvas.transform);
+            overlays.textOverlayContent = Resources.Load<Common.Utils.TextOverlayContent>("UI/TextOverlay");
+            overlays.hardCurrencyOverlayContent = Resources.Load<Common.Utils.HardCurrencyOverlayContent>("UI/HardCurrencyOverlay");
             managers.AddComponent<AppsFlyerManager>();
 
             var stateMachine = new GameObject("StateMachine", typeof(StateMachineManager));
@@ -118,6 +136,8 @@ namespace Host
             colors["hard"] = new Color(0.55f, 0.3f, 0.85f);
             colors["red"] = popup.ribbonRed;
             colors["font_white"] = Color.white;
+            colors["panelSelectedColor"] = new Color(1f, 0.85f, 0.3f);
+            colors["panelDeselectedColor"] = Color.white;
             // The shops, settings and popups.
             popup.prefabsPaths.Add("UI/GenericPopup"); // popup type 1: the out-of-energy and out-of-moves offers
             var settings = AddState<SettingsState>(stateMachine, "UI/Settings");
