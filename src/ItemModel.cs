@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class ItemModel : ModelModule
 {
-    string keyItemDefault => "currency.start";
+    string keyItemDefault => "item.default";
     /// <summary>
     /// Used both as the setting fallback and as the fallback parsed when a price is not an integer.
     /// </summary>
