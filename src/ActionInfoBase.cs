@@ -36,12 +36,12 @@ public abstract class ActionInfo
     public virtual void Deserialize(XElement xml) { }
 
     /// <summary>
-    /// Null when no action type has the element's name (with or without the "Action" prefix).
+    /// Null when no action type has the element's name.
     /// </summary>
     public static ActionInfo Parse(XElement xml)
     {
         string name = xml.Name.LocalName;
-        Type type = typeof(ActionInfo).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(ActionInfo).IsAssignableFrom(t) && (t.Name == name || t.Name == "Action" + name));
+        Type type = typeof(ActionInfo).Assembly.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(ActionInfo).IsAssignableFrom(t) && t.Name == name);
         if (type == null)
         {
             return null;
