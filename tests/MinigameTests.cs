@@ -10,9 +10,12 @@ namespace Tests
         static StateMachineManager States => Manager.Get<StateMachineManager>();
 
         // From the house: the minigame button, the passive booster popup's play button, the board.
+        // Past the tutorial, whose dialogue would hold the first minigame's booster.
         static World InMinigame()
         {
-            var world = new World().Started().InHouse();
+            var world = new World().Started();
+            world.Run("click SkipTutorial");
+            world.InHouse();
             world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
             return world;
         }

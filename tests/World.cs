@@ -56,6 +56,8 @@ namespace Tests
             }
             typeof(LevelChooser).GetField("visited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Minigame.minigameWin = new Subject<bool>();
+            typeof(Dialogue).GetField("currentDialogue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Dialogue.isDialogActive = false;
         }
 
         public string Run(params string[] commands)
