@@ -36,11 +36,22 @@ namespace Tests
             {
                 dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + id, Guid.NewGuid().ToString("N"));
             }
+            Settle();
             NewProcess();
             output = new StringWriter();
             session = new Session(dataPath, serverUrl, output);
             // The model comes from the server in real time, while the player reads the policy.
             for (var clock = Stopwatch.StartNew(); !Manager.Get<ModelManager>().modelDownloaded && clock.ElapsedMilliseconds < 10000;)
+            {
+                Thread.Sleep(5);
+                session.Run("frames 1");
+            }
+        }
+
+        // Lets the requests still on their way reach the launch that sent them, not the next one.
+        void Settle()
+        {
+            for (var clock = Stopwatch.StartNew(); session != null && clock.ElapsedMilliseconds < 200;)
             {
                 Thread.Sleep(5);
                 session.Run("frames 1");
@@ -125,6 +136,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Settle();
             GameServer.Stop();
             Directory.Delete(Path.GetDirectoryName(dataPath), true);
         }
