@@ -15,13 +15,6 @@ namespace Host
     /// </summary>
     public static class MainScene
     {
-        public static readonly string[] ContentItems =
-        {
-            "Content/BuyBooster", "Content/Goal", "Content/PassiveBoosters", "Content/OutOfMoves",
-            "Content/OutOfEnergy", "Content/ExitLevel", "Content/NoDiamonds", "Content/NoConnection",
-            "Content/WinCoins", "Content/WinCurrency"
-        };
-
         public static void Build(string serverUrl)
         {
             RenderSettings.skybox = new Material((Shader) null);
@@ -62,15 +55,18 @@ namespace Host
             var managers = new GameObject("Managers");
             managers.SetActive(false);
             managers.AddComponent<ManagersContainer>();
-            var connection = managers.AddComponent<ConnectionInfoManager>();
-            connection.serverURL = serverUrl;
-            managers.AddComponent<TranslationsManager>().translations[SystemLanguage.English] = new Dictionary<string, string>
+            managers.AddComponent<ConnectionInfoManager>().homeURL = serverUrl;
+            var translations = managers.AddComponent<TranslationsManager>().translations;
+            translations[SystemLanguage.English] = new Dictionary<string, string>
             {
                 { "house.cottage.title", "Seaside Cottage" },
                 { "house.cottage.description", "A small cottage by the sea, waiting for its furniture." },
                 { "house.villa.title", "Hillside Villa" },
-                { "house.villa.description", "A bright villa among the vineyards." }
+                { "house.villa.description", "A bright villa among the vineyards." },
+                { "settings.language.english", "English" },
+                { "settings.language.german", "Deutsch" }
             };
+            translations[SystemLanguage.German] = new Dictionary<string, string>(translations[SystemLanguage.English]) { ["settings.header"] = "EINSTELLUNGEN" };
             managers.AddComponent<ColorManager>();
             managers.AddComponent<CanvasManager>().canvas = canvas.GetComponent<Canvas>();
             managers.AddComponent<FacebookManager>();
@@ -91,7 +87,12 @@ namespace Host
             boosters.passiveBoostersEnabledLevel = new List<int> { 2, 4 };
             boosters.boosterShopPrefab = boosters.passiveBoosterShopPrefab = Resources.Load<GameObject>("UI/BoosterShop");
             boosters.levelNotEnoughPrefab = Resources.Load<GameObject>("UI/LevelNotEnough");
-            managers.AddComponent<ContentManager>().contentItems = new List<string>(ContentItems);
+            managers.AddComponent<ContentManager>().contentItems = new List<string>
+            {
+                "Content/BuyBooster", "Content/Goal", "Content/PassiveBoosters", "Content/OutOfMoves",
+                "Content/OutOfEnergy", "Content/ExitLevel", "Content/NoDiamonds", "Content/NoConnection",
+                "Content/WinCoins", "Content/WinCurrency"
+            };
             managers.AddComponent<DialogueManager>().dialoguePrefab = Resources.Load<GameObject>("UI/Dialogue");
             managers.AddComponent<GraphicVersionManager>();
             var levels = managers.AddComponent<LevelManager>();
@@ -123,7 +124,8 @@ namespace Host
             AddState<Gameplay>(stateMachine, "UI/Gameplay");
             AddState<DevSettings>(stateMachine, "UI/DevSettings");
             var popup = AddState<GenericPopup>(stateMachine, null);
-            popup.prefabsPaths = new List<string> { "UI/GenericPopup" };
+            // Popup type 1 (the out-of-energy and out-of-moves offers) uses the same prefab.
+            popup.prefabsPaths = new List<string> { "UI/GenericPopup", "UI/GenericPopup" };
             popup.ribbonPink = new Color(1f, 0.44f, 0.68f);
             popup.ribbonRed = new Color(0.9f, 0.2f, 0.2f);
             // The minigame and its states.
@@ -139,7 +141,6 @@ namespace Host
             colors["panelSelectedColor"] = new Color(1f, 0.85f, 0.3f);
             colors["panelDeselectedColor"] = Color.white;
             // The shops, settings and popups.
-            popup.prefabsPaths.Add("UI/GenericPopup"); // popup type 1: the out-of-energy and out-of-moves offers
             var settings = AddState<SettingsState>(stateMachine, "UI/Settings");
             settings.soundOnSprite = Resources.Load<Sprite>("Art/SoundOn");
             settings.soundOffSprite = Resources.Load<Sprite>("Art/SoundOff");
@@ -147,10 +148,6 @@ namespace Host
             language.languagePrefab = Resources.Load<GameObject>("UI/Language");
             language.enabledLanguages = new[] { SystemLanguage.English, SystemLanguage.German };
             language.flags = System.Array.ConvertAll(language.enabledLanguages, l => Resources.Load<Sprite>("Art/Flag" + l));
-            var translations = managers.GetComponent<TranslationsManager>().translations;
-            translations[SystemLanguage.English]["settings.language.english"] = "English";
-            translations[SystemLanguage.English]["settings.language.german"] = "Deutsch";
-            translations[SystemLanguage.German] = new Dictionary<string, string>(translations[SystemLanguage.English]) { ["settings.header"] = "EINSTELLUNGEN" };
             AddState<FeedbackState>(stateMachine, "UI/Feedback");
             AddState<Shop>(stateMachine, "UI/Shop");
             AddState<SmallShop>(stateMachine, "UI/Shop");

@@ -47,6 +47,8 @@ namespace Host
     /// </summary>
     public class Session
     {
+        // The log of the launch before this one stops at this one's start.
+        static Application.LogCallback log;
         readonly TextWriter output;
         string stack = "";
 
@@ -54,11 +56,13 @@ namespace Host
         {
             this.output = output;
             Directory.CreateDirectory(dataPath);
-            Application.logMessageReceived += (text, trace, type) =>
+            Application.logMessageReceived -= log;
+            log = (text, trace, type) =>
             {
                 if (text.StartsWith("State: ")) this.stack = text.Substring(text.IndexOf("(stack: ") + 8).TrimEnd(')');
                 if (verbose || text.StartsWith("State: ")) output.WriteLine(text);
             };
+            Application.logMessageReceived += log;
             Player.Reset(dataPath);
             MainScene.Build(serverUrl);
             Player.Frame();
@@ -165,7 +169,7 @@ namespace Host
         /// <summary>
         /// The state stack and what the active UI shows: texts and buttons, in tree order.
         /// </summary>
-        public string Screen()
+        string Screen()
         {
             var text = new StringWriter();
             text.WriteLine("states: " + stack);

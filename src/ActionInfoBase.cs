@@ -17,23 +17,17 @@ public abstract class ActionInfo
 
     public virtual void OnActionStart(ActionInfo action) { }
 
-    public virtual IEnumerator Logic()
-    {
-        yield break;
-    }
+    public abstract IEnumerator Logic();
 
     public virtual void OnActionComplete(ActionInfo action) { }
 
     public virtual void OnDialogueComplete() { }
 
-    public virtual string GetDetails()
-    {
-        return GetType().Name;
-    }
+    public abstract string GetDetails();
 
-    public virtual void Serialize(XElement xml) { }
+    public abstract void Serialize(XElement xml);
 
-    public virtual void Deserialize(XElement xml) { }
+    public abstract void Deserialize(XElement xml);
 
     /// <summary>
     /// Null when no action type has the element's name.

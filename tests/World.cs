@@ -41,21 +41,27 @@ namespace Tests
             output = new StringWriter();
             session = new Session(dataPath, serverUrl, output);
             // The model comes from the server in real time, while the player reads the policy.
-            for (var clock = Stopwatch.StartNew(); !Manager.Get<ModelManager>().modelDownloaded && clock.ElapsedMilliseconds < 10000;)
-            {
-                Thread.Sleep(5);
-                session.Run("frames 1");
-            }
+            RunUntil(() => Manager.Get<ModelManager>().modelDownloaded, 10000);
         }
 
         // Lets the requests still on their way reach the launch that sent them, not the next one.
         void Settle()
         {
-            for (var clock = Stopwatch.StartNew(); session != null && clock.ElapsedMilliseconds < 200;)
+            if (session != null)
+            {
+                RunUntil(() => false, 200);
+            }
+        }
+
+        // Runs frames in real time until done or the time is up: the server answers on its own thread.
+        bool RunUntil(Func<bool> done, int milliseconds)
+        {
+            for (var clock = Stopwatch.StartNew(); !done() && clock.ElapsedMilliseconds < milliseconds;)
             {
                 Thread.Sleep(5);
                 session.Run("frames 1");
             }
+            return done();
         }
 
         // Each launch is a new process: the game's static state starts over.
@@ -90,16 +96,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs frames in real time until done: the server answers on its own thread.
+        /// Runs frames in real time until done.
         /// </summary>
         public void Wait(Func<bool> done)
         {
-            for (var clock = Stopwatch.StartNew(); !done() && clock.ElapsedMilliseconds < 10000;)
-            {
-                Thread.Sleep(5);
-                session.Run("frames 1");
-            }
-            Assert.True(done());
+            Assert.True(RunUntil(done, 10000));
         }
 
         /// <summary>

@@ -13,19 +13,16 @@ namespace States
     public class WatchAd : HomeDesignState<EmptyConnector>
     {
         /// <summary>
-        /// onSuccess: the ad was watched; onSkip: it was closed early; onNoAd: none could be shown.
+        /// onSuccess: the ad was watched. An ad is never closed early (onSkip) or missing (onNoAd)
+        /// here, so those are not kept.
         /// </summary>
         public class WatchAdStartParameter : StartParameter
         {
             public Action onSuccess;
-            public Action onSkip;
-            public Action onNoAd;
 
             public WatchAdStartParameter(Action onSuccess, Action onSkip, Action onNoAd)
             {
                 this.onSuccess = onSuccess;
-                this.onSkip = onSkip;
-                this.onNoAd = onNoAd;
             }
         }
 

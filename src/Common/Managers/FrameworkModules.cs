@@ -4,7 +4,7 @@ namespace Common.Managers
 {
     public class TimeBasedRateUsReminderModule : ModelModule
     {
-        public const string RATED_KEY = "rate.us.rated";
+        const string RATED_KEY = "rate.us.rated";
 
         public void RatedAlready()
         {
@@ -32,13 +32,13 @@ namespace Common.Managers
     {
     }
 
+    /// <summary>
+    /// No Tapjoy is linked, so the placements given are not kept.
+    /// </summary>
     public class TapjoyPlacementsModule : ModelModule
     {
-        public readonly string[] placements;
-
         public TapjoyPlacementsModule(params string[] placements)
         {
-            this.placements = placements;
         }
     }
 

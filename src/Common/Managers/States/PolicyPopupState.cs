@@ -15,11 +15,6 @@ namespace Common.Managers.States
 
         PolicyPopupStateStartParameter param;
 
-        public PolicyPopupState()
-        {
-            uiPrefabResource = "UI/PolicyPopup";
-        }
-
         public override void StartState(StartParameter startParameter)
         {
             param = (PolicyPopupStateStartParameter) startParameter;
@@ -37,10 +32,7 @@ namespace Common.Managers.States
 
         protected override void InitConnector()
         {
-            if (Manager.Contains<CanvasManager>())
-            {
-                instantiatedPrefab.transform.SetParent(Manager.Get<CanvasManager>().canvas.transform, false);
-            }
+            instantiatedPrefab.transform.SetParent(Manager.Get<CanvasManager>().canvas.transform, false);
             instantiatedPrefab.transform.SetAsLastSibling();
         }
 
