@@ -55,7 +55,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name, true) { m_Active = src.m_Active, tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name, true) { m_Active = src.m_Active, tag = src.tag };
             map[src] = go;
             Transform s = src.transform;
             if (s is RectTransform sr)

@@ -76,40 +76,24 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    // The host sets the pointer with SetMouse/SetTouches before a frame; Down/Up are true in the frame
-    // in which the button state changed.
+    // The host sets the touches with SetTouches before a frame. There is no mouse: its button stays up.
     public static class Input
     {
-        static bool s_Mouse, s_MousePrev;
         static Touch[] s_Touches = new Touch[0];
-        public static Vector3 mousePosition { get; private set; }
-        public static void SetMouse(Vector3 position, bool down)
-        {
-            mousePosition = position;
-            s_Mouse = down;
-        }
-        public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
-        public static bool GetMouseButton(int button) => button == 0 && s_Mouse;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_Mouse && !s_MousePrev;
-        public static bool GetMouseButtonUp(int button) => button == 0 && !s_Mouse && s_MousePrev;
+        public static Vector3 mousePosition => Vector3.zero;
+        public static void SetTouches(params Touch[] touches) => s_Touches = touches;
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
         public static int touchCount => s_Touches.Length;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
+        public static Touch[] touches => s_Touches;
         public static Touch GetTouch(int index) => s_Touches[index];
-        internal static void EndFrame() => s_MousePrev = s_Mouse;
-        internal static void Reset()
-        {
-            s_Mouse = s_MousePrev = false;
-            s_Touches = new Touch[0];
-            mousePosition = Vector3.zero;
-        }
+        internal static void Reset() => s_Touches = new Touch[0];
     }
 
     public struct LayerMask
     {
         static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(s_Names, name) is int i && i >= 0 && name != "" ? i : -1;
         public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
@@ -136,7 +120,6 @@ namespace UnityEngine
     }
     public class BoxCollider : Collider
     {
-        public Vector3 center, size = Vector3.one;
     }
     public class Rigidbody : Component
     {
@@ -253,7 +236,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
-        public Rect rect => texture == null ? new Rect(0, 0, 1, 1) : new Rect(0, 0, texture.width, texture.height);
     }
     public class TextAsset : Object
     {
@@ -264,15 +246,10 @@ namespace UnityEngine
         public byte[] bytes => m_Bytes ?? System.Text.Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
-    public class AudioClip : Object
-    {
-        public float length => 0;
-    }
 
     public class ParticleSystem : Component
     {
         public bool isPlaying { get; private set; } = true;
-        public bool isStopped => !isPlaying;
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
     }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public Transform transform => (Transform)m_Components[0];
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => m_Active;
         public bool activeInHierarchy
         {
@@ -41,7 +40,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(transform.root.gameObject.m_Scene);
         public bool CompareTag(string tag) => this.tag == tag;
 
         public void SetActive(bool value)

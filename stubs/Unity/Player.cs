@@ -1,7 +1,6 @@
 // Stand-in for the Unity player loop (Unity engine), driven by the host and the tests:
 //   Player.Reset(persistentDataPath, resourcesPath = null)  fresh world (objects, scenes, Time, PlayerPrefs, Resources cache)
 //   Player.Frame() / Player.Frames(n)                        one frame / n frames of the loop
-//   Player.RootObjects                                       live root objects, creation order
 // Frame order, as Unity: pending scene operations complete, FixedUpdate (+ WaitForFixedUpdate), Start,
 // Update, coroutines (null/numbers, WaitForSeconds, AsyncOperation), LateUpdate, WaitForEndOfFrame,
 // then queued Destroy (OnDisable, OnDestroy). Messages are called by name via reflection, private too.
@@ -29,8 +28,6 @@ namespace UnityEngine
         {
             Reset(Path.Combine(Path.GetTempPath(), "UnityPlayer"));
         }
-
-        public static IEnumerable<GameObject> RootObjects => s_Roots.Where(g => !g.m_Destroyed).ToArray();
 
         public static void Reset(string persistentDataPath, string resourcesPath = null)
         {
@@ -88,7 +85,6 @@ namespace UnityEngine
                 if (!d.obj.m_Destroyed) DestroyNow(d.obj);
             }
             s_Coroutines.RemoveAll(c => c.m_Done);
-            Input.EndFrame();
         }
 
         // Engine callbacks log their exceptions and go on, as in Unity.
@@ -363,8 +359,8 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
-        // The step each frame moves the clock by (Unity's capture time step), 1/60 s by default.
-        public static float captureDeltaTime { get; set; } = 1f / 60;
+        // The step each frame moves the clock by.
+        const float Step = 1f / 60;
 
         internal static void Reset()
         {
@@ -372,14 +368,13 @@ namespace UnityEngine
             deltaTime = unscaledDeltaTime = 0;
             frameCount = 0;
             timeScale = 1;
-            captureDeltaTime = 1f / 60;
         }
 
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = captureDeltaTime;
-            deltaTime = captureDeltaTime * timeScale;
+            unscaledDeltaTime = Step;
+            deltaTime = Step * timeScale;
             s_Unscaled += unscaledDeltaTime;
             s_Time += deltaTime;
         }
@@ -416,24 +411,11 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
         public float progress => isDone ? 1 : 0;
-        public event Action<AsyncOperation> completed;
 
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
+        internal void Complete() => isDone = true;
     }
 }

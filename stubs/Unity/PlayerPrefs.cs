@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.PlayerPrefs (Unity engine): kept in Application.persistentDataPath/PlayerPrefs.json,
-// written through on every Set/Delete and read again by Player.Reset. Ints, floats and strings keep their kind.
+// written through on every Set and read again by Player.Reset. Ints, floats and strings keep their kind.
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -22,11 +23,7 @@ namespace UnityEngine
         static void Write()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllText(FilePath, new JObject(new List<JProperty>(MakeProps())).ToString(Formatting.Indented));
-        }
-        static IEnumerable<JProperty> MakeProps()
-        {
-            foreach (var kv in s_Values) yield return new JProperty(kv.Key, kv.Value);
+            File.WriteAllText(FilePath, new JObject(s_Values.Select(kv => new JProperty(kv.Key, kv.Value))).ToString(Formatting.Indented));
         }
 
         static void Set(string key, JToken value)
@@ -43,14 +40,5 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) => Get(key, JTokenType.Float)?.Value<float>() ?? defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key, JTokenType.String)?.Value<string>() ?? defaultValue;
         public static bool HasKey(string key) => s_Values.ContainsKey(key);
-        public static void DeleteKey(string key)
-        {
-            if (s_Values.Remove(key)) Write();
-        }
-        public static void DeleteAll()
-        {
-            s_Values.Clear();
-            Write();
-        }
     }
 }

@@ -8,8 +8,7 @@
 //      the prefab, an inactive template that Instantiate copies (it never runs Awake/Update). A node:
 //        { "name": "Popup",          optional, default the file name (root) or "GameObject"
 //          "active": true,           optional, default true
-//          "tag": "Untagged", "layer": 0,                      optional
-//          "components": [ { "type": "Full.Type.Name", "enabled": true, "fields": { ... } }, ... ],
+//          "components": [ { "type": "Full.Type.Name", "fields": { ... } }, ... ],
 //          "children": [ node, ... ] }
 //      "type" is a full type name searched in all loaded assemblies (a unique short name also works).
 //      "UnityEngine.Transform" / "UnityEngine.RectTransform" entries set the node's own transform (a
@@ -18,18 +17,15 @@
 //      is reused by an entry of the same type.
 //  <path>.asset.json   a ScriptableObject: { "type": "Full.Type.Name", "fields": { ... } }.
 //  <path>.<txt|json|xml|bytes|any other>  a TextAsset (text and bytes of the file).
-//  <path>.<png|jpg|mat|wav|any>  art: Load<Sprite|Texture2D|Material|AudioClip|...> gives a blank
-//      placeholder of that type named after the file; content is ignored. Nothing at the path: null.
-//  Untyped Load(path): prefab, else asset, else by extension (images: Texture2D, .mat: Material,
-//      audio: AudioClip, anything else: TextAsset).
+//  <path>.<png|mat|any>  art: Load<Sprite|Texture2D|Material> gives a blank placeholder of that type
+//      named after the file; content is ignored. Nothing at the path: null.
+//  Untyped Load(path): prefab, else asset, else a TextAsset.
 //
 // Field values ("fields" maps a field or settable property name, public or private, to a value):
 //   number, string, bool; enum by name ("A, B" for flags) or number; array -> T[] or List<T>;
-//   Vector2/3/4 [x,y(,z(,w))]; Quaternion [x,y,z] Euler degrees or [x,y,z,w]; Color [r,g,b(,a)] 0..1;
-//   Color32 [r,g,b,a] 0..255; Rect [x,y,w,h]; null;
-//   { "ref": "Panel/OkButton", "component": "UnityEngine.UI.Button" }  an object in the same prefab by the
-//       path of child names from the root ("" = the root); without "component" the field's type picks
-//       the GameObject or its component of that type;
+//   Vector2/3 [x,y(,z)]; Quaternion [x,y,z] Euler degrees or [x,y,z,w]; Color [r,g,b(,a)] 0..1; null;
+//   { "ref": "Panel/OkButton" }  an object in the same prefab by the path of child names from the root
+//       ("" = the root); the field's type picks the GameObject or its component of that type;
 //   { "asset": "Sprites/logo" }  Resources.Load(path) as the field's type (a prefab for GameObject fields);
 //   a JSON object -> a [Serializable] class or struct, its fields by the same rules;
 //   Animator: "behaviours": ["UniRx.Triggers.ObservableStateMachineTrigger"] (state machine behaviours by
@@ -50,8 +46,6 @@ namespace UnityEngine
         static readonly Dictionary<(string, Type), Object> s_Cache = new Dictionary<(string, Type), Object>();
         static readonly Dictionary<string, Object> s_Files = new Dictionary<string, Object>();
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
-        static readonly string[] s_Images = { ".png", ".jpg", ".jpeg", ".psd", ".tga", ".gif", ".bmp", ".tif", ".exr" };
-        static readonly string[] s_Audio = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
 
         internal static void Reset(string root)
         {
@@ -115,16 +109,11 @@ namespace UnityEngine
                 return type.IsInstanceOfType(so) ? so : null;
             }
             if (other == null) return null;
-            string ext = Path.GetExtension(other).ToLowerInvariant();
-            if (type == typeof(Object))
-                type = s_Images.Contains(ext) ? typeof(Texture2D) : ext == ".mat" ? typeof(Material) : s_Audio.Contains(ext) ? typeof(AudioClip) : typeof(TextAsset);
             Object o;
-            if (type == typeof(TextAsset)) o = new TextAsset(File.ReadAllText(other)) { m_Bytes = File.ReadAllBytes(other) };
+            if (type == typeof(TextAsset) || type == typeof(Object)) o = new TextAsset(File.ReadAllText(other)) { m_Bytes = File.ReadAllBytes(other) };
             else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(1, 1);
             else if (type == typeof(Sprite)) o = new Sprite { texture = new Texture2D(1, 1) { name = name } };
             else if (type == typeof(Material)) o = new Material((Shader)null);
-            else if (!type.IsAbstract && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                o = (Object)Activator.CreateInstance(type, true);
             else return null;
             o.name = name;
             return o;
@@ -152,8 +141,6 @@ namespace UnityEngine
             var go = new GameObject((string)node["name"] ?? defaultName, true)
             {
                 m_Active = (bool?)node["active"] ?? true,
-                tag = (string)node["tag"] ?? "Untagged",
-                layer = (int?)node["layer"] ?? 0,
             };
             var claimed = new HashSet<Component>();
             foreach (JObject c in node["components"] ?? new JArray())
@@ -170,7 +157,6 @@ namespace UnityEngine
                     comp = go.m_Components.FirstOrDefault(x => x.GetType() == type && !claimed.Contains(x)) ?? go.AddComponent(type);
                     claimed.Add(comp);
                 }
-                if (c["enabled"] != null && comp is Behaviour b) b.m_Enabled = (bool)c["enabled"];
                 if (c["fields"] is JObject f) pending.Add(new Pending { target = comp, fields = f });
             }
             foreach (JObject child in node["children"] ?? new JArray())
@@ -245,11 +231,8 @@ namespace UnityEngine
                 float N(int i) => i < n.Length ? n[i] : 0;
                 if (t == typeof(Vector2)) return new Vector2(N(0), N(1));
                 if (t == typeof(Vector3)) return new Vector3(N(0), N(1), N(2));
-                if (t == typeof(Vector4)) return new Vector4(N(0), N(1), N(2), N(3));
                 if (t == typeof(Quaternion)) return n.Length == 4 ? new Quaternion(N(0), N(1), N(2), N(3)) : Quaternion.Euler(N(0), N(1), N(2));
                 if (t == typeof(Color)) return new Color(N(0), N(1), N(2), n.Length > 3 ? N(3) : 1);
-                if (t == typeof(Color32)) return new Color32((byte)N(0), (byte)N(1), (byte)N(2), n.Length > 3 ? (byte)N(3) : (byte)255);
-                if (t == typeof(Rect)) return new Rect(N(0), N(1), N(2), N(3));
             }
             if (v is JObject o)
             {
@@ -271,7 +254,6 @@ namespace UnityEngine
                 string path = (string)r["ref"];
                 Transform target = path == "" || path == "." ? root.transform : root.transform.Find(path);
                 if (target == null) throw new ArgumentException("Resources: no object " + path + " in prefab " + root.name);
-                if (r["component"] != null) return target.gameObject.GetComponent(FindType((string)r["component"]));
                 return t == typeof(GameObject) || t == typeof(Object) ? target.gameObject : (Object)target.gameObject.GetComponent(t);
             }
             throw new ArgumentException("Resources: can't make a " + t.Name + " from " + v.ToString(Newtonsoft.Json.Formatting.None));

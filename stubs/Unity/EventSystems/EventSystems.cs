@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems (Unity UI): the UI components' base, and the event data and handler interfaces that UniRx's uGUI triggers implement; no events are sent.
+// Stand-in for UnityEngine.EventSystems (Unity UI): the UI components' base, and the event data and handler interfaces that UniRx's uGUI triggers implement; only the host's `touch` calls a handler (pointer down and up).
 namespace UnityEngine.EventSystems
 {
     public class UIBehaviour : MonoBehaviour

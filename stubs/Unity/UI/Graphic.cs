@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.UI's Graphic, Image, RawImage, Text and LayoutElement (Unity UI): nothing is drawn; the values are kept.
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -13,24 +12,13 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        private UnityAction dirtyLayout, dirtyVertices, dirtyMaterial;
-
-        public void RegisterDirtyLayoutCallback(UnityAction action) { dirtyLayout += action; }
-        public void UnregisterDirtyLayoutCallback(UnityAction action) { dirtyLayout -= action; }
-        public void RegisterDirtyVerticesCallback(UnityAction action) { dirtyVertices += action; }
-        public void UnregisterDirtyVerticesCallback(UnityAction action) { dirtyVertices -= action; }
-        public void RegisterDirtyMaterialCallback(UnityAction action) { dirtyMaterial += action; }
-        public void UnregisterDirtyMaterialCallback(UnityAction action) { dirtyMaterial -= action; }
-
-        public virtual void SetAllDirty()
-        {
-            dirtyLayout?.Invoke();
-            dirtyVertices?.Invoke();
-            dirtyMaterial?.Invoke();
-        }
 
         // Nothing is laid out or drawn.
-        public virtual void Rebuild(CanvasUpdate update)
+        public void SetAllDirty()
+        {
+        }
+
+        public void Rebuild(CanvasUpdate update)
         {
         }
     }
