@@ -1,7 +1,6 @@
 // Stand-in for the match-three engine's assistants and boosters (Yurowm.GameCore / Solsalor.GameCore): boosters, control, audio, localization, session, camera, avatars.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using Yurowm.GameCore;
@@ -151,18 +150,15 @@ public class ControlAssistant : MonoBehaviourAssistant<ControlAssistant>
 }
 
 /// <summary>
-/// Music and sounds are named, not played: the current track and the last sound are kept and logged;
-/// muted or silent sound is skipped.
+/// Music and sounds are named, not played: both are logged; muted or silent sound is skipped.
 /// </summary>
 public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 {
-    public static string track = string.Empty, lastShot;
     public float sfxVolume = 1f, musicVolume = 1f;
     public bool mute;
 
     public static void PlayTrack(string name)
     {
-        track = name;
         Debug.Log("Music: " + name);
     }
 
@@ -170,7 +166,6 @@ public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
     {
         if (main && (main.mute || main.sfxVolume <= 0f))
             return;
-        lastShot = clip;
         Debug.Log("Sound: " + clip);
     }
 
@@ -186,20 +181,11 @@ public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 }
 
 /// <summary>
-/// Texts by key from `texts`; a missing key reads as itself.
+/// The engine's own texts are not translated: a key reads as itself.
 /// </summary>
 public class LocalizationAssistant : MonoBehaviourAssistant<LocalizationAssistant>
 {
-    public Dictionary<string, string> texts = new Dictionary<string, string>();
-
-    public string this[string key]
-    {
-        get
-        {
-            string text;
-            return key != null && texts.TryGetValue(key, out text) ? text : key;
-        }
-    }
+    public string this[string key] => key;
 }
 
 public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>

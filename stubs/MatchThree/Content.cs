@@ -256,27 +256,16 @@ public static class GameCoreExtensions
 [AttributeUsage(AttributeTargets.Field)]
 public class ContentSelectorAttribute : Attribute
 {
-    public readonly Type type;
-
     public ContentSelectorAttribute(Type type = null)
     {
-        this.type = type;
     }
 }
 
 [AttributeUsage(AttributeTargets.Class)]
 public class SlotTagRendererAttribute : Attribute
 {
-    public readonly char tag;
-    public readonly ConsoleColor foreground, background;
-    public readonly int priority;
-
     public SlotTagRendererAttribute(char tag, ConsoleColor foreground, ConsoleColor background, int priority)
     {
-        this.tag = tag;
-        this.foreground = foreground;
-        this.background = background;
-        this.priority = priority;
     }
 }
 

@@ -25,20 +25,9 @@ public interface INeedToBeSetup
     void OnSetup(Slot slot);
 }
 
-public interface IGraphicVersion
-{
-    void LateChangeGraphicVersion(int idx = -1);
-}
-
-public interface IRandom
-{
-    bool random { get; set; }
-}
-
-public interface IAnimated
-{
-    IEnumerator GetAnimationNames();
-}
+public interface IGraphicVersion { }
+public interface IRandom { }
+public interface IAnimated { }
 
 public interface ISpawnObjects { }
 public interface IRockedChipTarget { }
@@ -309,22 +298,17 @@ public class ContentSound
 }
 
 /// <summary>
-/// Keeps the clip last played; PlayAndWait lasts clipLength seconds.
+/// Clips are not drawn: Play does nothing and PlayAndWait lasts 0.3 seconds.
 /// </summary>
 public class ContentAnimator : MonoBehaviour
 {
-    public float clipLength = 0.3f;
-    public string current;
-
     public void Play(string clip)
     {
-        current = clip;
     }
 
     public IEnumerator PlayAndWait(string clip)
     {
-        Play(clip);
-        yield return new WaitForSeconds(clipLength);
+        yield return new WaitForSeconds(0.3f);
     }
 }
 
@@ -370,22 +354,14 @@ public class RocketEffect : IEffect { }
 
 public class CollectionEffect : IEffect
 {
-    public IChip item;
-    public ItemColor color;
-
     public void SetItem(IChip item, ItemColor color)
     {
-        this.item = item;
-        this.color = color;
     }
 }
 
 public class StrikeEffect : IEffect
 {
-    public ItemColor color;
-
     public void Repaint(ItemColor color)
     {
-        this.color = color;
     }
 }

@@ -22,7 +22,8 @@ public class SessionInfo
     public Dictionary<ItemColor, ItemColor> colorMask = new Dictionary<ItemColor, ItemColor>();
     public int burnedMoves;
     public int score;
-    public readonly MovesEvent movesEvent = new MovesEvent();
+    // Moves left, given to each subscriber at once and on every change.
+    public readonly BehaviorSubject<int> movesEvent = new BehaviorSubject<int>(0);
     readonly List<ILevelGoal> goals = new List<ILevelGoal>();
     internal readonly List<Reaction> reactions = GameCoreTypes.Create<Reaction>();
 
@@ -47,13 +48,13 @@ public class SessionInfo
     public void AddMove()
     {
         burnedMoves--;
-        movesEvent.subject.OnNext(movesLeft);
+        movesEvent.OnNext(movesLeft);
     }
 
     internal void BurnMove()
     {
         burnedMoves++;
-        movesEvent.subject.OnNext(movesLeft);
+        movesEvent.OnNext(movesLeft);
     }
 
     public void AddReaction(Reaction reaction)
@@ -86,46 +87,6 @@ public class SessionInfo
     public class SessionSettings
     {
         public bool allowsToSave = true;
-    }
-
-    /// <summary>
-    /// Moves left, given to each subscriber at once and on every change. Subscribe(Action) and AddTo are
-    /// also instance members, so callers that don't import UniRx can use them.
-    /// </summary>
-    public class MovesEvent : IObservable<int>
-    {
-        internal readonly BehaviorSubject<int> subject = new BehaviorSubject<int>(0);
-
-        public IDisposable Subscribe(IObserver<int> observer)
-        {
-            return subject.Subscribe(observer);
-        }
-
-        public Subscription Subscribe(Action<int> onNext)
-        {
-            return new Subscription(UniRx.ObservableExtensions.Subscribe(subject, onNext));
-        }
-
-        public class Subscription : IDisposable
-        {
-            readonly IDisposable inner;
-
-            internal Subscription(IDisposable inner)
-            {
-                this.inner = inner;
-            }
-
-            public void Dispose()
-            {
-                inner.Dispose();
-            }
-
-            public Subscription AddTo(GameObject gameObject)
-            {
-                inner.AddTo(gameObject);
-                return this;
-            }
-        }
     }
 }
 
@@ -293,7 +254,7 @@ public class MatchThreeSwapRule : LevelRule
 
     IEnumerator Logic()
     {
-        session.movesEvent.subject.OnNext(session.movesLeft);
+        session.movesEvent.OnNext(session.movesLeft);
         mode = PlayingMode.Gravity;
         yield return Settle();
         if (passiveBoosters != null && BoosterAssistant.main)

@@ -26,12 +26,9 @@ public class OneSignal
         }
     }
 
-    private static OSInFocusDisplayOption displayType;
-
     public static OSInFocusDisplayOption inFocusDisplayType
     {
-        get { return displayType; }
-        set { displayType = value; Debug.Log("OneSignal.inFocusDisplayType " + value); }
+        set { Debug.Log("OneSignal.inFocusDisplayType " + value); }
     }
 
     public static void UserDidProvideConsent(bool consent)
