@@ -211,7 +211,7 @@ namespace Tests
                     { "skill.difficulty.normal.0", "easy;-1;0;0;0;0.1" }, { "skill.difficulty.normal.1", "hard;0.0001;1;0;0;0" },
                     { "skill.value.normal.won.game", "0.2" }, { "skill.value.normal.lost.game", "-0.5" },
                     { "skill.value.normal.moves", "0.01" }, { "skill.value.normal.bought.moves", "-0.1" },
-                    { "skill.value.normal.streak", "0" }
+                    { "skill.value.normal.streak", "0" }, { "skill.value.normal.GloveBooster", "0.2" }
                 });
                 model.OnModelDownloaded();
                 var skill = Manager.Get<PlayerSkillManager>();
@@ -228,6 +228,9 @@ namespace Tests
                 skill.RecalculateSkillValue(skill.HasPlayerEverBoughtAnything(), false, 1, 3, none);
                 Assert.Equal(-0.15f, skill.GetSkillValue(), 4);
                 Assert.Equal("easy", skill.GetDifficultySetting().name);
+                // A booster used in a lost game counts against the skill too.
+                skill.RecalculateSkillValue(PlayerType.Normal, false, 0, 0, new Dictionary<string, int> { { "GloveBooster", 1 } });
+                Assert.Equal(-0.85f, skill.GetSkillValue(), 4);
                 for (int i = 0; i < 4; i++)
                 {
                     skill.RecalculateSkillValue(PlayerType.Normal, false, 0, 0, none);
