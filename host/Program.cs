@@ -11,7 +11,8 @@ namespace Host
     /// <summary>
     /// Does the Unity player's part: starts the game's server stand-in, builds the main scene, runs
     /// the player loop and takes typed commands from standard input or a file:
-    /// click NAME, tap X Y (a board slot), touch X Y (the screen, in fractions), frames N, screen, quit.
+    /// click NAME [N], type NAME TEXT, tap X Y (a board slot), touch X Y (the screen, in fractions),
+    /// frames N, screen, quit.
     /// Options: --data DIR (persistent data, default .game-data), --port N (server, default 0 = any
     /// free port), --verbose (print every log line).
     /// </summary>
@@ -114,7 +115,10 @@ namespace Host
                     Player.Frames(int.Parse(words[1]));
                     break;
                 case "click":
-                    Click(string.Join(" ", words.Skip(1)));
+                    Click(words.Skip(1).ToArray());
+                    break;
+                case "type":
+                    Type(words[1], string.Join(" ", words.Skip(2)));
                     break;
                 case "tap":
                     ControlAssistant.main.Tap(int.Parse(words[1]), int.Parse(words[2]));
@@ -153,16 +157,45 @@ namespace Host
             UnityEngine.Input.SetTouches();
         }
 
-        void Click(string name)
+        // The button or toggle with that name; a trailing number N picks the Nth of same-named ones.
+        void Click(string[] words)
         {
-            var button = UnityEngine.Object.FindObjectsOfType<Button>()
-                .FirstOrDefault(b => b.gameObject.name == name && b.interactable);
-            if (button == null)
+            string name = string.Join(" ", words);
+            var named = UnityEngine.Object.FindObjectsOfType<Selectable>().Where(b => (b is Button || b is Toggle) && b.interactable).ToList();
+            int nth = 1;
+            if (!named.Any(b => b.gameObject.name == name) && words.Length > 1 && int.TryParse(words[words.Length - 1], out nth))
+            {
+                name = string.Join(" ", words.Take(words.Length - 1));
+            }
+            var selectable = named.Where(b => b.gameObject.name == name).Skip(nth - 1).FirstOrDefault();
+            if (selectable is Button button)
+            {
+                button.onClick.Invoke();
+            }
+            else if (selectable is Toggle toggle)
+            {
+                toggle.isOn = !toggle.isOn;
+                toggle.onValueChanged.Invoke(toggle.isOn);
+            }
+            else
             {
                 output.WriteLine("no active button named " + name);
                 return;
             }
-            button.onClick.Invoke();
+            Player.Frame();
+        }
+
+        // Types the text into the active input field with that name and ends its edit.
+        void Type(string name, string value)
+        {
+            var field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.gameObject.name == name && f.interactable);
+            if (field == null)
+            {
+                output.WriteLine("no active input field named " + name);
+                return;
+            }
+            field.text = value;
+            field.onEndEdit.Invoke(value);
             Player.Frame();
         }
 
@@ -184,6 +217,10 @@ namespace Host
             var shown = new List<string>();
             var button = node.GetComponent<Button>();
             if (button != null) shown.Add(button.interactable ? "[button]" : "[button, disabled]");
+            var toggle = node.GetComponent<Toggle>();
+            if (toggle != null) shown.Add(toggle.isOn ? "[toggle, on]" : "[toggle, off]");
+            var input = node.GetComponent<InputField>();
+            if (input != null) shown.Add("[input \"" + input.text + "\"]");
             var label = node.GetComponent<Text>();
             if (label != null && !string.IsNullOrEmpty(label.text)) shown.Add("\"" + label.text + "\"");
             var tmp = node.GetComponent<TMPro.TextMeshProUGUI>();

@@ -37,7 +37,10 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        // What is typed shows in the field's text component.
+        public Text textComponent;
+        string m_Text = "";
+        public string text { get => m_Text; set { m_Text = value; if (textComponent != null) textComponent.text = value; } }
         public UnityEvent<string> onEndEdit = new UnityEvent<string>();
     }
 }
