@@ -23,8 +23,8 @@ public class BoosterChest : Chest
         TryToSetBoosterReq();
         MonoBehaviourAssistant<BoosterAssistant>.main.onBoosterFinishEvent.Subscribe((name) =>
         {
-            // Only the booster picked for this chest counts toward progress.
-            if (name.Equals(timerData.boosterToUse))
+            // Only the booster picked for this chest counts toward progress, and only in its window.
+            if (name.Equals(timerData.boosterToUse) && IsActive())
             {
                 IncreaseProgress();
             }
@@ -96,7 +96,7 @@ public class BoosterChest : Chest
         if (!levReq)
             return;
 
-        if (IsActive())
+        if (IsActive() || OnCooldown())
         {
             return;
         }
