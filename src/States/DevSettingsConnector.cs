@@ -30,8 +30,9 @@ namespace States
             isActive.isOn = Manager.Get<MinigameManager>().bagRandomization;
             bagSize.text = Singleton<ChipBag>.get.bagSize.ToString();
             sequenceSize.text = Singleton<ChipBag>.get.colorSequenceSize.ToString();
-            bombProb.text = Singleton<ChipBag>.get.bombProb.ToString();
-            chipProb.text = Singleton<ChipBag>.get.simpleChipProb.ToString();
+            bombProb.text = Singleton<ChipBag>.get.grayBombProb.ToString();
+            // SetValues takes the broom weight (the design's, if any) off the simple chip weight.
+            chipProb.text = (Singleton<ChipBag>.get.simpleChipProb + (LevelDesign.selected != null ? LevelDesign.selected.broomProb : Singleton<ChipBag>.get.broomProb)).ToString();
 
             // Randomization applies immediately, unlike the numeric fields, which wait for Accept.
             isActive.onValueChanged.AddListener(value =>
