@@ -32,6 +32,13 @@ namespace Common.Managers
         public override void Init()
         {
             base.Init();
+            BuildModules();
+            Download();
+        }
+
+        // The modules anew, with their described defaults: a module fills its lists only once.
+        void BuildModules()
+        {
             modules = ConstructModelModules();
             modules.Add(policyPopupSettings = new PolicyPopupSettings());
 
@@ -46,7 +53,6 @@ namespace Common.Managers
             {
                 values[pair.Key] = pair.Value;
             }
-            Download();
         }
 
         public virtual bool ModelCheck()
@@ -55,10 +61,12 @@ namespace Common.Managers
         }
 
         /// <summary>
-        /// Drops the answer of any download still under way and starts a new one.
+        /// Drops the answer of any download still under way, rebuilds the modules and starts a new
+        /// download.
         /// </summary>
         public void StopCoroutinesAndDownload()
         {
+            BuildModules();
             Download();
         }
 
