@@ -1,4 +1,4 @@
-// Stand-in for the game's server: player data (match/...), the model and the level archive, served on 127.0.0.1 from a data folder.
+// Stand-in for the game's server: player data (match/...), feedback, the model and the level archive, served on 127.0.0.1 from a data folder.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -13,8 +13,9 @@ using Newtonsoft.Json;
 
 /// <summary>
 /// Answers on a background thread, one request at a time. Player data is kept in memory per
-/// playerId while the server runs; the model is dataFolder/model.json; "Files/x.tar.gz" is the
-/// file itself or, when absent, the folder "x" packed on the fly.
+/// playerId while the server runs, and so are the feedback forms received; the model is
+/// dataFolder/model.json; "Files/x.tar.gz" is the file itself or, when absent, the folder "x"
+/// packed on the fly.
 /// </summary>
 public static class GameServer
 {
@@ -28,6 +29,7 @@ public static class GameServer
     };
 
     static readonly Dictionary<string, Dictionary<string, string>> players = new Dictionary<string, Dictionary<string, string>>();
+    public static readonly List<NameValueCollection> feedback = new List<NameValueCollection>();
     static HttpListener listener;
     static Thread thread;
     static string dataFolder;
@@ -56,6 +58,7 @@ public static class GameServer
         lock (players)
         {
             players.Clear();
+            feedback.Clear();
         }
     }
 
@@ -108,6 +111,14 @@ public static class GameServer
         {
             string text = Match(path.Substring("match/".Length), form);
             body = text == null ? null : Encoding.UTF8.GetBytes(text);
+        }
+        else if (path == "feedback/send")
+        {
+            lock (players)
+            {
+                feedback.Add(form);
+            }
+            body = Encoding.UTF8.GetBytes("true");
         }
         else if (path == "model/getmodel")
         {
