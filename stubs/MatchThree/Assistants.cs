@@ -151,11 +151,19 @@ public class ControlAssistant : MonoBehaviourAssistant<ControlAssistant>
 
 /// <summary>
 /// Music and sounds are named, not played: both are logged; muted or silent sound is skipped.
+/// The volumes are kept in PlayerPrefs across launches.
 /// </summary>
 public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 {
-    public float sfxVolume = 1f, musicVolume = 1f;
+    public float sfxVolume, musicVolume;
     public bool mute;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        sfxVolume = PlayerPrefs.GetFloat("SFX Volume", 1f);
+        musicVolume = PlayerPrefs.GetFloat("Music Volume", 1f);
+    }
 
     public static void PlayTrack(string name)
     {
@@ -171,12 +179,12 @@ public class AudioAssistant : MonoBehaviourAssistant<AudioAssistant>
 
     public void ChangeSFXVolume(float volume)
     {
-        sfxVolume = volume;
+        PlayerPrefs.SetFloat("SFX Volume", sfxVolume = volume);
     }
 
     public void ChangeMusicVolume(float volume)
     {
-        musicVolume = volume;
+        PlayerPrefs.SetFloat("Music Volume", musicVolume = volume);
     }
 }
 
