@@ -126,6 +126,8 @@ namespace States
 
 			// The armed booster has been used up: one is taken from the player's stock.
 			Manager.Get<BoosterManager>().UseBooster(currentBoosterCounter);
+			Minigame.StatInformation info = minigame.GetStatInfo();
+			Singleton<MatchStatSender>.get.BoosterUse(info.roomName, info.designName, info.desingNumber, info.movesMax, info.movesCurrent, info.adShown, currentBoosterCounter, minigame.GetMinigameId());
 			boosterCounterButtons[currentBoosterCounter].UpdateText();
 			boosterCounterButtons[currentBoosterCounter].clicked = false;
 			// Cleared before EnableBooster so the status panel gets an empty name.
