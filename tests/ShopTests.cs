@@ -33,6 +33,8 @@ namespace Tests
 
                 world.Restart();
                 world.Started().InHouse().Run("click Settings");
+                Assert.Equal(0f, AudioAssistant.main.sfxVolume);
+                Assert.Equal(0f, AudioAssistant.main.musicVolume);
                 var connector = ((SettingsState) Machine.currentState).connector;
                 Assert.Equal("SoundOff", connector.sound.GetComponent<Image>().sprite.name);
                 Assert.Equal("SoundOff", connector.music.GetComponent<Image>().sprite.name);
@@ -51,7 +53,7 @@ namespace Tests
                 var diamonds = Manager.Get<CurrencyManager>().hardCurrency;
                 var boosters = Manager.Get<BoosterManager>();
                 int start = diamonds.Value, crosses = boosters.GetBoosterCount("CrossBooster");
-                world.Run("click Shop", "frames 3");
+                Assert.Contains("Label \"BUY 0.99 USD\"", world.Shown("click Shop", "frames 3", "screen"));
                 Assert.IsType<SmallShop>(Machine.currentState);
 
                 world.Run("click Buy", "frames 3"); // 15 diamonds, unpaid
