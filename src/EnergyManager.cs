@@ -155,10 +155,12 @@ public class EnergyManager : Manager {
 		}
 		// Can go above the max if energy is already above it, because the check uses equality.
 		this.currentEnergy.Value++;
+		this.Save ();
 	}
 
 	public void AddEnergy (int toAdd) {
 		this.currentEnergy.Value = Mathf.Min (this.currentEnergy.Value + toAdd, this.GetMaxEnergy ());
+		this.Save ();
 	}
 
 	public bool CanUseEnergy () {
