@@ -76,7 +76,7 @@ namespace Host
             managers.AddComponent<ModelManager>();
             managers.AddComponent<IAPManager>();
             managers.AddComponent<PlayerDataManager>();
-            managers.AddComponent<LevelDownloadManager>().enable = false;
+            managers.AddComponent<LevelDownloadManager>();
             managers.AddComponent<CurrencyManager>().textOverlayContent = Resources.Load<Common.Utils.TextOverlayContent>("UI/TextOverlay");
             managers.AddComponent<EnergyManager>();
             var boosters = managers.AddComponent<BoosterManager>();
@@ -87,7 +87,9 @@ namespace Host
             boosters.passiveBoostersEnabledLevel = new List<int> { 2, 4 };
             boosters.boosterShopPrefab = boosters.passiveBoosterShopPrefab = Resources.Load<GameObject>("UI/BoosterShop");
             boosters.levelNotEnoughPrefab = Resources.Load<GameObject>("UI/LevelNotEnough");
-            managers.AddComponent<ContentManager>().contentItems = new List<string>
+            var content = managers.AddComponent<ContentManager>();
+            content.popupHeader = Resources.Load<GameObject>("UI/HardHeader");
+            content.contentItems = new List<string>
             {
                 "Content/BuyBooster", "Content/Goal", "Content/PassiveBoosters", "Content/OutOfMoves",
                 "Content/OutOfEnergy", "Content/ExitLevel", "Content/NoDiamonds", "Content/NoConnection",
@@ -105,7 +107,7 @@ namespace Host
             {
                 Resources.Load<GameObject>("Particles/CloudFx")
             };
-            managers.AddComponent<PlayerSkillManager>();
+            managers.AddComponent<PlayerSkillManager>().defaultDifficulty = new Difficulty { name = "normal", min = 0, max = 1, bombs = 0.05f };
             managers.AddComponent<RateUsManager>();
             managers.AddComponent<TutorialManager>();
             // Short messages over everything, on a canvas of their own inside the main one.

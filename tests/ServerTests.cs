@@ -57,8 +57,6 @@ namespace Tests
             using (var world = new World().Started())
             {
                 var download = Manager.Get<LevelDownloadManager>();
-                download.enable = true;
-                download.Init();
                 world.Wait(() => download.isUnpacked);
                 Assert.False(Manager.Get<MinigameManager>().indexToFile.ContainsKey(3));
 
