@@ -134,6 +134,8 @@ namespace Host
             AddState<PassiveBoostersPopup>(stateMachine, "UI/PassiveBoostersPopup");
             AddState<Minigame>(stateMachine, "UI/Minigame");
             AddState<EndGame>(stateMachine, "UI/EndGame");
+            // One blank hint for each kind of hint.
+            AddState<HintLoading>(stateMachine, "UI/HintLoading").hints = new List<GameObject>(System.Array.ConvertAll(System.Enum.GetNames(typeof(HintEnum)), n => Resources.Load<GameObject>("UI/Hints/" + n)));
             Content.Register(Resources.Load<GameObject>("UI/TargetCounter"));
             var colors = managers.GetComponent<ColorManager>()._name2Color;
             colors["normal"] = popup.ribbonPink;

@@ -22,7 +22,7 @@ namespace Tests
                 Assert.True(Dialogue.isDialogActive);
                 Assert.False(House.startDialogRun);
 
-                string screen = world.Shown("click Minigame", "frames 30", "click PlayButton", "frames 120", "screen");
+                string screen = world.Shown("click Minigame", "frames 30", "click PlayButton", "frames 200", "screen");
                 Assert.Contains("Count \"1\"", screen);
                 Assert.Equal("Selector", Glove.transform.parent.name);
 
@@ -55,7 +55,7 @@ namespace Tests
             using (var world = new World().Started().InHouse())
             {
                 Manager.Get<MinigameManager>().OnSuccess();
-                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200");
                 Assert.False(Dialogue.CanUseBooster());
                 int stock = Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster");
                 world.Run("click BoosterCounter(Clone)", "frames 20", "tap 3 3", "frames 200");

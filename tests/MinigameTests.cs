@@ -16,7 +16,7 @@ namespace Tests
             var world = new World().Started();
             world.Run("click SkipTutorial");
             world.InHouse();
-            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200");
             return world;
         }
 
@@ -107,14 +107,14 @@ namespace Tests
                 Assert.Equal(25, SessionInfo.current.movesLeft);
                 // The shop closed without buying: the purchase is tried again, fails, the level is lost.
                 string output = world.Shown("click MainButton", "frames 30", "click Close", "frames 120");
-                Assert.Contains("State: pop Minigame (stack: Gameplay)", output);
+                Assert.Contains("State: pop Minigame (stack: Gameplay, HintLoading)", output);
                 Assert.EndsWith("State: set Gameplay (stack: Gameplay)", output.Trim());
                 Assert.Equal(-1, minigames.currentData.winStreak);
 
-                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200");
                 currency.AddHardCurrency(price);
                 world.Run("click AddMovesCheat", "frames 30");
-                Assert.Contains("(stack: Gameplay, Minigame)", world.Shown("click MainButton", "frames 30"));
+                Assert.Contains("(stack: Gameplay, HintLoading, Minigame)", world.Shown("click MainButton", "frames 30"));
                 Assert.Equal(diamonds, currency.hardCurrency.Value);
                 Assert.Equal(25 + Manager.Get<ModelManager>().minigame.buyMovementMoves, SessionInfo.current.movesLeft);
                 Assert.Contains("\"YOU LOSE\"", world.Shown("click AddMovesCheat", "frames 30", "screen"));
@@ -132,7 +132,7 @@ namespace Tests
             {
                 int energy = Manager.Get<EnergyManager>().currentEnergy.Value;
                 Assert.Contains("\"EXIT LEVEL\"", world.Shown("click Quit", "frames 30", "screen"));
-                Assert.Contains("(stack: Gameplay, Minigame)", world.Shown("click CancelButton", "frames 30"));
+                Assert.Contains("(stack: Gameplay, HintLoading, Minigame)", world.Shown("click CancelButton", "frames 30"));
                 Assert.NotEmpty(Slot.allActive);
                 Assert.Contains("State: set Gameplay (stack: Gameplay)", world.Shown("click Quit", "frames 30", "click MainButton", "frames 120"));
                 Assert.Empty(Slot.allActive);
@@ -151,7 +151,7 @@ namespace Tests
                 int coins = Manager.Get<CurrencyManager>().currency.Value;
                 world.Run("click RunAI");
                 var supervisor = MonoBehaviourSingleton<AISupervisor>.get;
-                for (int i = 0; i < 200 && States.currentState is Minigame; i++)
+                for (int i = 0; i < 200 && !(States.currentState is Gameplay); i++)
                 {
                     world.Run("frames 100");
                 }

@@ -140,7 +140,7 @@ namespace Tests
                 {
                     Manager.Get<RateUsManager>().GameWon(); // four earlier wins
                 }
-                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120", "click WinCheat", "frames 120", "click MainButton", "frames 10");
+                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200", "click WinCheat", "frames 120", "click MainButton", "frames 10");
                 Assert.IsType<RateUsState>(Machine.currentState);
                 world.Run("click HappyStar(Clone)");
                 string stars = world.Shown("screen");

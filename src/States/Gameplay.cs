@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Common.Managers;
 using Common.Managers.States;
+using TMPro;
 using UnityEngine;
 
 namespace States
@@ -20,6 +21,10 @@ namespace States
         public float tapTime = 0.3f;
         public float tapMove = 0.05f;
         public float selectRadius = 2f;
+        /// <summary>
+        /// Seconds that the loading hint shows before the minigame starts.
+        /// </summary>
+        public float hintTime = 2f;
 
         private GameplayStartParam param;
         private LevelThingsContainer levelThings;
@@ -49,6 +54,43 @@ namespace States
         public override string GetName()
         {
             return "Gameplay";
+        }
+
+        public override void UpdateState()
+        {
+            base.UpdateState();
+            ShowEnergy();
+        }
+
+        /// <summary>
+        /// While the infinite window runs its time left shows; otherwise the count, and while not
+        /// full the time to the next point.
+        /// </summary>
+        private void ShowEnergy()
+        {
+            EnergyManager energy = Manager.Get<EnergyManager>();
+            bool infinite = energy.IsEnergyInfinite();
+            bool max = !infinite && energy.isEnergyMax();
+            connector.energyInfinite.SetActive(infinite);
+            connector.energyMax.SetActive(max);
+            connector.energyTimer.SetActive(!infinite && !max);
+            ShowTexts(connector.energyInfinite, FormatTime(energy.GetTimeToInfinityEnd()));
+            ShowTexts(connector.energyMax, energy.GetEnergyString());
+            ShowTexts(connector.energyTimer, energy.GetEnergyString(), FormatTime(energy.GetTimeToEnergy()));
+        }
+
+        private static void ShowTexts(GameObject holder, params string[] texts)
+        {
+            TextMeshProUGUI[] labels = holder.GetComponentsInChildren<TextMeshProUGUI>(true);
+            for (int i = 0; i < texts.Length; i++)
+            {
+                labels[i].SetText(texts[i]);
+            }
+        }
+
+        private static string FormatTime(System.TimeSpan time)
+        {
+            return string.Format("{0:00}:{1:00}:{2:00}", (int)time.TotalHours, time.Minutes, time.Seconds);
         }
 
         /// <summary>
@@ -123,6 +165,7 @@ namespace States
                 {
                     if (play)
                     {
+                        boosters.ForEach(b => Manager.Get<BoosterManager>().UseBooster(b.name));
                         EnterMinigame(new MinigameStartParam(number, ai, boosters));
                     }
                 },
@@ -137,15 +180,28 @@ namespace States
             EnterMinigame(new MinigameStartParam(number, true, new List<IBooster>()));
         }
 
+        /// <summary>
+        /// A loading hint covers the start: once covered the minigame is pushed above it, and it is
+        /// set up when the hint hides. With no level left the minigame gives way to the end screen
+        /// at once, so no hint shows.
+        /// </summary>
         private void EnterMinigame(MinigameStartParam minigameParam)
         {
             CloseItemPanel(false);
-            Manager.Get<StateMachineManager>().PushState<Minigame>(minigameParam);
-            Minigame minigame = Manager.Get<StateMachineManager>().currentState as Minigame;
-            if (minigame != null)
+            StateMachineManager states = Manager.Get<StateMachineManager>();
+            if (Manager.Get<MinigameManager>().GetDesign() == null)
             {
-                minigame.InitConector();
+                states.PushState<Minigame>(minigameParam);
+                return;
             }
+            states.PushState<HintLoading>(HintLoading.HintLoadingStart.StartWithRandomHint(() =>
+            {
+                Minigame minigame = states.currentState as Minigame;
+                if (minigame != null)
+                {
+                    minigame.InitConector();
+                }
+            }, () => states.PushState<Minigame>(minigameParam), hintTime));
         }
 
         private void RunDialog()

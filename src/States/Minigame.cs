@@ -108,6 +108,9 @@ namespace States
 				passiveBoosters = startParam.boosters;
 				GameCamera.camera.depth = 1f;
 				connector.background.Init(showFloor: true, global::Common.Managers.Manager.Get<ModelManager>().levels.IsLevelHard(design.name));
+				// The booster buttons are there while the loading hint still covers the minigame,
+				// so a dialogue can highlight one as soon as the minigame is the current state.
+				connector.CreateBoosterButtons(design.number);
 			}
 		}
 
@@ -145,7 +148,6 @@ namespace States
 			Observable.Timer(TimeSpan.FromMilliseconds(1.0)).Subscribe(delegate
 			{
 				connector.Init(this, null, OnQuit, OnSuccess, OnSuccess, OnNoMoves, OnHideAnimation, GetRibbonsColor());
-				connector.CreateBoosterButtons(design.number);
 				connector.levelName.text = design.name;
 			});
 		}
