@@ -94,7 +94,14 @@ namespace Host
                 "Content/WinCoins", "Content/WinCurrency"
             };
             managers.AddComponent<DialogueManager>().dialoguePrefab = Resources.Load<GameObject>("UI/Dialogue");
-            managers.AddComponent<GraphicVersionManager>();
+            // The board contents that level designs name, and the graphic versions that shelves,
+            // generators and flowers take by their design's sprite index.
+            foreach (var content in new[] { "LightBulb", "Shelf2x2", "Shelf3x3", "SmallGenerator", "Flower", "ColoredFlower", "Paint" })
+                Content.Register(Resources.Load<GameObject>("Chips/" + content));
+            var versions = managers.AddComponent<GraphicVersionManager>();
+            versions.shelfVersion = new List<GameObject> { Resources.Load<GameObject>("Chips/ShelfPieces4"), Resources.Load<GameObject>("Chips/ShelfPieces9") };
+            versions.sandwichVersions = new List<GameObject> { Resources.Load<GameObject>("Chips/FlowerLayers") };
+            versions.generatorVersion = new List<Sprite> { Resources.Load<Sprite>("Art/Generator") };
             var levels = managers.AddComponent<LevelManager>();
             levels.levelThings = levelThings;
             levels.levelsToLoad = Resources.Load<ResourcesList>("Houses/Houses");

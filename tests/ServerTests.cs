@@ -60,12 +60,12 @@ namespace Tests
                 download.enable = true;
                 download.Init();
                 world.Wait(() => download.isUnpacked);
-                Assert.False(Manager.Get<MinigameManager>().indexToFile.ContainsKey(3));
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Application.persistentDataPath, "levelMap")));
 
                 world.Restart();
-                // The server's map adds a third level to the two built-in ones.
-                Assert.Equal("Levels/level1", Manager.Get<MinigameManager>().indexToFile[3]);
-                Assert.NotNull(Manager.Get<MinigameManager>().GetDesignAt(3));
+                // The server's map names the game's levels, as the built-in one does.
+                Assert.Equal("Levels/level8", Manager.Get<MinigameManager>().indexToFile[8]);
+                Assert.NotNull(Manager.Get<MinigameManager>().GetDesignAt(8));
             }
         }
 

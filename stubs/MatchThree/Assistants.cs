@@ -106,7 +106,8 @@ public class BoosterAssistant : MonoBehaviourAssistant<BoosterAssistant>
 
 /// <summary>
 /// Taps on the board (Tap, fed by the host's `tap x y`). Click mode hands the tapped slot to onClick;
-/// Regular mode selects a slot, and a tap on a neighbour of the selected slot swaps the two.
+/// Regular mode hands it to a click rule, or selects a slot, and a tap on a neighbour of the selected
+/// slot swaps the two.
 /// </summary>
 public class ControlAssistant : MonoBehaviourAssistant<ControlAssistant>
 {
@@ -136,6 +137,12 @@ public class ControlAssistant : MonoBehaviourAssistant<ControlAssistant>
         {
             if (onClick != null)
                 onClick(slot);
+            return;
+        }
+        var click = SessionInfo.current != null ? SessionInfo.current.rule as MatchClickRule : null;
+        if (click)
+        {
+            click.Click(slot);
             return;
         }
         var rule = SessionInfo.current != null ? SessionInfo.current.rule as MatchThreeSwapRule : null;

@@ -194,7 +194,7 @@ public abstract class IBigBlock : IBlock
 }
 
 /// <summary>
-/// A layered block whose layers show as child objects.
+/// A layered block whose layers show as child objects; a design gives its layer and sprite.
 /// </summary>
 public abstract class Sandwich : IBlock, ILayered, IDestroyable, INeedToBeSetup, IGraphicVersion
 {
@@ -233,6 +233,12 @@ public abstract class Sandwich : IBlock, ILayered, IDestroyable, INeedToBeSetup,
 
     public void OnSetup(Slot slot)
     {
+    }
+
+    public override void Deserialize(XElement xContent, SlotContent slotContent)
+    {
+        slotContent["layer"].Int = int.Parse(xContent.Attribute("layer").Value);
+        slotContent["sprite"].Int = int.Parse(xContent.Attribute("sprite").Value);
     }
 
     public virtual IEnumerator Destroying()

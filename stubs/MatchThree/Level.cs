@@ -9,7 +9,8 @@ using Yurowm.GameCore;
 
 /// <summary>
 /// A level read from XML:
-/// &lt;level name number width height colors moves [broomProb]&gt; with
+/// &lt;level name number width height colors moves [broomProb] [rule]&gt; (rule: the LevelRule played, by
+/// class name, MatchThreeSwapRule unless given) with
 /// &lt;hole x y/&gt; (a cell with no slot),
 /// &lt;goal [prefab]&gt;&lt;target content [color] count/&gt;&lt;/goal&gt; (destroy `count` contents of that
 /// prefab name, of that colour if given), and
@@ -23,6 +24,7 @@ public class LevelDesign
     public string name;
     public int number, width, height, colorCount, movesCount;
     public float broomProb;
+    public Type rule;
     public List<Goal> goals = new List<Goal>();
     public List<SlotSettings> slots = new List<SlotSettings>();
     public HashSet<int2> holes = new HashSet<int2>();
@@ -62,7 +64,8 @@ public class LevelDesign
             height = (int)root.Attribute("height"),
             colorCount = (int)root.Attribute("colors"),
             movesCount = (int)root.Attribute("moves"),
-            broomProb = (float?)root.Attribute("broomProb") ?? 0f
+            broomProb = (float?)root.Attribute("broomProb") ?? 0f,
+            rule = GameCoreTypes.Concrete(typeof(LevelRule)).First(t => t.Name == ((string)root.Attribute("rule") ?? "MatchThreeSwapRule"))
         };
         foreach (var x in root.Elements("hole"))
             design.holes.Add(Position(x));

@@ -39,7 +39,7 @@ public class SessionInfo
             goal.Setup(info);
             goals.Add(goal);
         }
-        rule = new GameObject("Rule").AddComponent<MatchThreeSwapRule>();
+        rule = (LevelRule)new GameObject("Rule").AddComponent(design.rule);
         rule.session = this;
     }
 
@@ -219,18 +219,53 @@ public abstract class LevelRule : MonoBehaviour
 }
 
 public abstract class MatchChainRule : LevelRule { }
-public abstract class MatchClickRule : LevelRule { }
 
 /// <summary>
-/// Swap two neighbouring chips to line up three or more of a colour. Gravity: matches are hit, chips
-/// fall and the board refills until nothing more happens, then reactions run. Wait: the player's turn.
-/// Shuffle: colours are mixed until a move exists.
+/// Tap a chip to hit it with the chips of its colour that touch it, three or more of them; a move is
+/// burned.
 /// </summary>
-public class MatchThreeSwapRule : LevelRule
+public class MatchClickRule : MatchThreeRule
 {
-    static readonly int2[] lines = { new int2(1, 0), new int2(0, 1) };
-    bool moved;
+    public void Click(Slot slot)
+    {
+        var group = Group(slot);
+        if (mode != PlayingMode.Wait || session.movesLeft <= 0 || group.Count < 3)
+            return;
+        var context = new HitContext(HitReason.Matching);
+        group.ForEach(s => s.HitAndScore(context));
+        matchDate++;
+        moved = matched = true;
+        session.BurnMove();
+        mode = PlayingMode.Gravity;
+    }
 
+    static List<Slot> Group(Slot slot)
+    {
+        var color = ColorOf(slot);
+        var group = new List<Slot>();
+        if (ItemColorUtils.IsPhysicalColor(color) && Swappable(slot))
+            group.Add(slot);
+        for (int i = 0; i < group.Count; i++)
+            foreach (var side in new[] { Side.Top, Side.Bottom, Side.Right, Side.Left })
+            {
+                var next = group[i][side];
+                if (next && !group.Contains(next) && ColorOf(next) == color && Swappable(next))
+                    group.Add(next);
+            }
+        return group;
+    }
+
+    protected override bool HasMoves()
+    {
+        return Slot.allActive.Values.Any(s => Group(s).Count >= 3);
+    }
+}
+
+/// <summary>
+/// Swap two neighbouring chips to line up three or more of a colour.
+/// </summary>
+public class MatchThreeSwapRule : MatchThreeRule
+{
     public class Move
     {
         public int2 from, to;
@@ -243,140 +278,9 @@ public class MatchThreeSwapRule : LevelRule
         public List<ISlotContent> contents;
     }
 
-    public override void Run()
+    protected override bool HasMoves()
     {
-        if (SessionInfo.running != null && SessionInfo.running != session)
-            SessionInfo.running.End();
-        SessionInfo.running = session;
-        FieldAssistant.main.CreateField(session);
-        StartCoroutine(Logic());
-    }
-
-    IEnumerator Logic()
-    {
-        session.movesEvent.OnNext(session.movesLeft);
-        mode = PlayingMode.Gravity;
-        yield return Settle();
-        if (passiveBoosters != null && BoosterAssistant.main)
-            foreach (var booster in passiveBoosters)
-                yield return BoosterAssistant.main.Run(booster);
-        bool outOfMoves = false;
-        while (true)
-        {
-            if (mode == PlayingMode.Gravity)
-            {
-                yield return Settle();
-                var goals = session.GetGoals();
-                if (goals.Count > 0 && goals.All(g => g.IsComplete()))
-                {
-                    if (session.movesLeft > 0)
-                        bonus.OnNext(Unit.Default);
-                    success.OnNext(Unit.Default);
-                    yield break;
-                }
-                mode = FindMoves().Count > 0 ? PlayingMode.Wait : PlayingMode.Shuffle;
-            }
-            else if (mode == PlayingMode.Shuffle)
-            {
-                if (!Shuffle())
-                {
-                    lose.OnNext(Unit.Default);
-                    yield break;
-                }
-                mode = PlayingMode.Gravity;
-            }
-            else
-            {
-                if (session.movesLeft <= 0 && !outOfMoves)
-                    noMoves.OnNext(Unit.Default);
-                outOfMoves = session.movesLeft <= 0;
-                // Boosters hit and replace contents while the player's turn lasts.
-                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
-                    mode = PlayingMode.Gravity;
-                yield return null;
-            }
-        }
-    }
-
-    IEnumerator Settle()
-    {
-        bool matched = false;
-        List<Reaction> pending = null;
-        while (true)
-        {
-            while (ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
-                yield return null;
-            if (FieldAssistant.main.Fall(session))
-            {
-                yield return new WaitForSeconds(0.2f);
-                continue;
-            }
-            var matches = FindMatches();
-            if (matches.Count > 0)
-            {
-                matched = true;
-                var context = new HitContext(HitReason.Matching);
-                matches.ForEach(s => s.HitAndScore(context));
-                yield return null;
-                continue;
-            }
-            if (pending == null)
-            {
-                pending = session.reactions.Where(r => r.GetReactionType() == ReactionType.Match ? matched : moved)
-                    .OrderByDescending(r => r.GetPriority()).ToList();
-                moved = false;
-            }
-            if (pending.Count == 0)
-                yield break;
-            ReactionResult? result = null;
-            var reaction = pending[0].React();
-            while (reaction.MoveNext())
-            {
-                if (reaction.Current is ReactionResult)
-                    result = (ReactionResult)reaction.Current;
-                else
-                    yield return reaction.Current;
-            }
-            if (result != ReactionResult.GravityAndRepeate)
-                pending.RemoveAt(0);
-        }
-    }
-
-    static ItemColor ColorOf(Slot slot)
-    {
-        return slot.chip && !slot.chip.destroying && slot.canHoldChip ? slot.chip.color : ItemColor.Unknown;
-    }
-
-    static bool Swappable(Slot slot)
-    {
-        return slot.chip && slot.chip.gravityEnabled && !slot.chip.destroying && slot.canHoldChip;
-    }
-
-    /// <summary>
-    /// Slots in lines of three or more of one colour; `color` can tell a hypothetical colour per slot.
-    /// </summary>
-    internal static List<Slot> FindMatches(Func<Slot, ItemColor> color = null)
-    {
-        color = color ?? ColorOf;
-        var result = new HashSet<Slot>();
-        foreach (var slot in Slot.allActive.Values)
-        {
-            var c = color(slot);
-            if (!ItemColorUtils.IsPhysicalColor(c))
-                continue;
-            foreach (var line in lines)
-            {
-                Slot next;
-                if (Slot.allActive.TryGetValue(slot.position - line, out next) && color(next) == c)
-                    continue;
-                var run = new List<Slot> { slot };
-                while (Slot.allActive.TryGetValue(run[run.Count - 1].position + line, out next) && color(next) == c)
-                    run.Add(next);
-                if (run.Count >= 3)
-                    result.UnionWith(run);
-            }
-        }
-        return result.ToList();
+        return FindMoves().Count > 0;
     }
 
     public List<Move> FindMoves()
@@ -435,6 +339,154 @@ public class MatchThreeSwapRule : LevelRule
         session.BurnMove();
         mode = PlayingMode.Gravity;
     }
+}
+
+/// <summary>
+/// The board under a rule's moves. Gravity: lines of three or more of a colour are hit, chips fall and
+/// the board refills until nothing more happens, then reactions run. Wait: the player's turn. Shuffle:
+/// colours are mixed until a move exists.
+/// </summary>
+public abstract class MatchThreeRule : LevelRule
+{
+    protected static readonly int2[] lines = { new int2(1, 0), new int2(0, 1) };
+    protected bool moved, matched;
+
+    protected abstract bool HasMoves();
+
+    public override void Run()
+    {
+        if (SessionInfo.running != null && SessionInfo.running != session)
+            SessionInfo.running.End();
+        SessionInfo.running = session;
+        FieldAssistant.main.CreateField(session);
+        StartCoroutine(Logic());
+    }
+
+    IEnumerator Logic()
+    {
+        session.movesEvent.OnNext(session.movesLeft);
+        mode = PlayingMode.Gravity;
+        yield return Settle();
+        if (passiveBoosters != null && BoosterAssistant.main)
+            foreach (var booster in passiveBoosters)
+                yield return BoosterAssistant.main.Run(booster);
+        bool outOfMoves = false;
+        while (true)
+        {
+            if (mode == PlayingMode.Gravity)
+            {
+                yield return Settle();
+                var goals = session.GetGoals();
+                if (goals.Count > 0 && goals.All(g => g.IsComplete()))
+                {
+                    if (session.movesLeft > 0)
+                        bonus.OnNext(Unit.Default);
+                    success.OnNext(Unit.Default);
+                    yield break;
+                }
+                mode = HasMoves() ? PlayingMode.Wait : PlayingMode.Shuffle;
+            }
+            else if (mode == PlayingMode.Shuffle)
+            {
+                if (!Shuffle())
+                {
+                    lose.OnNext(Unit.Default);
+                    yield break;
+                }
+                mode = PlayingMode.Gravity;
+            }
+            else
+            {
+                if (session.movesLeft <= 0 && !outOfMoves)
+                    noMoves.OnNext(Unit.Default);
+                outOfMoves = session.movesLeft <= 0;
+                // Boosters hit and replace contents while the player's turn lasts.
+                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                    mode = PlayingMode.Gravity;
+                yield return null;
+            }
+        }
+    }
+
+    IEnumerator Settle()
+    {
+        List<Reaction> pending = null;
+        while (true)
+        {
+            while (ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                yield return null;
+            if (FieldAssistant.main.Fall(session))
+            {
+                yield return new WaitForSeconds(0.2f);
+                continue;
+            }
+            var matches = FindMatches();
+            if (matches.Count > 0)
+            {
+                matched = true;
+                var context = new HitContext(HitReason.Matching);
+                matches.ForEach(s => s.HitAndScore(context));
+                yield return null;
+                continue;
+            }
+            if (pending == null)
+            {
+                pending = session.reactions.Where(r => r.GetReactionType() == ReactionType.Match ? matched : moved)
+                    .OrderByDescending(r => r.GetPriority()).ToList();
+                moved = matched = false;
+            }
+            if (pending.Count == 0)
+                yield break;
+            ReactionResult? result = null;
+            var reaction = pending[0].React();
+            while (reaction.MoveNext())
+            {
+                if (reaction.Current is ReactionResult)
+                    result = (ReactionResult)reaction.Current;
+                else
+                    yield return reaction.Current;
+            }
+            if (result != ReactionResult.GravityAndRepeate)
+                pending.RemoveAt(0);
+        }
+    }
+
+    protected static ItemColor ColorOf(Slot slot)
+    {
+        return slot.chip && !slot.chip.destroying && slot.canHoldChip ? slot.chip.color : ItemColor.Unknown;
+    }
+
+    protected static bool Swappable(Slot slot)
+    {
+        return slot.chip && slot.chip.gravityEnabled && !slot.chip.destroying && slot.canHoldChip;
+    }
+
+    /// <summary>
+    /// Slots in lines of three or more of one colour; `color` can tell a hypothetical colour per slot.
+    /// </summary>
+    internal static List<Slot> FindMatches(Func<Slot, ItemColor> color = null)
+    {
+        color = color ?? ColorOf;
+        var result = new HashSet<Slot>();
+        foreach (var slot in Slot.allActive.Values)
+        {
+            var c = color(slot);
+            if (!ItemColorUtils.IsPhysicalColor(c))
+                continue;
+            foreach (var line in lines)
+            {
+                Slot next;
+                if (Slot.allActive.TryGetValue(slot.position - line, out next) && color(next) == c)
+                    continue;
+                var run = new List<Slot> { slot };
+                while (Slot.allActive.TryGetValue(run[run.Count - 1].position + line, out next) && color(next) == c)
+                    run.Add(next);
+                if (run.Count >= 3)
+                    result.UnionWith(run);
+            }
+        }
+        return result.ToList();
+    }
 
     bool Shuffle()
     {
@@ -445,7 +497,7 @@ public class MatchThreeSwapRule : LevelRule
             var colors = chips.Select(c => c.color).ToList();
             foreach (var chip in chips)
                 chip.color = colors.GetAndRemoveRandomItem();
-            if (FindMatches().Count == 0 && FindMoves().Count > 0)
+            if (FindMatches().Count == 0 && HasMoves())
                 return true;
         }
         return false;

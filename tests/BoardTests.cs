@@ -1,0 +1,114 @@
+using System;
+using System.Linq;
+using Common.Managers;
+using States;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// The levels past the second: each booster at the level it unlocks, and the board contents that
+    /// the level designs hold, through the host's clicks and taps.
+    /// </summary>
+    public class BoardTests
+    {
+        // Past the tutorial, on the board of the level, with the passive boosters clicked in its popup.
+        static World AtLevel(int level, params string[] passive)
+        {
+            var world = new World().Started();
+            world.Run("click SkipTutorial");
+            world.InHouse();
+            Manager.Get<MinigameManager>().currentData.currentLevel = level;
+            world.Run("click Minigame", "frames 30");
+            world.Run(passive);
+            world.Run("click PlayButton", "frames 120");
+            return world;
+        }
+
+        static T[] All<T>() where T : ISlotContent
+        {
+            return ILiveContent.GetAll<T>(c => c.slot && !c.destroying).ToArray();
+        }
+
+        // Swaps through the host's taps, each time the move that most lines up chips on the given
+        // slots, until done (or the moves run out).
+        static void PlayNear(World world, Func<bool> done, params int2[] slots)
+        {
+            for (int i = 0; i < 30 && !done() && SessionInfo.current.movesLeft > 0; i++)
+            {
+                var rule = (MatchThreeSwapRule) SessionInfo.current.rule;
+                if (rule.GetMode() != PlayingMode.Wait)
+                {
+                    world.Run("frames 10");
+                    continue;
+                }
+                var move = rule.FindMoves().OrderByDescending(m => m.solution.contents.Count(c => slots.Any(s => c.slot.position.FourSideDistanceTo(s) <= 1))).First();
+                world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 60");
+            }
+            world.Run("frames 60");
+        }
+
+        [Fact]
+        public void CrossAtLevelThreeHitsItsRowAndColumnLayeringAFlowerAndMatchesLightTheBulbDown()
+        {
+            using (var world = AtLevel(3))
+            {
+                Assert.Equal(new[] { 3, 3 }, All<Flower>().Select(f => f.layer));
+                var bulb = All<LightBulb>().Single();
+                Assert.Equal(2, bulb.layer);
+                int crosses = Manager.Get<BoosterManager>().GetBoosterCount("CrossBooster");
+                var chip = Slot.allActive[new int2(4, 3)].chip;
+                world.Run("click BoosterCounter(Clone) 1", "frames 20", "tap 1 3", "frames 300");
+                Assert.False(chip);
+                Assert.Equal(crosses - 1, Manager.Get<BoosterManager>().GetBoosterCount("CrossBooster"));
+                Assert.Equal(2, Slot.allActive[new int2(1, 0)].block.GetComponent<Flower>().layer);
+                Assert.Equal(3, Slot.allActive[new int2(5, 0)].block.GetComponent<Flower>().layer);
+
+                PlayNear(world, () => !bulb || bulb.layer < 2, new int2(3, 0));
+                Assert.True(!bulb || bulb.layer == 1);
+            }
+        }
+
+        [Fact]
+        public void SurpriseOpensAtLevelFourAndDropsPearlsOnAClickBoardWhereATappedGroupHitsItsPaint()
+        {
+            using (var world = new World().Started())
+            {
+                world.Run("click SkipTutorial");
+                world.InHouse();
+                Manager.Get<MinigameManager>().currentData.currentLevel = 3;
+                string screen = world.Shown("click Minigame", "frames 30", "click PassiveBoosterCounter(Clone) 2", "frames 30", "screen");
+                Assert.Contains("LevelNotEnough(Clone)", screen);
+            }
+            using (var world = AtLevel(4, "click PassiveBoosterCounter(Clone) 2", "frames 10"))
+            {
+                Assert.IsType<MatchClickRule>(SessionInfo.current.rule);
+                Assert.Equal(8, All<Pearl>().Length);
+                Assert.Equal(new[] { 2, 2, 2, 2 }, All<Paint>().Select(p => p.layer));
+                int moves = SessionInfo.current.movesLeft;
+                var single = Slot.allActive.Values.First(s => Group(s) == 1);
+                world.Run($"tap {single.position.x} {single.position.y}", "frames 10");
+                Assert.Equal(moves, SessionInfo.current.movesLeft);
+
+                for (int i = 0; i < 30 && All<Paint>().All(p => p.layer == 2); i++)
+                {
+                    var tap = Slot.allActive.Values.Where(s => Group(s) >= 3).OrderBy(s => All<Paint>().Min(p => p.slot.position.FourSideDistanceTo(s.position))).First();
+                    world.Run($"tap {tap.position.x} {tap.position.y}", "frames 60");
+                }
+                Assert.True(SessionInfo.current.movesLeft < moves);
+                Assert.Contains(All<Paint>(), p => p.layer == 1);
+            }
+        }
+
+        // The chips of one colour that touch the slot's chip, with it.
+        static int Group(Slot slot)
+        {
+            var group = slot.chip is SimpleChip ? new[] { slot }.ToList() : new System.Collections.Generic.List<Slot>();
+            for (int i = 0; i < group.Count; i++)
+                foreach (var next in group[i].nearSlot.Where(n => n.Key.IsStraight()).Select(n => n.Value))
+                    if (next.chip is SimpleChip && next.chip.color == slot.chip.color && !group.Contains(next))
+                        group.Add(next);
+            return group.Count;
+        }
+    }
+}
