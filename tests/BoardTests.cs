@@ -100,6 +100,73 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void ObjectSwapAtLevelFiveSwapsTwoChipsTheFishIsCollectedAndMatchesBesideTheShelfShowItsPieces()
+        {
+            using (var world = AtLevel(5))
+            {
+                var fish = All<IngredientFishChip>().Single();
+                var shelf = All<Shelf2x2>().Single();
+                Assert.Equal(4, shelf.GetSlots().Count);
+                Assert.Equal(0, shelf.spawner.GetComponentsInChildren<UnityEngine.Transform>().Count(t => t.childCount == 0 && t.gameObject.activeSelf && t != shelf.spawner.transform));
+                var a = Slot.allActive[new int2(0, 6)].chip;
+                var b = Slot.allActive[new int2(6, 6)].chip;
+                world.Run("click BoosterCounter(Clone) 3", "frames 20", "tap 0 6", "frames 10", "tap 6 6", "frames 200");
+                Assert.Equal(b, Slot.allActive[new int2(0, 6)].chip);
+                Assert.Equal(a, Slot.allActive[new int2(6, 6)].chip);
+
+                PlayNear(world, () => !fish && shelf.layer < 4, new int2(4, 2), new int2(5, 2), new int2(3, 0), new int2(3, 1), new int2(6, 0), new int2(6, 1));
+                Assert.False(fish);
+                Assert.True(shelf.layer < 4);
+                Assert.Equal(4 - shelf.layer, shelf.spawner.GetComponentsInChildren<UnityEngine.Transform>().Count(t => t.childCount == 0 && t.gameObject.activeSelf && t != shelf.spawner.transform));
+                Assert.Equal("0", SessionInfo.current.GetGoals()[0].GetCurrentCounters(SessionInfo.current)[1].counter.text);
+            }
+        }
+
+        [Fact]
+        public void AMatchBesideTheGeneratorSpawnsAStoneAndTheBigShelfTakesItsHits()
+        {
+            using (var world = AtLevel(6))
+            {
+                var shelf = All<Shelf3x3>().Single();
+                Assert.Equal(9, shelf.GetSlots().Count);
+                Assert.Empty(All<StoneChip>());
+                PlayNear(world, () => !All<SmallGenerator>().Any(), new int2(0, 0));
+                Assert.Single(All<StoneChip>());
+                PlayNear(world, () => shelf.layer < 9, new int2(2, 3), new int2(3, 3), new int2(4, 3), new int2(1, 1), new int2(5, 1));
+                Assert.True(shelf.layer < 9);
+            }
+        }
+
+        [Fact]
+        public void AfterAMoveTheWaterSinksTheChipsOnIt()
+        {
+            using (var world = AtLevel(7))
+            {
+                Assert.Equal(3, All<Water>().Length);
+                var sunk = All<Water>().Select(w => w.slot.chip).ToArray();
+                Assert.All(sunk, c => Assert.True(c));
+                // A move above the water: no match reaches its row.
+                var move = ((MatchThreeSwapRule) SessionInfo.current.rule).FindMoves().First(m => m.from.y > 4 && m.to.y > 4);
+                world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 200");
+                Assert.All(sunk, c => Assert.False(c));
+                Assert.All(All<Water>(), w => Assert.True(w.slot.chip));
+            }
+        }
+
+        [Fact]
+        public void TransmogrifyAtLevelEightMakesBombsAndACrossLayersTheColouredFlowers()
+        {
+            using (var world = AtLevel(8))
+            {
+                Assert.Equal(new[] { ItemColor.Red, ItemColor.Blue }, All<ColoredFlower>().Select(f => f.color));
+                world.Run("click BoosterCounter(Clone) 4", "frames 20", "tap 3 3", "frames 300");
+                Assert.Equal(3, All<SimpleBomb>().Length);
+                world.Run("click BoosterCounter(Clone) 1", "frames 20", "tap 3 0", "frames 300");
+                Assert.Equal(2, All<ColoredFlower>().Count(f => f.layer < 3));
+            }
+        }
+
         // The chips of one colour that touch the slot's chip, with it.
         static int Group(Slot slot)
         {

@@ -170,8 +170,10 @@ namespace Tests
             using (var world = new World().Started())
             {
                 world.InHouse();
-                Manager.Get<MinigameManager>().OnSuccess();
-                Manager.Get<MinigameManager>().OnSuccess();
+                for (int i = 0; i < 8; i++)
+                {
+                    Manager.Get<MinigameManager>().OnSuccess();
+                }
                 string screen = world.Shown("click Minigame", "frames 30", "click PlayButton", "frames 60", "screen");
                 Assert.Contains("states: Gameplay, EndGame", screen);
                 Assert.Contains("\"CONTINUE\"", screen);
