@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Common.Managers;
-using States;
 using Xunit;
 
 namespace Tests

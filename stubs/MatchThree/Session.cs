@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's session and rules (Yurowm.GameCore / Solsalor.GameCore): moves, goals, reactions, the swap rule with its events, AI players.
+// Stand-in for the match-three engine's session and rules (Yurowm.GameCore / Solsalor.GameCore): moves, goals, reactions, the swap and click rules with their events, AI players.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -239,6 +239,7 @@ public class MatchClickRule : MatchThreeRule
         mode = PlayingMode.Gravity;
     }
 
+    // The slot and the slots that touch it, one after another, with chips of its chip's colour.
     static List<Slot> Group(Slot slot)
     {
         var color = ColorOf(slot);
