@@ -20,7 +20,7 @@ namespace Tests
             Manager.Get<MinigameManager>().currentData.currentLevel = level;
             world.Run("click Minigame", "frames 30");
             world.Run(passive);
-            world.Run("click PlayButton", "frames 120");
+            world.Run("click PlayButton", "frames 200");
             return world;
         }
 

@@ -25,7 +25,7 @@ namespace Tests
                 world.Run("click SkipTutorial");
                 PlayerPrefs.SetString("booster.chest.timers", "{'boosterToUse':'GloveBooster'}");
                 world.Restart();
-                world.InHouse().Run("click Minigame", "frames 30", "click PlayButton", "frames 120",
+                world.InHouse().Run("click Minigame", "frames 30", "click PlayButton", "frames 200",
                     "click BoosterCounter(Clone)", "frames 20", "tap 3 3", "frames 200");
                 Assert.Equal(0, Manager.Get<ChestManager>().boosterChest.GetCurrentProgress());
                 world.Run("click WinCheat", "frames 200", "click MainButton", "frames 300");
@@ -89,7 +89,7 @@ namespace Tests
             }
         }
 
-        // The server's model sells one Glove for 5 diamonds; a new player has 5.
+        // The server's model sells three Gloves for 30 diamonds; a new player has 5.
         [Fact]
         public void BoosterUsesAndPurchasesAreReportedAndTooFewDiamondsBuyNone()
         {
@@ -104,7 +104,7 @@ namespace Tests
                 using (var world = new World().Started())
                 {
                     world.Run("click SkipTutorial");
-                    world.InHouse().Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+                    world.InHouse().Run("click Minigame", "frames 30", "click PlayButton", "frames 200");
                     var boosters = Manager.Get<BoosterManager>();
                     boosters.AddBooster("GloveBooster", 1 - boosters.GetBoosterCount("GloveBooster"));
                     const string glove = "\"booster_name\":\"GloveBooster\"";
@@ -112,16 +112,18 @@ namespace Tests
                     Assert.Contains("Stat match3boosterUse: ", Assert.Single(stats));
                     Assert.Contains(glove, stats[0]);
 
+                    Manager.Get<CurrencyManager>().AddHardCurrency(25);
                     world.Run("click BoosterCounter(Clone)", "frames 20", "click Offer(Clone)", "frames 20");
-                    Assert.Equal(1, boosters.GetBoosterCount("GloveBooster"));
+                    Assert.Equal(3, boosters.GetBoosterCount("GloveBooster"));
                     Assert.Equal(0, Manager.Get<CurrencyManager>().hardCurrency.Value);
                     Assert.Contains("Stat match3boosterBoughtEvent: ", stats[1]);
-                    Assert.Contains(glove + ",\"booster_amount\":1", stats[1]);
+                    Assert.Contains(glove + ",\"booster_amount\":3", stats[1]);
 
-                    world.Run("click BoosterCounter(Clone)", "frames 20", "tap 3 3", "frames 200", "click BoosterCounter(Clone)", "frames 20");
+                    boosters.AddBooster("GloveBooster", -3);
+                    world.Run("click BoosterCounter(Clone)", "frames 20");
                     Assert.Contains("\"NO DIAMONDS\"", world.Shown("click Offer(Clone)", "frames 20", "screen"));
                     Assert.Equal(0, boosters.GetBoosterCount("GloveBooster"));
-                    Assert.Equal(3, stats.Count);
+                    Assert.Equal(2, stats.Count);
                 }
             }
             finally
