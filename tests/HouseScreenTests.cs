@@ -59,7 +59,7 @@ namespace Tests
         }
 
         [Fact]
-        public void APassiveBoosterWithNoneInStockOpensItsShopWithTheServersOffers()
+        public void APassiveBoosterWithNoneInStockOpensItsShopWithTheServersOffersWhichSellBeforeAnyLevel()
         {
             using (var world = new World().Started())
             {
@@ -71,6 +71,10 @@ namespace Tests
                 Assert.Contains("\"BUY BOOSTERS\"", shown);
                 Assert.Contains("Label \"x3  20 <sprite", shown);
                 Assert.Equal(0, boosters.GetBoosterCount("PearlBooster"));
+                // Bought before any level this launch.
+                Manager.Get<CurrencyManager>().AddHardCurrency(20);
+                world.Run("click Offer(Clone)", "frames 5");
+                Assert.Equal(3, boosters.GetBoosterCount("PearlBooster"));
             }
         }
 

@@ -54,8 +54,12 @@ namespace Common.UI
             if (Manager.Get<CurrencyManager>().TryToBuyHardCurrency(offer.cost, false))
             {
                 Manager.Get<BoosterManager>().AddBooster(booster.name, offer.count);
-                States.Minigame.StatInformation info = States.Minigame.GetStatInfoStatic();
-                Singleton<MatchStatSender>.get.BoosterBought(info.roomName, info.designName, info.desingNumber, info.movesMax, info.movesCurrent, info.adShown, booster.name, offer.count, offer.cost);
+                // The report reads the level under way; a passive booster may be bought before the first.
+                if (SessionInfo.current != null)
+                {
+                    States.Minigame.StatInformation info = States.Minigame.GetStatInfoStatic();
+                    Singleton<MatchStatSender>.get.BoosterBought(info.roomName, info.designName, info.desingNumber, info.movesMax, info.movesCurrent, info.adShown, booster.name, offer.count, offer.cost);
+                }
                 Close();
             }
             else
