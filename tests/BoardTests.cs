@@ -123,15 +123,18 @@ namespace Tests
         }
 
         [Fact]
-        public void AMatchBesideTheGeneratorSpawnsAStoneAndTheBigShelfTakesItsHits()
+        public void EachMatchBesideTheGeneratorSpawnsAStoneAndTheBigShelfTakesItsHits()
         {
             using (var world = AtLevel(6))
             {
                 var shelf = All<Shelf3x3>().Single();
                 Assert.Equal(9, shelf.GetSlots().Count);
                 Assert.Empty(All<StoneChip>());
-                PlayNear(world, () => !All<SmallGenerator>().Any(), new int2(0, 0));
-                Assert.Single(All<StoneChip>());
+                // Stones beside a match break, so each one seen is counted.
+                var stones = new System.Collections.Generic.HashSet<StoneChip>();
+                PlayNear(world, () => { stones.UnionWith(All<StoneChip>()); return stones.Count >= 2; }, new int2(3, 5));
+                Assert.True(stones.Count >= 2);
+                Assert.Single(All<SmallGenerator>());
                 PlayNear(world, () => shelf.layer < 9, new int2(2, 3), new int2(3, 3), new int2(4, 3), new int2(1, 1), new int2(5, 1));
                 Assert.True(shelf.layer < 9);
             }

@@ -105,6 +105,9 @@ public abstract class ISlotContent : ILiveContent
             layered.OnChangeLayer(layered.layer);
             return layered.destroyLayerReward;
         }
+        // A block that isn't destroyable takes the hit and stays, as a generator does.
+        if (this is IBlock && !(this is IDestroyable))
+            return 0;
         destroying = true;
         Project.onSlotContentPrepareToDestroy.Invoke(this);
         StartCoroutine(DestroyRoutine());
