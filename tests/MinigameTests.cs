@@ -159,6 +159,9 @@ namespace Tests
                 Assert.Equal(supervisor.numberOfTries, supervisor.currentTest);
                 int won = supervisor.numberOfTries - supervisor.numberOfFailedTests;
                 Assert.True(won > 0);
+                // Each won try recorded its goal with the moves it took.
+                Assert.Equal(won, supervisor.tries.Count(t => t.Count > 0));
+                Assert.All(supervisor.tries.SelectMany(t => t.Values), moves => Assert.InRange(moves, 1, 25));
                 Assert.Equal(1 + won, Manager.Get<MinigameManager>().currentData.currentLevel);
                 Assert.Equal(coins + Manager.Get<ModelManager>().minigame.GetLevelReward(1).soft * won, Manager.Get<CurrencyManager>().currency.Value);
             }

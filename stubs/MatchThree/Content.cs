@@ -164,7 +164,8 @@ public abstract class ILiveContent : MonoBehaviour
 }
 
 /// <summary>
-/// Finds the game's subclasses of engine types (reactions, AI players, contents named in level designs).
+/// Finds the game's subclasses of engine types (reactions, AI players, contents named in level designs)
+/// and the game's singletons that the engine calls into (AISupervisor).
 /// </summary>
 static class GameCoreTypes
 {
@@ -179,6 +180,19 @@ static class GameCoreTypes
                 catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); }
             }).ToList();
         return types.Where(t => baseType.IsAssignableFrom(t) && !t.IsAbstract && !t.ContainsGenericParameters);
+    }
+
+    internal static Type Named(string name)
+    {
+        return Concrete(typeof(object)).First(t => t.Name == name);
+    }
+
+    /// <summary>
+    /// The instance of the game's singleton type so named (its static `get`).
+    /// </summary>
+    internal static dynamic Singleton(string name)
+    {
+        return Named(name).GetProperty("get", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(null);
     }
 
     internal static List<T> Create<T>()

@@ -229,6 +229,7 @@ public abstract class MatchClickRule : LevelRule { }
 public class MatchThreeSwapRule : LevelRule
 {
     static readonly int2[] lines = { new int2(1, 0), new int2(0, 1) };
+    readonly HashSet<ILevelGoal> completed = new HashSet<ILevelGoal>();
     bool moved;
 
     public class Move
@@ -267,6 +268,9 @@ public class MatchThreeSwapRule : LevelRule
             {
                 yield return Settle();
                 var goals = session.GetGoals();
+                // A goal that became complete is reported to the game's AI test with the moves burned so far.
+                foreach (var goal in goals.Where(g => g.IsComplete() && completed.Add(g)).ToList())
+                    GameCoreTypes.Singleton("AISupervisor").OnGoalCompleted(goal.name, session.burnedMoves);
                 if (goals.Count > 0 && goals.All(g => g.IsComplete()))
                 {
                     if (session.movesLeft > 0)
