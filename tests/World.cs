@@ -72,6 +72,7 @@ namespace Tests
                 typeof(UtilScript).GetField(flag, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             }
             typeof(LevelChooser).GetField("visited", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            typeof(Singleton<ChipBag>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Minigame.minigameWin = new Subject<bool>();
             typeof(Dialogue).GetField("currentDialogue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Dialogue.isDialogActive = false;

@@ -165,7 +165,7 @@ public abstract class ILiveContent : MonoBehaviour
 
 /// <summary>
 /// Finds the game's subclasses of engine types (reactions, AI players, contents named in level designs)
-/// and the game's singletons that the engine calls into (AISupervisor).
+/// and the game's singletons that the engine calls into (ChipBag, AISupervisor).
 /// </summary>
 static class GameCoreTypes
 {

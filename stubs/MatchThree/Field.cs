@@ -47,13 +47,24 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
             }
         }
         var colors = session.colorMask.Values.ToList();
+        var bag = ChipBag();
         foreach (var slot in Slot.allActive.Values.OrderBy(s => s.position.y).ThenBy(s => s.position.x).ToList())
-            if (!slot.chip && slot.canHoldChip)
+            if (!slot.chip && slot.canHoldChip && bag != null)
+                bag.CreateChip(slot, Vector3.zero);
+            else if (!slot.chip && slot.canHoldChip)
             {
                 // No ready line of three: a colour equal to both left or both lower neighbours is skipped.
                 var allowed = colors.Where(c => !(SameColor(slot, Side.Left, c) || SameColor(slot, Side.Bottom, c))).ToList();
                 Place(Content.GetPrefab<SimpleChip>(), slot, (allowed.Count > 0 ? allowed : colors).GetRandom());
             }
+    }
+
+    /// <summary>
+    /// The game's ChipBag while ChipBag.active: it makes the new chips of the fill and the refill.
+    /// </summary>
+    static dynamic ChipBag()
+    {
+        return (bool)GameCoreTypes.Named("ChipBag").GetField("active").GetValue(null) ? GameCoreTypes.Singleton("ChipBag") : null;
     }
 
     static bool SameColor(Slot slot, Side side, ItemColor color)
@@ -131,7 +142,7 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
     /// <summary>
     /// One step of gravity: in each column chips drop into the empty slots below them (not past a block
     /// that holds no chip, nor a chip that doesn't fall) and the empty slots left at the top get new
-    /// chips. Tells whether anything changed.
+    /// chips (from the game's ChipBag while it is active). Tells whether anything changed.
     /// </summary>
     internal bool Fall(SessionInfo session)
     {
@@ -157,8 +168,12 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
                     changed = true;
                 }
             }
+            var bag = empty.Count > 0 ? ChipBag() : null;
             foreach (var slot in empty)
-                Place(Content.GetPrefab<SimpleChip>(), slot, colors.GetRandom());
+                if (bag != null)
+                    bag.CreateChip(slot, Vector3.zero);
+                else
+                    Place(Content.GetPrefab<SimpleChip>(), slot, colors.GetRandom());
             changed |= empty.Count > 0;
         }
         foreach (var slot in Slot.allActive.Values)

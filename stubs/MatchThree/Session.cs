@@ -249,7 +249,6 @@ public class MatchThreeSwapRule : LevelRule
         if (SessionInfo.running != null && SessionInfo.running != session)
             SessionInfo.running.End();
         SessionInfo.running = session;
-        FieldAssistant.main.CreateField(session);
         StartCoroutine(Logic());
     }
 
@@ -257,6 +256,9 @@ public class MatchThreeSwapRule : LevelRule
     {
         session.movesEvent.OnNext(session.movesLeft);
         mode = PlayingMode.Gravity;
+        // The board is made on the next frame: the AI test's start sets up the game's chip bag after Run.
+        yield return null;
+        FieldAssistant.main.CreateField(session);
         yield return Settle();
         if (passiveBoosters != null && BoosterAssistant.main)
             foreach (var booster in passiveBoosters)
