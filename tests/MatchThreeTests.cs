@@ -1,3 +1,5 @@
+using Common.Managers;
+using States;
 using Xunit;
 
 namespace Tests
@@ -6,6 +8,21 @@ namespace Tests
     // MinigameTests), and the boosters that change the board.
     public class MatchThreeTests
     {
+        static StateMachineManager States => Manager.Get<StateMachineManager>();
+        static MatchThreeSwapRule Rule => (MatchThreeSwapRule) SessionInfo.current.rule;
+
+        // In the minigame with level 1's design played as level 8, where every booster is unlocked:
+        // the buttons are Cross, Glove, ObjectSwap and Transmogrify.
+        static World AtLevel8()
+        {
+            var world = new World().Started();
+            world.Run("click SkipTutorial");
+            world.InHouse();
+            Manager.Get<MinigameManager>().GetDesignAt(1).number = 8;
+            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+            return world;
+        }
+
         [Fact]
         public void BagRandomizationFromDevSettingsFillsTheAiTestsBoardFromTheChipBag()
         {
@@ -18,6 +35,21 @@ namespace Tests
                 // The AI test starts its level before it sets the bag up; the board comes from the bag all the same.
                 world.Run("click Accept", "frames 30", "click RunAI", "frames 60");
                 Assert.Contains(Slot.allActive.Values, s => s.chip is GrayBomb);
+            }
+        }
+
+        // The top row's slot: no chip falls after it is hit, so the board settles before the strikes land.
+        [Fact]
+        public void CrossUsedTwiceLeavesNoEmptySlot()
+        {
+            using (var world = AtLevel8())
+            {
+                for (int use = 0; use < 2 && States.currentState is Minigame; use++)
+                {
+                    world.Run("click BoosterCounter(Clone) 1", "frames 20", "tap 3 6", "frames 300");
+                    Assert.DoesNotContain(Slot.allActive.Values, s => !s.chip);
+                    Assert.True(Rule.GetMode() == PlayingMode.Wait || !(States.currentState is Minigame));
+                }
             }
         }
     }

@@ -296,8 +296,10 @@ public class MatchThreeSwapRule : LevelRule
                 if (session.movesLeft <= 0 && !outOfMoves)
                     noMoves.OnNext(Unit.Default);
                 outOfMoves = session.movesLeft <= 0;
-                // Boosters hit and replace contents while the player's turn lasts.
-                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                // Boosters hit and replace contents while the player's turn lasts; a slot they empty is
+                // filled by gravity.
+                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0
+                    || FieldAssistant.main.Fall(session))
                     mode = PlayingMode.Gravity;
                 yield return null;
             }
