@@ -1,3 +1,4 @@
+using System.Linq;
 using Common.Managers;
 using States;
 using Xunit;
@@ -50,6 +51,38 @@ namespace Tests
                     Assert.DoesNotContain(Slot.allActive.Values, s => !s.chip);
                     Assert.True(Rule.GetMode() == PlayingMode.Wait || !(States.currentState is Minigame));
                 }
+            }
+        }
+
+        // Moves with a bomb in them come first, until a bomb is matched.
+        [Fact]
+        public void TransmogrifyBombsMatchAndExplode()
+        {
+            using (var world = AtLevel8())
+            {
+                int matched = 0, exploded = 0;
+                System.Action<ISlotContent> listener = c =>
+                {
+                    matched += c is SimpleBomb && c.context?.reason == HitReason.Matching ? 1 : 0;
+                    exploded += c.context?.reason == HitReason.Reaction ? 1 : 0;
+                };
+                Project.onSlotContentPrepareToDestroy.AddListener(listener);
+                world.Run("click BoosterCounter(Clone) 4", "frames 20", "tap 3 3", "frames 120");
+                Assert.All(ILiveContent.GetAll<SimpleBomb>(), b => Assert.True(ItemColorUtils.IsPhysicalColor(b.color)));
+                for (int i = 0; i < 200 && matched == 0 && States.currentState is Minigame; i++)
+                {
+                    if (Rule.GetMode() != PlayingMode.Wait)
+                    {
+                        world.Run("frames 5");
+                        continue;
+                    }
+                    var moves = Rule.FindMoves();
+                    var move = moves.FirstOrDefault(m => m.solution.contents.Any(c => c is SimpleBomb)) ?? moves.First();
+                    world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 60");
+                }
+                Project.onSlotContentPrepareToDestroy.RemoveListener(listener);
+                Assert.True(matched > 0);
+                Assert.True(exploded > 0);
             }
         }
     }

@@ -89,6 +89,9 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
     public ISlotContent Add(ISlotContent prefab, Slot slot, ItemColor color = ItemColor.Unknown)
     {
         var content = Place(prefab, slot, color);
+        // A chip with no colour on a slot that holds chips gets one, as the refill gives new chips.
+        if (content is IChip && content.color == ItemColor.Unknown && slot.canHoldChip)
+            content.color = SessionInfo.current.colorMask.Values.GetRandom();
         var setup = content as INeedToBeSetup;
         if (setup != null)
             setup.OnSetup(slot);
