@@ -351,6 +351,7 @@ public abstract class MatchThreeRule : LevelRule
 {
     protected static readonly int2[] lines = { new int2(1, 0), new int2(0, 1) };
     protected bool moved, matched;
+    readonly HashSet<ILevelGoal> completed = new HashSet<ILevelGoal>();
 
     protected abstract bool HasMoves();
 
@@ -359,7 +360,6 @@ public abstract class MatchThreeRule : LevelRule
         if (SessionInfo.running != null && SessionInfo.running != session)
             SessionInfo.running.End();
         SessionInfo.running = session;
-        FieldAssistant.main.CreateField(session);
         StartCoroutine(Logic());
     }
 
@@ -367,6 +367,9 @@ public abstract class MatchThreeRule : LevelRule
     {
         session.movesEvent.OnNext(session.movesLeft);
         mode = PlayingMode.Gravity;
+        // The board is made on the next frame: the AI test's start sets up the game's chip bag after Run.
+        yield return null;
+        FieldAssistant.main.CreateField(session);
         yield return Settle();
         if (passiveBoosters != null && BoosterAssistant.main)
             foreach (var booster in passiveBoosters)
@@ -378,6 +381,9 @@ public abstract class MatchThreeRule : LevelRule
             {
                 yield return Settle();
                 var goals = session.GetGoals();
+                // A goal that became complete is reported to the game's AI test with the moves burned so far.
+                foreach (var goal in goals.Where(g => g.IsComplete() && completed.Add(g)).ToList())
+                    GameCoreTypes.Singleton("AISupervisor").OnGoalCompleted(goal.name, session.burnedMoves);
                 if (goals.Count > 0 && goals.All(g => g.IsComplete()))
                 {
                     if (session.movesLeft > 0)
@@ -401,8 +407,10 @@ public abstract class MatchThreeRule : LevelRule
                 if (session.movesLeft <= 0 && !outOfMoves)
                     noMoves.OnNext(Unit.Default);
                 outOfMoves = session.movesLeft <= 0;
-                // Boosters hit and replace contents while the player's turn lasts.
-                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0)
+                // Boosters hit and replace contents while the player's turn lasts; a slot they empty is
+                // filled by gravity.
+                if (FindMatches().Count > 0 || ILiveContent.GetAll<ISlotContent>(c => c.destroying).Count > 0
+                    || FieldAssistant.main.Fall(session))
                     mode = PlayingMode.Gravity;
                 yield return null;
             }
