@@ -88,11 +88,9 @@ namespace Tests
                 Assert.Equal(2, minigames.currentData.currentLevel);
                 Assert.Contains("Level \"1\"", world.Shown("click Down", "screen"));
 
-                var input = UnityEngine.Object.FindObjectOfType<MinigameLevelChooser>().inputField;
-                input.onEndEdit.Invoke("2");
+                world.Run("type Input 2");
                 Assert.Equal(2, minigames.currentData.currentLevel);
-                input.onEndEdit.Invoke("two");
-                Assert.Equal("2", input.text);
+                Assert.Contains("Input [input \"2\"]", world.Shown("type Input two", "screen"));
                 Assert.Equal(2, minigames.currentData.currentLevel);
             }
         }
