@@ -94,9 +94,12 @@ public class LevelDownloadManager : Manager {
 						if (!string.IsNullOrEmpty (directory)) {
 							Directory.CreateDirectory (directory);
 						}
-						using (FileStream fileStream = File.Create (target)) {
+						// Written beside the target and moved into place, so a launch reading the
+						// level map meanwhile never finds it open or half written.
+						using (FileStream fileStream = File.Create (target + ".part")) {
 							tarInputStream.CopyEntryContents (fileStream);
 						}
+						File.Move (target + ".part", target, true);
 					}
 				}
 			}
