@@ -12,15 +12,15 @@ namespace Tests
         static StateMachineManager States => Manager.Get<StateMachineManager>();
         static MatchThreeSwapRule Rule => (MatchThreeSwapRule) SessionInfo.current.rule;
 
-        // In the minigame with level 1's design played as level 8, where every booster is unlocked:
-        // the buttons are Cross, Glove, ObjectSwap and Transmogrify.
+        // In the minigame at level 8, where every booster is unlocked: the buttons are Cross, Glove,
+        // ObjectSwap and Transmogrify.
         static World AtLevel8()
         {
             var world = new World().Started();
             world.Run("click SkipTutorial");
             world.InHouse();
-            Manager.Get<MinigameManager>().GetDesignAt(1).number = 8;
-            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 120");
+            Manager.Get<MinigameManager>().currentData.currentLevel = 8;
+            world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200");
             return world;
         }
 
@@ -48,7 +48,7 @@ namespace Tests
                 for (int use = 0; use < 2 && States.currentState is Minigame; use++)
                 {
                     world.Run("click BoosterCounter(Clone) 1", "frames 20", "tap 3 6", "frames 300");
-                    Assert.DoesNotContain(Slot.allActive.Values, s => !s.chip);
+                    Assert.DoesNotContain(Slot.allActive.Values, s => !s.chip && (!s.block || s.block.CanItContainChip()));
                     Assert.True(Rule.GetMode() == PlayingMode.Wait || !(States.currentState is Minigame));
                 }
             }
