@@ -74,9 +74,12 @@ namespace States
             connector.energyInfinite.SetActive(infinite);
             connector.energyMax.SetActive(max);
             connector.energyTimer.SetActive(!infinite && !max);
-            ShowTexts(connector.energyInfinite, FormatTime(energy.GetTimeToInfinityEnd()));
-            ShowTexts(connector.energyMax, energy.GetEnergyString());
-            ShowTexts(connector.energyTimer, energy.GetEnergyString(), FormatTime(energy.GetTimeToEnergy()));
+            if (infinite)
+                ShowTexts(connector.energyInfinite, FormatTime(energy.GetTimeToInfinityEnd()));
+            else if (max)
+                ShowTexts(connector.energyMax, energy.GetEnergyString());
+            else
+                ShowTexts(connector.energyTimer, energy.GetEnergyString(), FormatTime(energy.GetTimeToEnergy()));
         }
 
         private static void ShowTexts(GameObject holder, params string[] texts)

@@ -49,10 +49,13 @@ public class FieldAssistant : MonoBehaviourAssistant<FieldAssistant>
         var colors = session.colorMask.Values.ToList();
         var bag = ChipBag();
         foreach (var slot in Slot.allActive.Values.OrderBy(s => s.position.y).ThenBy(s => s.position.x).ToList())
-            if (!slot.chip && slot.canHoldChip && bag != null)
-                bag.CreateChip(slot, Vector3.zero);
-            else if (!slot.chip && slot.canHoldChip)
+            if (!slot.chip && slot.canHoldChip)
             {
+                if (bag != null)
+                {
+                    bag.CreateChip(slot, Vector3.zero);
+                    continue;
+                }
                 // No ready line of three: a colour equal to both left or both lower neighbours is skipped.
                 var allowed = colors.Where(c => !(SameColor(slot, Side.Left, c) || SameColor(slot, Side.Bottom, c))).ToList();
                 Place(Content.GetPrefab<SimpleChip>(), slot, (allowed.Count > 0 ? allowed : colors).GetRandom());

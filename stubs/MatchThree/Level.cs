@@ -65,7 +65,7 @@ public class LevelDesign
             colorCount = (int)root.Attribute("colors"),
             movesCount = (int)root.Attribute("moves"),
             broomProb = (float?)root.Attribute("broomProb") ?? 0f,
-            rule = GameCoreTypes.Concrete(typeof(LevelRule)).First(t => t.Name == ((string)root.Attribute("rule") ?? "MatchThreeSwapRule"))
+            rule = GameCoreTypes.Named((string)root.Attribute("rule") ?? "MatchThreeSwapRule")
         };
         foreach (var x in root.Elements("hole"))
             design.holes.Add(Position(x));
