@@ -79,6 +79,22 @@ namespace Tests
         }
 
         [Fact]
+        public void CancelAfterARefusedPassiveBoosterPurchaseAndTheShopPopsOnlyThePopup()
+        {
+            using (var world = new World().Started())
+            {
+                world.Run("click SkipTutorial");
+                world.InHouse();
+                var boosters = Manager.Get<BoosterManager>();
+                boosters.AddBooster("PearlBooster", -boosters.GetBoosterCount("PearlBooster"));
+                // Each state pushed over the popup and popped (NO DIAMONDS, then the shop) deactivates it.
+                world.Run("click Up", "click Minigame", "frames 30", "click PassiveBoosterCounter(Clone)", "frames 5", "click Offer(Clone)", "frames 5",
+                    "click MainButton", "frames 30", "click Close 2", "frames 40", "click Close", "frames 5");
+                Assert.Contains("states: Gameplay\n", world.Shown("click CancelButton", "frames 60", "screen"));
+            }
+        }
+
+        [Fact]
         public void TheLevelChooserStepsTheMinigameLevelAndTakesATypedOne()
         {
             using (var world = new World().Started().InHouse())

@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Animator and StateMachineBehaviour (Unity engine): no curves are played;
 // SetTrigger/Play enter the state of that name in the animation step of the frame (after the coroutines,
 // before LateUpdate) and call OnStateExit/OnStateEnter of the behaviours. `transitions` ("From>To")
-// name states that follow another one frame later, like an exit-time transition.
+// name states that follow another one frame later, like an exit-time transition. As in the engine, the
+// behaviours are made anew when the animator's object is deactivated, so those seen before hear no more states.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -37,6 +38,7 @@ namespace UnityEngine
         public void Play(string stateName) => Enter(stateName, Time.frameCount);
         public void SetBool(string name, bool value) => m_Parameters[name] = value;
         public void SetFloat(string name, float value) => m_Parameters[name] = value;
+        internal void RenewBehaviours() => behaviours = behaviours.Select(b => Instantiate(b)).ToArray();
 
         void Enter(string state, int frame)
         {

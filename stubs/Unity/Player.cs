@@ -156,6 +156,7 @@ namespace UnityEngine
                     if (now && go.m_ActiveCached) Activate(mb);
                     else if (!now) Deactivate(mb);
                 }
+                if (!now) foreach (var a in go.m_Components.OfType<Animator>()) a.RenewBehaviours();
             }
             foreach (var c in go.transform.m_Children.ToArray()) Refresh(c.m_GameObject);
         }
