@@ -170,12 +170,12 @@ namespace Host
             var selectable = named.Where(b => b.gameObject.name == name).Skip(nth - 1).FirstOrDefault();
             if (selectable is Button button)
             {
-                button.onClick.Invoke();
+                Player.Guard(button.onClick.Invoke);
             }
             else if (selectable is Toggle toggle)
             {
                 toggle.isOn = !toggle.isOn;
-                toggle.onValueChanged.Invoke(toggle.isOn);
+                Player.Guard(() => toggle.onValueChanged.Invoke(toggle.isOn));
             }
             else
             {
@@ -195,7 +195,7 @@ namespace Host
                 return;
             }
             field.text = value;
-            field.onEndEdit.Invoke(value);
+            Player.Guard(() => field.onEndEdit.Invoke(value));
             Player.Frame();
         }
 

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player loop (Unity engine), driven by the host and the tests:
 //   Player.Reset(persistentDataPath, resourcesPath = null)  fresh world (objects, scenes, Time, PlayerPrefs, Resources cache)
 //   Player.Frame() / Player.Frames(n)                        one frame / n frames of the loop
+//   Player.Guard(action)                                     runs it; an exception is logged and the player goes on
 // Frame order, as Unity: pending scene operations complete, FixedUpdate (+ WaitForFixedUpdate), Start,
 // Update, coroutines (null/numbers, WaitForSeconds, AsyncOperation), LateUpdate, WaitForEndOfFrame,
 // then queued Destroy (OnDisable, OnDestroy). Messages are called by name via reflection, private too.
@@ -88,7 +89,7 @@ namespace UnityEngine
         }
 
         // Engine callbacks log their exceptions and go on, as in Unity.
-        internal static void Guard(Action a)
+        public static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e) { Debug.LogException(e); }
