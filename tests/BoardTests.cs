@@ -29,20 +29,20 @@ namespace Tests
             return ILiveContent.GetAll<T>(c => c.slot && !c.destroying).ToArray();
         }
 
-        // Swaps through the host's taps, each time the move that most lines up chips on the given
+        // Clicks through the host's taps, each time the group of three or more nearest the given
         // slots, until done (or the moves run out).
         static void PlayNear(World world, Func<bool> done, params int2[] slots)
         {
             for (int i = 0; i < 30 && !done() && SessionInfo.current.movesLeft > 0; i++)
             {
-                var rule = (MatchThreeSwapRule) SessionInfo.current.rule;
+                var rule = (MatchClickRule) SessionInfo.current.rule;
                 if (rule.GetMode() != PlayingMode.Wait)
                 {
                     world.Run("frames 10");
                     continue;
                 }
-                var move = rule.FindMoves().OrderByDescending(m => m.solution.contents.Count(c => slots.Any(s => c.slot.position.FourSideDistanceTo(s) <= 1))).First();
-                world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 60");
+                var tap = Slot.allActive.Values.Where(s => Group(s) >= 3).OrderBy(s => slots.Min(t => s.position.FourSideDistanceTo(t))).First();
+                world.Run($"tap {tap.position.x} {tap.position.y}", "frames 60");
             }
             world.Run("frames 60");
         }
@@ -100,6 +100,18 @@ namespace Tests
         }
 
         [Fact]
+        public void SurprisePickedBeforeEachLevelAfterTheFourthDropsPearls()
+        {
+            for (int level = 5; level <= 8; level++)
+            {
+                using (var world = AtLevel(level, "click PassiveBoosterCounter(Clone) 2", "frames 10"))
+                {
+                    Assert.Equal(8, All<Pearl>().Length);
+                }
+            }
+        }
+
+        [Fact]
         public void ObjectSwapAtLevelFiveSwapsTwoChipsTheFishIsCollectedAndMatchesBesideTheShelfShowItsPieces()
         {
             using (var world = AtLevel(5))
@@ -148,9 +160,9 @@ namespace Tests
                 Assert.Equal(3, All<Water>().Length);
                 var sunk = All<Water>().Select(w => w.slot.chip).ToArray();
                 Assert.All(sunk, c => Assert.True(c));
-                // A move above the water: no match reaches its row.
-                var move = ((MatchThreeSwapRule) SessionInfo.current.rule).FindMoves().First(m => m.from.y > 4 && m.to.y > 4);
-                world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 200");
+                // A move above the water: a group of three with a top row chip does not reach its row.
+                var tap = Slot.allActive.Values.First(s => s.position.y == 6 && Group(s) == 3);
+                world.Run($"tap {tap.position.x} {tap.position.y}", "frames 200");
                 Assert.All(sunk, c => Assert.False(c));
                 Assert.All(All<Water>(), w => Assert.True(w.slot.chip));
             }

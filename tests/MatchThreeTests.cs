@@ -10,7 +10,7 @@ namespace Tests
     public class MatchThreeTests
     {
         static StateMachineManager States => Manager.Get<StateMachineManager>();
-        static MatchThreeSwapRule Rule => (MatchThreeSwapRule) SessionInfo.current.rule;
+        static MatchClickRule Rule => (MatchClickRule) SessionInfo.current.rule;
 
         // In the minigame at level 8, where every booster is unlocked: the buttons are Cross, Glove,
         // ObjectSwap and Transmogrify.
@@ -54,7 +54,7 @@ namespace Tests
             }
         }
 
-        // Moves with a bomb in them come first, until a bomb is matched.
+        // Taps on the bombs come first, until a bomb is matched.
         [Fact]
         public void TransmogrifyBombsMatchAndExplode()
         {
@@ -76,9 +76,11 @@ namespace Tests
                         world.Run("frames 5");
                         continue;
                     }
-                    var moves = Rule.FindMoves();
-                    var move = moves.FirstOrDefault(m => m.solution.contents.Any(c => c is SimpleBomb)) ?? moves.First();
-                    world.Run($"tap {move.from.x} {move.from.y}", $"tap {move.to.x} {move.to.y}", "frames 60");
+                    // A tap that hits no group of three leaves the turn waiting for the next.
+                    foreach (var slot in ILiveContent.GetAll<SimpleBomb>().Select(b => b.slot).Concat(Slot.allActive.Values).ToList())
+                        if (Rule.GetMode() == PlayingMode.Wait)
+                            world.Run($"tap {slot.position.x} {slot.position.y}");
+                    world.Run("frames 60");
                 }
                 Project.onSlotContentPrepareToDestroy.RemoveListener(listener);
                 Assert.True(matched > 0);
