@@ -142,7 +142,7 @@ namespace Tests
                 var shelf = All<Shelf3x3>().Single();
                 Assert.Equal(9, shelf.GetSlots().Count);
                 Assert.Empty(All<StoneChip>());
-                // Stones beside a match break, so each one seen is counted.
+                // Each match beside the generator adds a new stone; the set counts each one seen once.
                 var stones = new System.Collections.Generic.HashSet<StoneChip>();
                 PlayNear(world, () => { stones.UnionWith(All<StoneChip>()); return stones.Count >= 2; }, new int2(3, 5));
                 Assert.True(stones.Count >= 2);
