@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Common.Managers;
 using Common.Utils;
@@ -66,6 +68,22 @@ namespace Tests
                 string shop = world.Shown("click Shop", "frames 3", "screen");
                 Assert.Equal(2, Regex.Matches(shop, "Buy \\[button\\]").Count);
                 Assert.Equal(2, Regex.Matches(shop, "BuyBundle \\[button\\]").Count);
+            }
+        }
+
+        [Fact]
+        public void AModelRefreshThatFailsKeepsTheShopsOffers()
+        {
+            using (var world = new World().Started().InHouse())
+            {
+                // The server answers a broken model from now on.
+                File.WriteAllText(Path.Combine(world.dataPath, "model.json"), "{");
+                typeof(GameServer).GetField("dataFolder", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, world.dataPath);
+                var model = Manager.Get<ModelManager>();
+                string error = null;
+                model.StopCoroutinesAndDownload();
+                world.Wait(() => { model.CheckModelDownloadError(e => error = e); return error != null; });
+                Assert.Equal(2, Regex.Matches(world.Shown("click Shop", "frames 3", "screen"), "Buy \\[button\\]").Count);
             }
         }
 

@@ -61,12 +61,11 @@ namespace Common.Managers
         }
 
         /// <summary>
-        /// Drops the answer of any download still under way, rebuilds the modules and starts a new
-        /// download.
+        /// Drops the answer of any download still under way and starts a new one; the modules are
+        /// rebuilt only when its model has come.
         /// </summary>
         public void StopCoroutinesAndDownload()
         {
-            BuildModules();
             Download();
         }
 
@@ -137,6 +136,11 @@ namespace Common.Managers
                 {
                     OnDownloadError(e.Message);
                     return;
+                }
+                // Once the modules have had a model, the new one goes to fresh modules.
+                if (modelDownloaded)
+                {
+                    BuildModules();
                 }
                 foreach (KeyValuePair<string, string> pair in received)
                 {
