@@ -189,7 +189,6 @@ public class BoosterChest : Chest
         if (modelContent == null)
             modelContent = new ChestModel.ChestContent[] {setFromModel.content};
         
-        if (chestContent == null)
-            LoadContentFromModel();
+        LoadContentFromModel();
     }
 }

@@ -22,10 +22,17 @@ public class ChestManager : Manager
 
     public void LoadData()
     {
-        levelChest = new LevelChest();
-        boosterChest = new BoosterChest();
+        // A later model is given to the chests there are: Init again would subscribe them twice.
+        bool loaded = levelChest != null;
+        if (!loaded)
+        {
+            levelChest = new LevelChest();
+            boosterChest = new BoosterChest();
+        }
         levelChest.SetContent(Get<ModelManager>().chest.GetLevelChest());
         boosterChest.SetContent(Get<ModelManager>().chest.GetBoosterChest());
+        if (loaded)
+            return;
         // Content is set before Init so the chest knows its step counts and rewards before loading
         // saved progress and subscribing to events.
         levelChest.Init();

@@ -47,7 +47,6 @@ public class LevelChest : Chest
         if (modelContent == null)
             modelContent = new ChestModel.ChestContent[] {setFromModel.content};
         
-        if (chestContent == null)
-            LoadContentFromModel();
+        LoadContentFromModel();
     }
 }

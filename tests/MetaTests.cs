@@ -8,7 +8,7 @@ namespace Tests
 {
     public class MetaTests
     {
-        // The chests' settings as the game's server would send them; the chests are built anew.
+        // The chests' settings as the game's server would send them; the chests take them.
         static void ServeChests()
         {
             var model = Manager.Get<ModelManager>().chest;
@@ -91,6 +91,22 @@ namespace Tests
             }
         }
 
+        // The server's level chest needs 3 wins, then 5.
+        [Fact]
+        public void AfterAModelRefreshTheClaimedLevelChestCountsEachWinOnce()
+        {
+            using (var world = new World().Started().InHouse())
+            {
+                for (int i = 0; i < 3; i++) LevelChest.IncreaseProgress(); // as three wins do
+                var model = Manager.Get<ModelManager>();
+                double due = model.timeToRefresh;
+                model.StopCoroutinesAndDownload(); // as the daily check does
+                world.Wait(() => model.timeToRefresh > due);
+                world.Run("click LevelChest", "frames 60", "click MainButton", "frames 600");
+                Assert.Contains("Progress \"1/5\"", Win(world));
+            }
+        }
+
         [Fact]
         public void BoosterChestIsOpenForItsWindowAndCoolsDownAfterAClaimAcrossALaunch()
         {
@@ -98,6 +114,7 @@ namespace Tests
             {
                 ServeChests();
                 var chests = Manager.Get<ChestManager>();
+                chests.boosterChest.TryToStart(); // as a launch at its level does
                 Assert.Contains(chests.boosterChest, chests.GetActiveChests());
                 Assert.InRange(System.TimeSpan.Parse(chests.boosterChest.GetTimer()).TotalMinutes, 59, 60);
                 chests.boosterChest.IncreaseProgress(); // as two uses of its booster do
