@@ -142,6 +142,18 @@ namespace Tests
             }
         }
 
+        // Runs the AI test on the level shown and waits for the house.
+        static AISupervisor RunAI(World world)
+        {
+            world.Run("click RunAI");
+            for (int i = 0; i < 200 && !(States.currentState is Gameplay); i++)
+            {
+                world.Run("frames 100");
+            }
+            Assert.IsType<Gameplay>(States.currentState);
+            return MonoBehaviourSingleton<AISupervisor>.get;
+        }
+
         [Fact]
         public void AiRunPlaysTheLevelForEachTryThenReturnsToTheHouse()
         {
@@ -149,13 +161,7 @@ namespace Tests
             {
                 world.InHouse();
                 int coins = Manager.Get<CurrencyManager>().currency.Value;
-                world.Run("click RunAI");
-                var supervisor = MonoBehaviourSingleton<AISupervisor>.get;
-                for (int i = 0; i < 200 && !(States.currentState is Gameplay); i++)
-                {
-                    world.Run("frames 100");
-                }
-                Assert.IsType<Gameplay>(States.currentState);
+                var supervisor = RunAI(world);
                 Assert.Equal(supervisor.numberOfTries, supervisor.currentTest);
                 int won = supervisor.numberOfTries - supervisor.numberOfFailedTests;
                 Assert.True(won > 0);
@@ -164,6 +170,19 @@ namespace Tests
                 Assert.All(supervisor.tries.SelectMany(t => t.Values), moves => Assert.InRange(moves, 1, 25));
                 Assert.Equal(1 + won, Manager.Get<MinigameManager>().currentData.currentLevel);
                 Assert.Equal(coins + Manager.Get<ModelManager>().minigame.GetLevelReward(1).soft * won, Manager.Get<CurrencyManager>().currency.Value);
+            }
+        }
+
+        // Level 5's tries can run out of its 25 moves; the AI is given more and plays on.
+        [Fact]
+        public void AiTriesThatRanOutOfMovesAreRecordedWithTheMovesMadeAndAreNoWins()
+        {
+            using (var world = new World().Started().InHouse())
+            {
+                Manager.Get<MinigameManager>().currentData.currentLevel = 5;
+                var supervisor = RunAI(world);
+                Assert.Contains(supervisor.tries.SelectMany(t => t.Values), moves => moves > 25);
+                Assert.True(supervisor.numberOfWins < supervisor.numberOfTries - supervisor.numberOfFailedTests);
             }
         }
 

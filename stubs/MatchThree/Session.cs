@@ -21,6 +21,8 @@ public class SessionInfo
     public SessionSettings settings = new SessionSettings();
     public Dictionary<ItemColor, ItemColor> colorMask = new Dictionary<ItemColor, ItemColor>();
     public int burnedMoves;
+    // The moves made in this play: AddMove gives moves back but takes none off this count.
+    internal int movesMade;
     public int score;
     // Moves left, given to each subscriber at once and on every change.
     public readonly BehaviorSubject<int> movesEvent = new BehaviorSubject<int>(0);
@@ -54,6 +56,7 @@ public class SessionInfo
     internal void BurnMove()
     {
         burnedMoves++;
+        movesMade++;
         movesEvent.OnNext(movesLeft);
     }
 
@@ -381,9 +384,9 @@ public abstract class MatchThreeRule : LevelRule
             {
                 yield return Settle();
                 var goals = session.GetGoals();
-                // A goal that became complete is reported to the game's AI test with the moves burned so far.
+                // A goal that became complete is reported to the game's AI test with the moves made so far.
                 foreach (var goal in goals.Where(g => g.IsComplete() && completed.Add(g)).ToList())
-                    GameCoreTypes.Singleton("AISupervisor").OnGoalCompleted(goal.name, session.burnedMoves);
+                    GameCoreTypes.Singleton("AISupervisor").OnGoalCompleted(goal.name, session.movesMade);
                 if (goals.Count > 0 && goals.All(g => g.IsComplete()))
                 {
                     if (session.movesLeft > 0)
