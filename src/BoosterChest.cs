@@ -189,6 +189,7 @@ public class BoosterChest : Chest
         if (modelContent == null)
             modelContent = new ChestModel.ChestContent[] {setFromModel.content};
         
-        LoadContentFromModel();
+        if (chestContent == null)
+            LoadContentFromModel();
     }
 }

@@ -47,6 +47,7 @@ public class LevelChest : Chest
         if (modelContent == null)
             modelContent = new ChestModel.ChestContent[] {setFromModel.content};
         
-        LoadContentFromModel();
+        if (chestContent == null)
+            LoadContentFromModel();
     }
 }

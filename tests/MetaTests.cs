@@ -17,6 +17,8 @@ namespace Tests
                 { ChestModel.levelChestKey, "{'_stepsNeeded':[2,3],'content':{'content':{'SC':100,'GloveBooster':1}}}" },
                 { ChestModel.boosterChestKey, "{'stepsNeeded':2,'timeActive':3600,'cooldowntime':600,'content':{'content':{'HC':1}}}" }
             });
+            // As on a first launch that got this model: a later model leaves a chest's pending content.
+            Manager.Get<ChestManager>().levelChest.chestContent = Manager.Get<ChestManager>().boosterChest.chestContent = null;
             model.OnModelDownloaded();
         }
 

@@ -173,15 +173,15 @@ namespace Tests
             }
         }
 
-        // Level 5's tries can run out of its 25 moves; the AI is given more and plays on.
+        // With level 1 cut to 3 moves, tries run out; the AI is given more and plays on.
         [Fact]
         public void AiTriesThatRanOutOfMovesAreRecordedWithTheMovesMadeAndAreNoWins()
         {
             using (var world = new World().Started().InHouse())
             {
-                Manager.Get<MinigameManager>().currentData.currentLevel = 5;
+                Manager.Get<MinigameManager>().GetDesignAt(1).movesCount = 3;
                 var supervisor = RunAI(world);
-                Assert.Contains(supervisor.tries.SelectMany(t => t.Values), moves => moves > 25);
+                Assert.Contains(supervisor.tries.SelectMany(t => t.Values), moves => moves > 3);
                 Assert.True(supervisor.numberOfWins < supervisor.numberOfTries - supervisor.numberOfFailedTests);
             }
         }
