@@ -181,6 +181,24 @@ namespace Tests
             }
         }
 
+        // Two colours in a checkerboard leave no group; nearly every mix of them lines three up.
+        [Fact]
+        public void AClickBoardWithNoGroupShufflesAndGoesOnToThePlayersTurn()
+        {
+            using (var world = AtLevel(2))
+            {
+                var rule = (MatchClickRule) SessionInfo.current.rule;
+                int moves = SessionInfo.current.movesLeft;
+                foreach (var slot in Slot.allActive.Values.Where(s => s.chip is SimpleChip))
+                    slot.chip.color = (slot.position.x + slot.position.y) % 2 == 0 ? ItemColor.Red : ItemColor.Blue;
+                rule.SetMode(PlayingMode.Gravity);
+                world.Run("frames 300");
+                Assert.Equal(PlayingMode.Wait, rule.GetMode());
+                Assert.IsType<States.Minigame>(Manager.Get<StateMachineManager>().currentState);
+                Assert.Equal(moves, SessionInfo.current.movesLeft);
+            }
+        }
+
         // The chips of one colour that touch the slot's chip, with it.
         static int Group(Slot slot)
         {

@@ -509,7 +509,8 @@ public abstract class MatchThreeRule : LevelRule
             var colors = chips.Select(c => c.color).ToList();
             foreach (var chip in chips)
                 chip.color = colors.GetAndRemoveRandomItem();
-            if (FindMatches().Count == 0 && HasMoves())
+            // Under the click rule a line is itself a group: the gravity that follows clears it.
+            if ((this is MatchClickRule || FindMatches().Count == 0) && HasMoves())
                 return true;
         }
         return false;
