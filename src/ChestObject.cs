@@ -51,6 +51,8 @@ public class ChestObject : MonoBehaviour
     {
         if (timer != null && data != null)
             timer.SetText(data.GetTimer());
+        if (data != null)
+            UpdateProgress();
     }
 
     public void SetProgress()

@@ -123,6 +123,7 @@ namespace Tests
                 {
                     chest.IncreaseProgress(); // as three minigame wins do
                 }
+                Assert.Contains("Progress \"3/3\"", world.Shown("frames 1", "screen"));
 
                 world.Run("click LevelChest", "frames 3", "click MainButton", "frames 3");
                 Assert.Equal(start + 200, coins.Value);
@@ -130,6 +131,9 @@ namespace Tests
                 Assert.Equal(5, chest.GetStepsNeeded());
                 world.Run("frames 400");
                 Assert.IsType<Gameplay>(Machine.currentState);
+                string panel = world.Shown("screen");
+                Assert.Contains("Progress \"0/5\"", panel);
+                Assert.DoesNotContain("CLAIM", panel);
             }
         }
 
