@@ -32,7 +32,12 @@ public class ChestManager : Manager
         levelChest.SetContent(Get<ModelManager>().chest.GetLevelChest());
         boosterChest.SetContent(Get<ModelManager>().chest.GetBoosterChest());
         if (loaded)
+        {
+            // The booster chest tries to open a new window and saves, as its Init does.
+            boosterChest.TryToStart();
+            boosterChest.Save();
             return;
+        }
         // Content is set before Init so the chest knows its step counts and rewards before loading
         // saved progress and subscribing to events.
         levelChest.Init();

@@ -41,6 +41,26 @@ namespace Tests
             }
         }
 
+        // Level 2 is reached after the launch, so the launch opened no window; the Glove is level 2's only booster.
+        [Fact]
+        public void TheDailyRefreshOpensTheBoosterChestsWindowOnceItsLevelIsReachedAndAUseCountsOnce()
+        {
+            using (var world = new World().Started())
+            {
+                world.Run("click SkipTutorial");
+                world.InHouse().Run("click Minigame", "frames 30", "click PlayButton", "frames 200", "click WinCheat", "frames 200", "click MainButton", "frames 300");
+                var chest = Manager.Get<ChestManager>().boosterChest;
+                Assert.Equal("", chest.GetTimer());
+                var model = Manager.Get<ModelManager>();
+                double due = model.timeToRefresh;
+                model.StopCoroutinesAndDownload(); // as the daily check does
+                world.Wait(() => model.timeToRefresh > due);
+                Assert.InRange(System.TimeSpan.Parse(chest.GetTimer()).TotalHours, 23, 24);
+                world.Run("click Minigame", "frames 30", "click PlayButton", "frames 200", "click BoosterCounter(Clone)", "frames 20", "tap 2 2", "frames 200");
+                Assert.Equal(1, chest.GetCurrentProgress());
+            }
+        }
+
         [Fact]
         public void DevSettingsAcceptedUneditedKeepTheChipWeights()
         {
