@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using Common.Managers;
 using Common.Utils;
 using UnityEngine;
@@ -16,7 +20,14 @@ namespace Tests
         [Fact]
         public void TheServersModelReplacesTheDescribedStartingCoins()
         {
-            using (var world = new World())
+            // The install's registration reaches the server before the game's first frame, and the
+            // model reaches the game after the player's data, as a large model does.
+            using (var proxy = new ModelAfterPlayerData())
+            using (var world = new World(url =>
+            {
+                new HttpClient().GetStringAsync(url + "match/DebugAppsFlyerRegistration?playerId=" + PlayerId.GetId()).Wait();
+                return proxy.Start(url);
+            }))
             {
                 world.Wait(() => Manager.Get<ModelManager>().modelDownloaded);
                 world.Run("click AcceptButton", "frames 60");
@@ -129,6 +140,63 @@ namespace Tests
                 Application.logMessageReceived -= seen;
                 Assert.Equal(700, wallet.currency.Value);
                 Assert.Contains("states: LevelChooser", world.Run("screen"));
+            }
+        }
+
+        /// <summary>
+        /// Passes the game's requests on to the server, holding the model back until the player's
+        /// data has been answered.
+        /// </summary>
+        sealed class ModelAfterPlayerData : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            readonly ManualResetEventSlim dataAnswered = new ManualResetEventSlim();
+            readonly HttpClient client = new HttpClient();
+
+            public string Start(string server)
+            {
+                var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                string url = "http://127.0.0.1:" + ((IPEndPoint) probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                listener.Prefixes.Add(url);
+                listener.Start();
+                Task.Run(async () =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext context = await listener.GetContextAsync();
+                        _ = Task.Run(() => Pass(context, server));
+                    }
+                });
+                return url;
+            }
+
+            async Task Pass(HttpListenerContext context, string server)
+            {
+                string path = context.Request.Url.PathAndQuery.TrimStart('/');
+                if (path.StartsWith(AbstractModelManager.MODEL_PATH))
+                {
+                    dataAnswered.Wait(10000);
+                }
+                var content = new StreamContent(context.Request.InputStream);
+                content.Headers.TryAddWithoutValidation("Content-Type", context.Request.ContentType);
+                using (HttpResponseMessage response = await client.PostAsync(server + path, content))
+                {
+                    byte[] body = await response.Content.ReadAsByteArrayAsync();
+                    context.Response.StatusCode = (int) response.StatusCode;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+                if (path.StartsWith("match/getfullplayerdata"))
+                {
+                    dataAnswered.Set();
+                }
+            }
+
+            public void Dispose()
+            {
+                listener.Close();
             }
         }
     }

@@ -23,10 +23,16 @@ namespace Tests
         public StringWriter output;
         readonly string serverUrl = Session.StartServer(0);
         readonly string id = Guid.NewGuid().ToString("N");
+        readonly string gameUrl;
         Session session;
 
-        public World()
+        /// <summary>
+        /// A fresh install; toGame, before the game's first frame, gives the URL that the game is
+        /// pointed at instead of the server's.
+        /// </summary>
+        public World(Func<string, string> toGame = null)
         {
+            gameUrl = toGame == null ? serverUrl : toGame(serverUrl);
             Start(true);
         }
 
@@ -39,7 +45,7 @@ namespace Tests
             Settle();
             NewProcess();
             output = new StringWriter();
-            session = new Session(dataPath, serverUrl, output);
+            session = new Session(dataPath, gameUrl, output);
             // The model comes from the server in real time, while the player reads the policy.
             RunUntil(() => Manager.Get<ModelManager>().modelDownloaded, 10000);
         }

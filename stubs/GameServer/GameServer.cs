@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Formats.Tar;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -136,8 +137,8 @@ public static class GameServer
     }
 
     /// <summary>
-    /// getfullplayerdata answers the stored fields as a JSON object of strings, or null for an
-    /// unknown player; the set... requests store their values.
+    /// getfullplayerdata answers the stored fields as a JSON object of strings, or null for a
+    /// player with none but the registration; the set... requests store their values.
     /// </summary>
     static string Match(string request, NameValueCollection form)
     {
@@ -147,17 +148,14 @@ public static class GameServer
             Dictionary<string, string> player;
             if (!players.TryGetValue(playerId, out player))
             {
-                if (request == "getfullplayerdata")
-                {
-                    return "null";
-                }
                 player = new Dictionary<string, string>();
             }
 
             string field;
             if (request == "getfullplayerdata")
             {
-                return JsonConvert.SerializeObject(player);
+                // A registration alone keeps the player unknown: the game has saved none of its data.
+                return player.Keys.Any(key => key != "appsflyer_registration") ? JsonConvert.SerializeObject(player) : "null";
             }
             else if (request == "setfullcurrency")
             {
