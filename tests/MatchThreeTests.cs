@@ -34,7 +34,9 @@ namespace Tests
                 // A bag of 10 holds one gray bomb in 11 chips (the default difficulty's 5% of bombs, rounded up).
                 Assert.Contains("BagRandomization [toggle, on]", world.Shown("click DevSettings", "frames 30", "click BagRandomization", "type BagSize 10", "screen"));
                 // The AI test starts its level before it sets the bag up; the board comes from the bag all the same.
-                world.Run("click Accept", "frames 30", "click RunAI", "frames 60");
+                world.Run("click Accept", "frames 30", "click RunAI");
+                // Between two tries the board is empty.
+                world.Wait(() => Slot.allActive.Values.Any(s => s.chip));
                 Assert.Contains(Slot.allActive.Values, s => s.chip is GrayBomb);
             }
         }
