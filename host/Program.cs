@@ -89,14 +89,19 @@ namespace Host
         /// </summary>
         public static string StartServer(int port)
         {
-            if (port == 0)
-            {
-                var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-                probe.Start();
-                port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
-                probe.Stop();
-            }
-            return GameServer.Start(port, GameServerData());
+            return GameServer.Start(port == 0 ? FreePort() : port, GameServerData());
+        }
+
+        /// <summary>
+        /// A port on 127.0.0.1 that nothing listens on now.
+        /// </summary>
+        public static int FreePort()
+        {
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((System.Net.IPEndPoint) probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Common.Managers;
 using Common.Utils;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -155,10 +156,7 @@ namespace Tests
 
             public string Start(string server)
             {
-                var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                string url = "http://127.0.0.1:" + ((IPEndPoint) probe.LocalEndpoint).Port + "/";
-                probe.Stop();
+                string url = "http://127.0.0.1:" + Session.FreePort() + "/";
                 listener.Prefixes.Add(url);
                 listener.Start();
                 Task.Run(async () =>
