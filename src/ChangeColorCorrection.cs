@@ -22,6 +22,8 @@ public class ChangeColorCorrection : FurnitureExtension {
 
         if (colorCorrection == null)
             colorCorrection = Manager.Get<LevelManager>().levelThings.levelCamera.GetComponent<ColorCorrectionLut2D>();
+        if (colorCorrection == null)
+            return;
 
         if (currentIndex < 0 && colorCorrection != null && loading)
         {

@@ -92,5 +92,19 @@ namespace Tests
                 Assert.Contains("EnterLevel [button]", shown);
             }
         }
+
+        // A level camera without the colour correction: the lamp's look is skipped, its purchase is not.
+        [Fact]
+        public void WithoutTheCamerasColourCorrectionTheLampIsStillPlacedAndFinishesTheHouse()
+        {
+            using (var world = new World().Started().InHouse())
+            {
+                Manager.Get<CurrencyManager>().AddCurrency(10000);
+                Object.DestroyImmediate(Manager.Get<LevelManager>().levelThings.levelCamera.GetComponent<ColorCorrectionLut2D>());
+                world.Run(Sofa, "frames 30", "click Ok", "frames 30", Table, "frames 30", "click Ok", "frames 30", Lamp, "frames 30", "click Ok");
+                world.Wait(() => House.levelData.data.isFinished);
+                Assert.Equal("LampWarm", ShownIn("Lamp"));
+            }
+        }
     }
 }
