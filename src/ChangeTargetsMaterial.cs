@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
 
@@ -6,7 +7,8 @@ public class ChangeTargetsMaterial : FurnitureExtension {
 
     public FurnitureList[] targets;
 
-    public Material oldMaterial;
+    // Each target's own material, kept from the first Apply until Disable puts it back.
+    private Dictionary<FurnitureList, Material> oldMaterials = new Dictionary<FurnitureList, Material>();
 
 	public override void Apply(bool loading)
     {
@@ -18,7 +20,8 @@ public class ChangeTargetsMaterial : FurnitureExtension {
                 var itemValue = item.GetComponentInChildren<MeshRenderer>();
                 if (itemValue)
                 {
-                    oldMaterial = itemValue.material;
+                    if (!oldMaterials.ContainsKey(item))
+                        oldMaterials[item] = itemValue.material;
                     itemValue.material = value.material;
                 }
             }
@@ -30,10 +33,11 @@ public class ChangeTargetsMaterial : FurnitureExtension {
         foreach (var item in targets)
         {
             var itemValue = item.GetComponentInChildren<MeshRenderer>();
-            if (itemValue)
+            if (itemValue && oldMaterials.ContainsKey(item))
             {
-                itemValue.material = oldMaterial;
+                itemValue.material = oldMaterials[item];
             }
         }
+        oldMaterials.Clear();
     }
 }

@@ -117,9 +117,10 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
     {
         DeactivateAll();
         InitCategory(index);
-        // activeIndex is not updated on this early return, so it keeps the previous value.
+        // activeIndex takes the index here too, so a memento keeps everything hidden.
         if (index >= GetFurnitureCount())
         {
+            activeIndex = index;
             return;
         }
         CreateOrActivateItem(index, animate);
@@ -140,16 +141,18 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
     }
 
     /// <summary>
-    /// Destroys instances but leaves both dictionaries holding the destroyed entries.
+    /// Destroys the instances with their animated parents and forgets them.
     /// </summary>
     public void ClearEditor()
     {
         activeIndex = -1;
         foreach (KeyValuePair<int, GameObject> item in createdObjects)
         {
-            DestroyImmediate(item.Value);
+            DestroyImmediate(item.Value.transform.parent.gameObject);
 
         }
+        createdObjects.Clear();
+        animators.Clear();
     }
 
     public void EnableOutline(bool enabled)

@@ -31,12 +31,11 @@ public class ItemChooserPanel : MonoBehaviour
 
         SetName(itemCost, itemName);
 
+        // Remove slots start with nothing selected (-1); other slots start with the first variant.
+        currentItem = furniture.furnitureCategory == FurnitureCategory.Remove ? -1 : 0;
         if(removeItems != null)
         {
-            // Remove slots start with nothing selected (-1); other slots start with the first
-            // variant. This reset only happens when removeItems is assigned.
             removeItems.gameObject.SetActive(furniture.furnitureCategory == FurnitureCategory.Remove);
-            currentItem = furniture.furnitureCategory == FurnitureCategory.Remove ? -1 : 0;
         }
     }
 

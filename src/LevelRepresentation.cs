@@ -99,11 +99,11 @@ public class LevelRepresentation : MonoBehaviour
     }
 
     /// <summary>
-    /// Every slot is cleared before the cutoff only up to the break point; slots after it keep
-    /// their previous outline state.
+    /// Every slot is cleared first, so slots after the cutoff lose a previous outline.
     /// </summary>
     public void EnableOutlines()
     {
+        DisableOutlines();
         int enabledItems = 0;
         foreach (var item in furnitureList)
         {
