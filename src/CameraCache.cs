@@ -26,9 +26,9 @@ public class CameraCache
 
     public static Camera GetTaggedCamera(string tag)
     {
-        // Only successful lookups are cached. A missing tag or camera is searched again on every
-        // call.
-        if (!tagCameras.ContainsKey(tag))
+        // Only successful lookups are cached. A missing tag or camera, or a cached camera that was
+        // destroyed since, is searched again on every call.
+        if (!tagCameras.ContainsKey(tag) || tagCameras[tag] == null)
         {
              GameObject tried = GameObject.FindGameObjectWithTag(tag);
              if (tried == null)

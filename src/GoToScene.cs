@@ -12,11 +12,11 @@ public class GoToScene : MonoBehaviour
     public bool setActive = true;
 
     /// <summary>
-    /// With atStart false, loading happens only through the static methods.
+    /// With atStart false, or in edit mode, loading happens only through the static methods.
     /// </summary>
     void Start()
     {
-        if (!atStart)
+        if (!atStart || !Application.isPlaying)
         {
             return;
         }
@@ -61,17 +61,16 @@ public class GoToScene : MonoBehaviour
             yield return null;
         }
 
-        // The callback fires only when setActive is true.
         if (setActive)
         {
             // GetSceneByName needs the scene to be loaded, which the isDone wait ensures.
             Scene newScene = SceneManager.GetSceneByName(sceneName);
             SceneManager.SetActiveScene(newScene);
+        }
 
-            if (callback != null)
-            {
-                callback.Invoke();
-            }
+        if (callback != null)
+        {
+            callback.Invoke();
         }
     }
 }

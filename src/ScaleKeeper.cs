@@ -13,6 +13,6 @@ public class ScaleKeeper : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
-        transform.localScale = transform.localScale.DiffEveryAxis(transform.lossyScale);
+        transform.localScale = transform.localScale.DiffEveryAxis(transform.lossyScale.DiffEveryAxis(lossyScale));
     }
 }

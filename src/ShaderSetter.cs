@@ -4,7 +4,7 @@ public class ShaderSetter : MonoBehaviour
 {
     void Update()
     {
-        // Time.time is scaled and stops advancing while Time.timeScale is zero.
-        Shader.SetGlobalFloat("_RealTime", Time.time);
+        // Unscaled, so it keeps advancing while Time.timeScale is zero.
+        Shader.SetGlobalFloat("_RealTime", Time.unscaledTime);
     }
 }

@@ -30,7 +30,9 @@ public class TwoPlanesCuttingController : MonoBehaviour {
 	/// sliced shader receive the vectors.
 	/// </summary>
 	void UpdateShaderProperties () {
-        rend.material = material;
+        // Reassigned only when changed: the instances made by reading materials are kept.
+        if (mat != material)
+            rend.material = mat = material;
         normal1 = plane1.transform.TransformVector(new Vector3(0, 0, -1));
 		normal2 = plane2.transform.TransformVector(new Vector3(0, 0, -1));
 		
