@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Common.Managers;
 using UnityEngine;
 
@@ -81,11 +82,11 @@ public class PlayerSkillManager : Manager
 		return new Difficulty
 		{
 			name = values[0],
-			min = float.Parse(values[1]),
-			max = float.Parse(values[2]),
-			moves = float.Parse(values[3]),
+			min = float.Parse(values[1], CultureInfo.InvariantCulture),
+			max = float.Parse(values[2], CultureInfo.InvariantCulture),
+			moves = float.Parse(values[3], CultureInfo.InvariantCulture),
 			automatch = int.Parse(values[4]),
-			bombs = float.Parse(values[5])
+			bombs = float.Parse(values[5], CultureInfo.InvariantCulture)
 		};
 	}
 
@@ -104,11 +105,11 @@ public class PlayerSkillManager : Manager
 			difficulties[i] = new Difficulty
 			{
 				name = values[0],
-				min = float.Parse(values[1]),
-				max = float.Parse(values[2]),
-				moves = float.Parse(values[3]),
+				min = float.Parse(values[1], CultureInfo.InvariantCulture),
+				max = float.Parse(values[2], CultureInfo.InvariantCulture),
+				moves = float.Parse(values[3], CultureInfo.InvariantCulture),
 				automatch = int.Parse(values[4]),
-				bombs = float.Parse(values[5])
+				bombs = float.Parse(values[5], CultureInfo.InvariantCulture)
 			};
 		}
 		return difficulties;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Common.Managers;
 using Common.Model;
 using UnityEngine;
@@ -72,8 +73,6 @@ public class PlayerSkillModel : ModelModule
 
     public float GetValue(PlayerType playerType, string name)
     {
-        // float.Parse uses the current culture, so a comma decimal locale can misread "0.01"-style
-        // values.
-        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"));
+        return float.Parse(settings.GetString(keyValue + playerType.ToString().ToLower() + "." + name, "0.01"), CultureInfo.InvariantCulture);
     }
 }

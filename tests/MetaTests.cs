@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Common.Managers;
 using Common.Utils;
 using UnityEngine;
@@ -232,7 +233,17 @@ namespace Tests
                     { "skill.value.normal.moves", "0.01" }, { "skill.value.normal.bought.moves", "-0.1" },
                     { "skill.value.normal.streak", "0" }, { "skill.value.normal.GloveBooster", "0.2" }
                 });
-                model.OnModelDownloaded();
+                // Taken on a device whose culture writes decimals with a comma.
+                var culture = CultureInfo.CurrentCulture;
+                try
+                {
+                    CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                    model.OnModelDownloaded();
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
                 var skill = Manager.Get<PlayerSkillManager>();
                 Assert.Equal("easy", skill.GetDifficultySetting().name);
 
