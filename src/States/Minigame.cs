@@ -93,6 +93,7 @@ namespace States
 			design = LevelDesign.selected;
 			wonMinigame = false;
 			boughtMovesCounter = 0;
+			boostersUsed.Clear();
 			startTimeStamp = Misc.GetTimeStamp();
 			animatingCamera = true;
 			// This overwrites the LevelDesign.selected value read just above. A null result means
