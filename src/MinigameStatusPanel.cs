@@ -39,13 +39,13 @@ public class MinigameStatusPanel : MonoBehaviour {
                 // example, with 30 moves that means 5 or fewer left, since 6 is not below 6.0.
                 if(i < SessionInfo.current.design.movesCount*0.2f)
                 {
-                    // Nothing in this method clears "bounce" once it has been set.
                     moveAnimator.SetBool("bounce", true);
                     //move count is getting to critical level
                     moveAnimator.SetTrigger("BumpImportant");
                 }
                 else
                 {
+                    moveAnimator.SetBool("bounce", false);
                     moveAnimator.SetTrigger("Bump");
                 }
                     
