@@ -35,6 +35,8 @@ class TransmogrifyBooster : IMultipleUseBooster {
             // Once those run out, slots holding a block become targets.
             if (targets.Count < 1)
                 targets = Slot.GetInteractiveSlots().Where(x => x.GetCurrentContent() is IBlock).ToList();
+            if (targets.Count < 1)
+                break;
             // Removing the slot keeps one slot from being picked twice.
             Slot targetSlot = targets.GetAndRemoveRandomItem();
 
