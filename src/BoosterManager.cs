@@ -118,7 +118,7 @@ public class BoosterManager : Manager
                 {
                     result.Add(booster);
                 }
-                else if (playerBoosters.ContainsKey(booster.name) && showOwned)
+                else if (CanUseBooster(booster.name) && showOwned)
                 {
                     result.Add(booster);
                 }
