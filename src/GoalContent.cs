@@ -77,19 +77,17 @@ public class GoalContent : MonoBehaviour {
             var layotElement = counter.GetComponent<LayoutElement>();
             layotElement.preferredHeight = 120;
             layotElement.preferredWidth = 90;
+        }
 
-            // This and the moves text below do not depend on the counter, so they are reapplied
-            // once per counter. With no counters they are never set.
-            if(addMoves!=null)
-            {
-                addMoves.gameObject.SetActive(showAddMoves);
-            }
+        if(addMoves!=null)
+        {
+            addMoves.gameObject.SetActive(showAddMoves);
+        }
 
-            if(addMovesText!=null)
-            {
-                addMovesText.text = string.Format("+{0}", Manager.Get<ModelManager>().minigame.buyMovementMoves);
-                movesText.text = Manager.Get<TranslationsManager>().GetText("minigame.move", "Moves!");
-            }
+        if(addMovesText!=null)
+        {
+            addMovesText.text = string.Format("+{0}", Manager.Get<ModelManager>().minigame.buyMovementMoves);
+            movesText.text = Manager.Get<TranslationsManager>().GetText("minigame.move", "Moves!");
         }
     }
 }
