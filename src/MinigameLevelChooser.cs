@@ -37,6 +37,7 @@ public class MinigameLevelChooser : MonoBehaviour {
 		if (int.TryParse (str, out currentLevel)) {
 			Manager.Get<MinigameManager> ().currentData.currentLevel = currentLevel;
 			LevelDesign.selected = MonoBehaviourAssistant<LevelAssistant>.main.GetDesign (currentLevel);
+			this.SetCurrent ();
 			return;
 		}
 		this.inputField.text = Manager.Get<MinigameManager> ().currentData.currentLevel.ToString ();
