@@ -79,7 +79,7 @@ public class AISupervisor : MonoBehaviourSingleton<AISupervisor>
         }
         if (wasTryASuccess)
         {
-            sumOfMoves += GetCurrentMax();
+            sumOfMoves += Mathf.Max(GetCurrentMax(), 0);
         }
         else
         {
