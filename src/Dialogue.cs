@@ -78,7 +78,7 @@ public class Dialogue : ILiveContent, IAnimated
         if (onDialogStarted != null)
             onDialogStarted();
         isDialogActive = true;
-        // Saving stays blocked from here until the Hide animation ends.
+        // Saving stays blocked from here until the Hide animation ends or the dialogue is killed.
         if (SessionInfo.current != null)
             SessionInfo.current.settings.allowsToSave = false;
         
@@ -128,6 +128,16 @@ public class Dialogue : ILiveContent, IAnimated
         base.OnKill();
         if (actions != null)
             actions.ForEach(x => { x.OnDialogueComplete(); });
+        // Killed before the Hide animation ended: saving, the finish callback and the flag are
+        // restored here, as Showing would have done.
+        if (isDialogActive)
+        {
+            if (SessionInfo.current != null)
+                SessionInfo.current.settings.allowsToSave = true;
+            if (onDialogFinish != null)
+                onDialogFinish();
+            isDialogActive = false;
+        }
     }
 
     #region Static methods

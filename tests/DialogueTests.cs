@@ -62,6 +62,11 @@ namespace Tests
                 Assert.Equal(ControlAssistant.ControlMode.Regular, ControlAssistant.main.GetMode());
                 Assert.Equal(stock, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
                 Assert.True(Dialogue.isDialogActive);
+
+                // Killed mid-run, the dialogue lets boosters and saving in again.
+                ILiveContent.GetAll<Dialogue>()[0].Kill();
+                Assert.True(Dialogue.CanUseBooster());
+                Assert.True(SessionInfo.current.settings.allowsToSave);
             }
         }
 
