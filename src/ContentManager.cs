@@ -274,10 +274,12 @@ public class ContentManager : Common.Managers.Manager
             null,
             (bool b) =>
             {
-                // Unlike the energy popup, this handler ignores the bool, so any confirmation
-                // starts the ad.
-                MatchStatSender.@get.OnAdRequest("buy_moves", 0, 0);
-                Manager.Get<StateMachineManager>().PushState<WatchAd>(adParam);
+                // As in the energy popup, only the main button starts the ad.
+                if (b)
+                {
+                    MatchStatSender.@get.OnAdRequest("buy_moves", 0, 0);
+                    Manager.Get<StateMachineManager>().PushState<WatchAd>(adParam);
+                }
             },
             () =>
             {
