@@ -164,7 +164,7 @@ public class EnergyManager : Manager {
 	}
 
 	public bool CanUseEnergy () {
-		return this.currentEnergy.Value > 0;
+		return this.currentEnergy.Value > 0 || this.IsEnergyInfinite ();
 	}
 
 	public int GetStartingEnergy () {

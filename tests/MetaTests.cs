@@ -61,6 +61,11 @@ namespace Tests
                 PlayerPrefs.SetString("energy_infinite_end", (Misc.GetTimeStampDouble() - 1).ToString());
                 energy.DecreaseEnergy();
                 Assert.Equal(1, energy.currentEnergy.Value);
+
+                energy.Clear();
+                energy.SetInfiniteEnergy();
+                Assert.True(energy.TryToUseEnergy());
+                Assert.Equal(0, energy.currentEnergy.Value);
             }
         }
 
