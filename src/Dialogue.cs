@@ -42,7 +42,6 @@ public class Dialogue : ILiveContent, IAnimated
     {
         currentDialogue = Content.Emit(Common.Managers.Manager.Get<DialogueManager>().dialoguePrefab.GetComponent<Dialogue>());
         currentDialogue.InitDialogue(name, GameCamera.camera);
-        currentDialogue.actions = Dialogue.GetActionList(name);
         currentDialogue.Show();
     }
     #endregion
@@ -84,7 +83,6 @@ public class Dialogue : ILiveContent, IAnimated
         
         yield return animator.PlayAndWait("Show"); 
         
-        // Relinked here because StartDialogue replaces the list built in InitDialogue.
         actions.ForEach(x => { x.dialogue = this; });
         actions.ForEach(x => { x.OnDialogueStart(); });
         if (startGradient)
