@@ -58,9 +58,10 @@ public class ActionWaitForBoosterActivation : ActionInfo
         }
 
         // The flag is a field, so once any booster click arrives the wait ends within 0.1 s.
-        state.boosterClickEvent.Subscribe(b => {   boosterClicked = true; });
+        var subscription = state.boosterClickEvent.Subscribe(b => {   boosterClicked = true; });
         while (!boosterClicked)
             yield return new WaitForSeconds(0.1f);
+        subscription.Dispose();
     }
 
     public override string GetDetails()
@@ -86,9 +87,10 @@ public class ActionWaitForBoosterUseFinish : ActionInfo
     public override IEnumerator Logic()
     {
         // Waits only on the booster assistant's event, not on the game state.
-        Yurowm.GameCore.MonoBehaviourAssistant<BoosterAssistant>.main.onBoosterFinishEvent.Subscribe(b => {   boosterFinished = true; });
+        var subscription = Yurowm.GameCore.MonoBehaviourAssistant<BoosterAssistant>.main.onBoosterFinishEvent.Subscribe(b => {   boosterFinished = true; });
         while (!boosterFinished)
             yield return new WaitForSeconds(0.1f);
+        subscription.Dispose();
     }
 
     public override string GetDetails()
