@@ -42,7 +42,6 @@ public class Dialogue : ILiveContent, IAnimated
     {
         currentDialogue = Content.Emit(Common.Managers.Manager.Get<DialogueManager>().dialoguePrefab.GetComponent<Dialogue>());
         currentDialogue.InitDialogue(name, GameCamera.camera);
-        currentDialogue.actions = Dialogue.GetActionList(name);
         currentDialogue.Show();
     }
     #endregion
@@ -78,13 +77,12 @@ public class Dialogue : ILiveContent, IAnimated
         if (onDialogStarted != null)
             onDialogStarted();
         isDialogActive = true;
-        // Saving stays blocked from here until the Hide animation ends.
+        // Saving stays blocked from here until the Hide animation ends or the dialogue is killed.
         if (SessionInfo.current != null)
             SessionInfo.current.settings.allowsToSave = false;
         
         yield return animator.PlayAndWait("Show"); 
         
-        // Relinked here because StartDialogue replaces the list built in InitDialogue.
         actions.ForEach(x => { x.dialogue = this; });
         actions.ForEach(x => { x.OnDialogueStart(); });
         if (startGradient)
@@ -128,6 +126,16 @@ public class Dialogue : ILiveContent, IAnimated
         base.OnKill();
         if (actions != null)
             actions.ForEach(x => { x.OnDialogueComplete(); });
+        // Killed before the Hide animation ended: saving, the finish callback and the flag are
+        // restored here, as Showing would have done.
+        if (isDialogActive)
+        {
+            if (SessionInfo.current != null)
+                SessionInfo.current.settings.allowsToSave = true;
+            if (onDialogFinish != null)
+                onDialogFinish();
+            isDialogActive = false;
+        }
     }
 
     #region Static methods
