@@ -38,10 +38,10 @@ public class PlayerDataManager : Manager {
 
     public void RecoverData()
     {
-        isFirstInit = true;
-
         AsyncGetFullData((playerData) =>
         {
+            isFirstInit = true;
+
             if (playerData == null)
                 return;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Managers;
@@ -57,7 +58,12 @@ namespace Tests
                 world.Wait(() => serverHolds(wallet.currency.Value) && saved.boosters?.Contains("\"GloveBooster\":" + gloves) == true);
 
                 int coins = wallet.currency.Value;
+                // The new install's first launch finds the server unreachable; the next one recovers.
+                int port = new Uri(Manager.Get<ConnectionInfoManager>().homeURL).Port;
+                ((HttpListener) typeof(GameServer).GetField("listener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Close();
                 world.Restart(true);
+                Session.StartServer(port);
+                world.Restart();
                 world.Wait(() => Manager.Get<CurrencyManager>().currency.Value == coins);
                 Assert.Equal(gloves, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
             }
