@@ -235,9 +235,14 @@ public class LevelManager : Common.Managers.Manager
         {
             return;
         }
-        // Replaces the dictionary without resubscribing; already loaded LevelData instances keep
-        // pointing at the old entries.
+        // Replaces the dictionary, then loads the levels already loaded again, so they point at and
+        // save through the new entries.
         _playerLevels = JsonConvert.DeserializeObject<Dictionary<int, LevelRuntimeData>>(levels);
+        foreach (int index in new List<int>(this.levels.Keys))
+        {
+            this.levels.Remove(index);
+            LoadLevelFromResources(index);
+        }
     }
 
     public void SaveLevels()

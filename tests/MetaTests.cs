@@ -197,6 +197,8 @@ namespace Tests
                 Assert.Contains("\"Seaside Cottage\"", shown);
 
                 var wallet = Manager.Get<CurrencyManager>();
+                // As the server's data recovered after the houses were loaded does.
+                Manager.Get<LevelManager>().LoadPlayerLevels(Manager.Get<LevelManager>().GetPlayerLevels());
                 var house = Manager.Get<LevelManager>().GetLevel(0).data;
                 int coins = wallet.currency.Value;
                 Assert.True(house.BuyCategory("Sofa", 50));
