@@ -40,12 +40,12 @@ public class LevelDownloadManager : Manager {
 					webClient.Proxy = null;
 					this.data = this.DownloadRawData (url, webClient);
 				}
+				// The archive path is not used; extraction works from the downloaded bytes in memory.
+				this.ExtractTGZ (Path.Combine (persistentDataPath, "Levels.tar.gz"), persistentDataPath);
 			} catch (Exception ex) {
 				UnityEngine.Debug.Log (ex.ToString ());
 				this.isUnpacked = true;
 			}
-			// The archive path is not used; extraction works from the downloaded bytes in memory.
-			this.ExtractTGZ (Path.Combine (persistentDataPath, "Levels.tar.gz"), persistentDataPath);
 			this.isUnpacked = true;
 		}).Start ();
 	}

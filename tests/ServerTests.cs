@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
@@ -82,6 +83,16 @@ namespace Tests
                 // The server's map names the game's levels, as the built-in one does.
                 Assert.Equal("Levels/level8", Manager.Get<MinigameManager>().indexToFile[8]);
                 Assert.NotNull(Manager.Get<MinigameManager>().GetDesignAt(8));
+
+                // A broken archive ends the download too.
+                FieldInfo dataFolder = typeof(GameServer).GetField("dataFolder", BindingFlags.NonPublic | BindingFlags.Static);
+                string served = Path.Combine(world.dataPath, "served");
+                Directory.CreateDirectory(Path.Combine(served, "HomeDesign"));
+                File.Copy(Path.Combine((string) dataFolder.GetValue(null), "model.json"), Path.Combine(served, "model.json"));
+                File.WriteAllText(Path.Combine(served, "HomeDesign", "Levels.tar.gz"), "broken");
+                dataFolder.SetValue(null, served);
+                world.Restart();
+                world.Wait(() => Manager.Get<LevelDownloadManager>().isUnpacked);
             }
         }
 
