@@ -21,11 +21,11 @@ public class HCShopItem : MonoBehaviour {
         priceText.SetText(string.Format(Manager.Get<TranslationsManager>().GetText("shop.buy", "BUY {0}"), GetIAPInformation(package.iapIdentifier)));
 
         RemoteValidationIAPManager iapManager = Manager.Get<RemoteValidationIAPManager>();
-        // The 15 second timer and the success callback share this flag, so the timeout reports no
-        // connection only if the grant has not happened yet.
-        bool packageGranted = false;
         buyButton.AddClickListener(() => {
             onStart();
+            // Each click's 15 second timer and success callback share this flag, so the timeout
+            // reports no connection only if this purchase's grant has not happened yet.
+            bool packageGranted = false;
             // A new timer starts on every click and is never disposed. If validation succeeds
             // after 15 seconds, onFinish runs twice: once here and once in the success callback.
             Observable.Timer(System.TimeSpan.FromSeconds(15)).Subscribe(l =>
