@@ -26,9 +26,9 @@ public class HCShopItem : MonoBehaviour {
             // Each click's 15 second timer and success callback share this flag, so the timeout
             // reports no connection only if this purchase's grant has not happened yet.
             bool packageGranted = false;
-            // A new timer starts on every click and is never disposed. If validation succeeds
+            // A new timer starts on every click; an error disposes it. If validation succeeds
             // after 15 seconds, onFinish runs twice: once here and once in the success callback.
-            Observable.Timer(System.TimeSpan.FromSeconds(15)).Subscribe(l =>
+            IDisposable timeout = Observable.Timer(System.TimeSpan.FromSeconds(15)).Subscribe(l =>
             {
                if (!packageGranted)
                {
@@ -43,6 +43,7 @@ public class HCShopItem : MonoBehaviour {
                 GrantPackage(package);
             },
             (string error) => {
+                timeout.Dispose();
                 onFinish();
                 Debug.LogError(error);
             });

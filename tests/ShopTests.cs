@@ -58,8 +58,7 @@ namespace Tests
 
                 world.Run("click Buy", "frames 3"); // 15 diamonds, unpaid
                 Assert.Equal(start, diamonds.Value);
-                Assert.Contains("CONNECTION ERROR", world.Shown("frames 900", "screen"));
-                world.Run("click MainButton", "frames 10");
+                Assert.DoesNotContain("CONNECTION ERROR", world.Shown("frames 900", "screen"));
 
                 StandInStore.approveNextPurchase = true;
                 world.Run("click Buy", "frames 3");
