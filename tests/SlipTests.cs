@@ -114,7 +114,7 @@ namespace Tests
             {
                 world.Run("click Settings", "frames 30", "click Support", "click Send");
                 world.Wait(() => GameServer.feedback.Count == 1);
-                Assert.Equal("Email Address", GameServer.feedback[0]["mail"]);
+                Assert.Null(GameServer.feedback[0]["mail"]);
                 Assert.Equal("Describe your problem", GameServer.feedback[0]["content"]);
                 Assert.Equal("HomeDesign", GameServer.feedback[0]["gamename"]);
 

@@ -20,14 +20,16 @@ namespace States
 			TranslationsManager tr = Manager.Get<TranslationsManager>();
 			
 			connector.header.text = tr.GetText(keyHeader, "SUPPORT");
-			connector.mail.text = tr.GetText(keyMail, "Email Address");
+			string mailLabel = tr.GetText(keyMail, "Email Address");
+			connector.mail.text = mailLabel;
 			connector.content.text = tr.GetText(keyContent, "Describe your problem");
 			connector.send.text = tr.GetText(keySend, "SEND");
 			
 			connector.buttonSend.AddClickListener(() =>
 			{
-				// An empty address field routes to SendFeedback, which sends only the content.
-				if (connector.mail.text.IsNOTNullOrEmpty())
+				// An address field left empty or showing its label routes to SendFeedback, which
+				// sends only the content.
+				if (connector.mail.text.IsNOTNullOrEmpty() && connector.mail.text != mailLabel)
 				{
 					Manager.Get<FeedbackManager>().SendFeedbackWithMail(connector.mail.text, connector.content.text);
 				}
