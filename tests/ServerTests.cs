@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Common.Managers;
@@ -57,7 +59,12 @@ namespace Tests
                 world.Wait(() => serverHolds(wallet.currency.Value) && saved.boosters?.Contains("\"GloveBooster\":" + gloves) == true);
 
                 int coins = wallet.currency.Value;
+                // The new install's first launch finds the server unreachable; the next one recovers.
+                int port = new Uri(Manager.Get<ConnectionInfoManager>().homeURL).Port;
+                ((HttpListener) typeof(GameServer).GetField("listener", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Close();
                 world.Restart(true);
+                Session.StartServer(port);
+                world.Restart();
                 world.Wait(() => Manager.Get<CurrencyManager>().currency.Value == coins);
                 Assert.Equal(gloves, Manager.Get<BoosterManager>().GetBoosterCount("GloveBooster"));
             }
@@ -76,6 +83,16 @@ namespace Tests
                 // The server's map names the game's levels, as the built-in one does.
                 Assert.Equal("Levels/level8", Manager.Get<MinigameManager>().indexToFile[8]);
                 Assert.NotNull(Manager.Get<MinigameManager>().GetDesignAt(8));
+
+                // A broken archive ends the download too.
+                FieldInfo dataFolder = typeof(GameServer).GetField("dataFolder", BindingFlags.NonPublic | BindingFlags.Static);
+                string served = Path.Combine(world.dataPath, "served");
+                Directory.CreateDirectory(Path.Combine(served, "HomeDesign"));
+                File.Copy(Path.Combine((string) dataFolder.GetValue(null), "model.json"), Path.Combine(served, "model.json"));
+                File.WriteAllText(Path.Combine(served, "HomeDesign", "Levels.tar.gz"), "broken");
+                dataFolder.SetValue(null, served);
+                world.Restart();
+                world.Wait(() => Manager.Get<LevelDownloadManager>().isUnpacked);
             }
         }
 
