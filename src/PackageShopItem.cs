@@ -30,14 +30,14 @@ public class PackageShopItem : MonoBehaviour {
         buttonText.SetText(string.Format(Manager.Get<TranslationsManager>().GetText("shop.buy", "BUY {0}"), GetIAPInformation(package.iapIdentifier)));
 
         RemoteValidationIAPManager iapManager = Manager.Get<RemoteValidationIAPManager>();
-        // The timeout and the success callback share this flag, so the no-connection message
-        // appears only if the grant has not happened within 15 seconds.
-        bool packageGranted = false;
         button.AddClickListener(() => {
             onStart();
-            // Each click starts its own timer, which is never cancelled. A success arriving after
+            // Each click's timeout and success callback share this flag, so the no-connection
+            // message appears only if this purchase's grant has not happened within 15 seconds.
+            bool packageGranted = false;
+            // Each click starts its own timer, which an error cancels. A success arriving after
             // 15 seconds still grants the package, but onFinish runs twice.
-            Observable.Timer(System.TimeSpan.FromSeconds(15)).Subscribe(l => {
+            IDisposable timeout = Observable.Timer(System.TimeSpan.FromSeconds(15)).Subscribe(l => {
                 if (!packageGranted)
                 {
                     onFinish();
@@ -50,6 +50,7 @@ public class PackageShopItem : MonoBehaviour {
                 GrantPackage(package);
             },
             (string error) => {
+                timeout.Dispose();
                 onFinish();
                 Debug.LogError(error);
             });

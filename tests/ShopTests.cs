@@ -56,7 +56,7 @@ namespace Tests
                 Assert.Contains("Label \"BUY 0.99 USD\"", world.Shown("click Shop", "frames 3", "screen"));
                 Assert.IsType<SmallShop>(Machine.currentState);
 
-                world.Run("click Buy", "frames 3"); // 15 diamonds, unpaid
+                world.Run("click Buy", "frames 3", "click BuyBundle", "frames 3"); // unpaid
                 Assert.Equal(start, diamonds.Value);
                 Assert.DoesNotContain("CONNECTION ERROR", world.Shown("frames 900", "screen"));
 
