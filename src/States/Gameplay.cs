@@ -151,7 +151,7 @@ namespace States
         private void StartMinigame(bool ai)
         {
             EnergyManager energy = Manager.Get<EnergyManager>();
-            if (!energy.CanUseEnergy() && !energy.IsEnergyInfinite())
+            if (!energy.CanUseEnergy())
             {
                 Manager.Get<ContentManager>().ShowOutOfEnergy(() => energy.AddEnergy());
                 return;
