@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 using System.Collections.Generic;
 
 [System.Serializable]

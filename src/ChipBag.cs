@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 /// <summary>
 /// Picks the color and kind of each newly spawned piece from two weighted random bags.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 public abstract class ITwoTargetsBooster : IMultipleUseBooster {
 

@@ -2,7 +2,7 @@ using Common.Managers;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 /// <summary>
 /// Debug control to step through or type the minigame level.

@@ -5,7 +5,7 @@ using System.Linq;
 using Common.Managers;
 using Newtonsoft.Json;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 /// <summary>
 /// Tracks minigame progress and maps level numbers and names to design files and cached designs.

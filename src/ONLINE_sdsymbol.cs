@@ -1,5 +1,5 @@
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 /// <summary>
 /// Describes the ONLINE define symbol; the description lists the SDKs its guarded code requires.

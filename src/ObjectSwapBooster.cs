@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 using UniRx;
 using System;
 

@@ -1,11 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 class PearlBooster : ISingleUseBooster, ILevelRuleExclusive {
 
     public override string FirstMessage() {
-        return Solsalor.GameCore.MonoBehaviourAssistant<LocalizationAssistant>.main[FirstMessageLocalizedKey()];
+        return Yurowm.GameCore.MonoBehaviourAssistant<LocalizationAssistant>.main[FirstMessageLocalizedKey()];
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 public static class RealColors {
 

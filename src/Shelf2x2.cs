@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 public class Shelf2x2 : IBigBlock, INeedToBeSetup, ILayered, IDestroyable, IRandom, IGraphicVersion {
     

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 public class Shelf3x3 : Shelf2x2 {
 

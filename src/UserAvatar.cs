@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 [RequireComponent(typeof(Image))]
 public class UserAvatar : MonoBehaviour {

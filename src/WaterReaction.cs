@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 public class WaterReaction : Reaction {
 

@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's assistants and boosters (Yurowm.GameCore / Solsalor.GameCore): boosters, control, audio, localization, session, camera, avatars.
+// Stand-in for the match-three engine's assistants and boosters (Yurowm.GameCore): boosters, control, audio, localization, session, camera, avatars.
 using System;
 using System.Collections;
 using UniRx;

@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's core (Yurowm.GameCore / Solsalor.GameCore): assistant base, Content prefab registry, live contents, helpers and attributes.
+// Stand-in for the match-three engine's core (Yurowm.GameCore): assistant base, Content prefab registry, live contents, helpers and attributes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,26 +100,6 @@ namespace Yurowm.GameCore
         public static bool Contains<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {
             return source.Any(predicate);
-        }
-    }
-}
-
-namespace Solsalor.GameCore
-{
-    public abstract class MonoBehaviourAssistant<T> : Yurowm.GameCore.MonoBehaviourAssistant<T> where T : MonoBehaviour
-    {
-    }
-
-    public static class Content
-    {
-        public static T GetPrefab<T>(Func<T, bool> filter = null) where T : Component
-        {
-            return Yurowm.GameCore.Content.GetPrefab(filter);
-        }
-
-        public static T Emit<T>(T prefab) where T : Component
-        {
-            return Yurowm.GameCore.Content.Emit(prefab);
         }
     }
 }

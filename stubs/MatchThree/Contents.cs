@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's slot contents (Yurowm.GameCore / Solsalor.GameCore): chips, blocks, sandwiches, their interfaces, animator, sound and effects.
+// Stand-in for the match-three engine's slot contents (Yurowm.GameCore): chips, blocks, sandwiches, their interfaces, animator, sound and effects.
 using System;
 using System.Collections;
 using System.Collections.Generic;

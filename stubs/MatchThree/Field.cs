@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's FieldAssistant (Yurowm.GameCore / Solsalor.GameCore): builds the board of a design, places contents, gravity and refill.
+// Stand-in for the match-three engine's FieldAssistant (Yurowm.GameCore): builds the board of a design, places contents, gravity and refill.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

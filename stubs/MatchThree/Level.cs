@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's level designs and goals (Yurowm.GameCore / Solsalor.GameCore): XML design files, LevelAssistant, goals and their counters.
+// Stand-in for the match-three engine's level designs and goals (Yurowm.GameCore): XML design files, LevelAssistant, goals and their counters.
 using System;
 using System.Collections.Generic;
 using System.Linq;

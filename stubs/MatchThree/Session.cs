@@ -1,4 +1,4 @@
-// Stand-in for the match-three engine's session and rules (Yurowm.GameCore / Solsalor.GameCore): moves, goals, reactions, the swap and click rules with their events, AI players.
+// Stand-in for the match-three engine's session and rules (Yurowm.GameCore): moves, goals, reactions, the swap and click rules with their events, AI players.
 using System;
 using System.Collections;
 using System.Collections.Generic;
