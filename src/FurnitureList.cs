@@ -102,8 +102,7 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
 
         foreach (GameObject item in list.gameobjects)
         {
-            GameObject createdObject = Instantiate(item);
-            retVal.Add(createdObject);
+            retVal.Add(Instantiate(item));
         }
 
         return retVal;
@@ -198,14 +197,12 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
         createdObjects[index].SetActive(false);
     }
 
-    private GameObject GetParent()
+    private GameObject CreateAnimatedParent()
     {
 
         var parentObject = Resources.Load<GameObject>("Animations/AnimatedParent");
 
-        var parentInstanceName = Instantiate(parentObject);
-
-        return parentInstanceName;
+        return Instantiate(parentObject);
     }
 
     /// <summary>
@@ -252,28 +249,28 @@ public class FurnitureList : MonoBehaviour, MementoOriginator
         {
             return;
         }
-        GameObject obj = list.GetItem(index);
+        GameObject prefab = list.GetItem(index);
         // A null default item with an out-of-range index leaves no entry, so later lookups for it
         // fail.
-        if (obj == null)
+        if (prefab == null)
         {
             return;
         }
 
-        GameObject objectOrNull = Instantiate(obj);
+        GameObject createdObject = Instantiate(prefab);
         // The animated parent carries the Animator; the item sits at its origin so the bump scales
         // around the slot.
-        var Parent = GetParent();
-        Parent.name = objectOrNull.name + "_parent";
-        Parent.transform.SetParent(gameObject.transform);
+        var parent = CreateAnimatedParent();
+        parent.name = createdObject.name + "_parent";
+        parent.transform.SetParent(gameObject.transform);
         // Resets both transforms after parenting so that the prefab's own placement is discarded.
-        ClearObjectTransform(Parent);
-        objectOrNull.transform.SetParent(Parent.transform);
-        ClearObjectTransform(objectOrNull);
+        ClearObjectTransform(parent);
+        createdObject.transform.SetParent(parent.transform);
+        ClearObjectTransform(createdObject);
         
-        createdObjects[index] = objectOrNull;
+        createdObjects[index] = createdObject;
        
-        animators[index] = Parent.GetComponent<Animator>();
+        animators[index] = parent.GetComponent<Animator>();
     }
 
     private void ClearObjectTransform(GameObject item)
