@@ -12,17 +12,17 @@ public class ChangeTargetsMaterial : FurnitureExtension {
 
 	public override void Apply(bool loading)
     {
-        var value = GetComponentInChildren<MeshRenderer>();
-        if (value)
+        var ownRenderer = GetComponentInChildren<MeshRenderer>();
+        if (ownRenderer)
         {
             foreach (var item in targets)
             {
-                var itemValue = item.GetComponentInChildren<MeshRenderer>();
-                if (itemValue)
+                var targetRenderer = item.GetComponentInChildren<MeshRenderer>();
+                if (targetRenderer)
                 {
                     if (!oldMaterials.ContainsKey(item))
-                        oldMaterials[item] = itemValue.material;
-                    itemValue.material = value.material;
+                        oldMaterials[item] = targetRenderer.material;
+                    targetRenderer.material = ownRenderer.material;
                 }
             }
         }
@@ -32,10 +32,10 @@ public class ChangeTargetsMaterial : FurnitureExtension {
     {
         foreach (var item in targets)
         {
-            var itemValue = item.GetComponentInChildren<MeshRenderer>();
-            if (itemValue && oldMaterials.ContainsKey(item))
+            var targetRenderer = item.GetComponentInChildren<MeshRenderer>();
+            if (targetRenderer && oldMaterials.ContainsKey(item))
             {
-                itemValue.material = oldMaterials[item];
+                targetRenderer.material = oldMaterials[item];
             }
         }
         oldMaterials.Clear();

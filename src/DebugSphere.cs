@@ -42,10 +42,10 @@ public class DebugSphereDrawer : MonoBehaviourSingleton<DebugSphereDrawer>
     /// </summary>
     void OnDrawGizmos()
     {
-        foreach (DebugSphere variable in debugSpheres)
+        foreach (DebugSphere sphere in debugSpheres)
         {
-            Gizmos.color = variable.color;
-            Gizmos.DrawSphere(variable.pos, variable.size);
+            Gizmos.color = sphere.color;
+            Gizmos.DrawSphere(sphere.pos, sphere.size);
         }
     }
 }

@@ -186,9 +186,9 @@ public class LevelThingsContainer : MonoBehaviour {
     }
 
     public void RotateLevels() {
-        foreach (KeyValuePair<int, LevelRepresentation> a in createdObjects) {
-            if (a.Value.gameObject.IsActive()) {
-                UpdateLevelLookAt(a.Value);
+        foreach (KeyValuePair<int, LevelRepresentation> entry in createdObjects) {
+            if (entry.Value.gameObject.IsActive()) {
+                UpdateLevelLookAt(entry.Value);
             }
         }
     }
@@ -201,9 +201,9 @@ public class LevelThingsContainer : MonoBehaviour {
     }
 
     private void HideNotCurrent() {
-        foreach (KeyValuePair<int, LevelRepresentation> a in createdObjects) {
-            if (currentIndex != a.Key) {
-                HideLevelAnimation(a.Key);
+        foreach (KeyValuePair<int, LevelRepresentation> entry in createdObjects) {
+            if (currentIndex != entry.Key) {
+                HideLevelAnimation(entry.Key);
             }
         }
     }
@@ -226,9 +226,9 @@ public class LevelThingsContainer : MonoBehaviour {
     }
 
     private void DeactivateNotCurrent() {
-        foreach (KeyValuePair<int, LevelRepresentation> a in createdObjects) {
-            if (!activeLevels.Contains (a.Key)) {
-                DeactivateLevel(a.Key);
+        foreach (KeyValuePair<int, LevelRepresentation> entry in createdObjects) {
+            if (!activeLevels.Contains (entry.Key)) {
+                DeactivateLevel(entry.Key);
             }
         }
     }
@@ -259,11 +259,11 @@ public class LevelThingsContainer : MonoBehaviour {
     }
 
     private void DeactivateAllBesidesCurrent() {
-        foreach (KeyValuePair<int, LevelRepresentation> a in createdObjects) {
-            if (a.Key == currentIndex) {
+        foreach (KeyValuePair<int, LevelRepresentation> entry in createdObjects) {
+            if (entry.Key == currentIndex) {
                 continue;
             }
-            DeactivateLevel(a.Key);
+            DeactivateLevel(entry.Key);
         }
     }
 

@@ -199,17 +199,17 @@ public class UtilScript : MonoBehaviourSingleton<UtilScript>
         }
         else
         {
-            var b = false;
+            var touchEnded = false;
             for(var i = 0; i < Input.touches.Length; i++)
             {
-                b = Input.touches[i].phase == TouchPhase.Ended;
-                if(b)
+                touchEnded = Input.touches[i].phase == TouchPhase.Ended;
+                if(touchEnded)
                 {
                     break;
                 }
             }
 
-            if(b)
+            if(touchEnded)
             {
                 touchRealase.OnNext(true);
             }
