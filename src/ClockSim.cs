@@ -15,7 +15,7 @@ public class ClockSim : MonoBehaviour
 	    SetTime();
 	    
 	    // 0.01 minutes is 0.6 s, so the hands and the hourly check update at most 0.6 s late.
-	    var subscription = Observable.Interval(TimeSpan.FromMinutes(0.01))
+	    Observable.Interval(TimeSpan.FromMinutes(0.01))
 		    .Subscribe(l =>
 		    {
 			    SetTime();

@@ -99,8 +99,7 @@ public static class InputInfo
     {
         for (int i = 0; i < Input.touchCount; ++i)
         {
-            var touch = Input.GetTouch(i);
-            return touch;
+            return Input.GetTouch(i);
         }
 
         return null;

@@ -59,9 +59,7 @@ public class ItemChooserPanel : MonoBehaviour
         foreach (Button button in itemsToChoose)
         {
             // Copies the loop counter so that each closure captures its own index.
-            int itemIndex = furnitureIndex
-
-            ;
+            int itemIndex = furnitureIndex;
             button.AddClickListener(() => { wasItemChoosen = true; onChoose(furniture, itemIndex); currentItem = itemIndex; SetColor(itemIndex); }, true);
             bool enabled = furnitureIndex < furniture.GetFurnitureCount();
             button.gameObject.SetActive(enabled);

@@ -72,8 +72,7 @@ public class LayerConst
         // 31.
         int terrainLayerMask = 1 << terrainLayer;
         int structureLayerMask = 1 << structureLayer;
-        int mask = terrainLayerMask | structureLayerMask;
-        return mask;
+        return terrainLayerMask | structureLayerMask;
     }
 
     public static int GetWaterLayer()
