@@ -34,19 +34,19 @@ public class CurrencyManager : Manager {
 	private int _currency {
 		get {
 			// Until the first save, this returns the model's starting amount.
-			return PlayerPrefs.GetInt ("currency_value", this.GetStartingCurrency ());
+			return PlayerPrefs.GetInt (CURRENCY_KEY, this.GetStartingCurrency ());
 		}
 		set {
-			PlayerPrefs.SetInt ("currency_value", value);
+			PlayerPrefs.SetInt (CURRENCY_KEY, value);
 		}
 	}
 
 	private int _hardCurrency {
 		get {
-			return PlayerPrefs.GetInt ("hard_currency_value", this.GetStartingHardCurrency ());
+			return PlayerPrefs.GetInt (HARD_CURRENCY_KEY, this.GetStartingHardCurrency ());
 		}
 		set {
-			PlayerPrefs.SetInt ("hard_currency_value", value);
+			PlayerPrefs.SetInt (HARD_CURRENCY_KEY, value);
 		}
 	}
 
@@ -58,19 +58,19 @@ public class CurrencyManager : Manager {
 
 	private bool wasCurrencyUsed {
 		get {
-			return PlayerPrefs.GetInt ("was_money_ever_shown", 0) == 1;
+			return PlayerPrefs.GetInt (WAS_MONEY_USED, 0) == 1;
 		}
 		set {
-			PlayerPrefs.SetInt ("was_money_ever_shown", value ? 1 : 0);
+			PlayerPrefs.SetInt (WAS_MONEY_USED, value ? 1 : 0);
 		}
 	}
 
 	private bool wasDialogShown {
 		get {
-			return PlayerPrefs.GetInt ("currency_not_enough", 0) == 1;
+			return PlayerPrefs.GetInt (SHOWN_NOT_ENOUGH, 0) == 1;
 		}
 		set {
-			PlayerPrefs.SetInt ("currency_not_enough", value ? 1 : 0);
+			PlayerPrefs.SetInt (SHOWN_NOT_ENOUGH, value ? 1 : 0);
 		}
 	}
 

@@ -24,10 +24,10 @@ public class EnergyManager : Manager {
 
 	private int _energy {
 		get {
-			return PlayerPrefs.GetInt ("energy_value", this.GetStartingEnergy ());
+			return PlayerPrefs.GetInt (ENERGY_KEY, this.GetStartingEnergy ());
 		}
 		set {
-			PlayerPrefs.SetInt ("energy_value", value);
+			PlayerPrefs.SetInt (ENERGY_KEY, value);
 		}
 	}
 
@@ -35,30 +35,30 @@ public class EnergyManager : Manager {
 		get {
 			// The timestamp is stored as a string, because PlayerPrefs has no double type. It is
 			// parsed with the current culture.
-			return double.Parse (PlayerPrefs.GetString ("energy_time", Misc.GetTimeStampDouble ().ToString ()));
+			return double.Parse (PlayerPrefs.GetString (ENERGY_TIME_KEY, Misc.GetTimeStampDouble ().ToString ()));
 		}
 		set {
-			PlayerPrefs.SetString ("energy_time", value.ToString ());
+			PlayerPrefs.SetString (ENERGY_TIME_KEY, value.ToString ());
 		}
 	}
 
 	private int notification_key {
 		get {
 			// -1 means no notification has been scheduled. Only positive ids get cancelled.
-			return PlayerPrefs.GetInt ("notification_key", -1);
+			return PlayerPrefs.GetInt (ENERGY_KEY_NOTIFICATION, -1);
 		}
 		set {
-			PlayerPrefs.SetInt ("notification_key", value);
+			PlayerPrefs.SetInt (ENERGY_KEY_NOTIFICATION, value);
 		}
 	}
 
 	private double infinity_end {
 		get {
 			// -1 means infinite energy was never granted, so it always lies in the past.
-			return double.Parse (PlayerPrefs.GetString ("energy_infinite_end", "-1"));
+			return double.Parse (PlayerPrefs.GetString (ENERGY_INFINITE_END_KEY, "-1"));
 		}
 		set {
-			PlayerPrefs.SetString ("energy_infinite_end", value.ToString ());
+			PlayerPrefs.SetString (ENERGY_INFINITE_END_KEY, value.ToString ());
 		}
 	}
 
@@ -82,7 +82,7 @@ public class EnergyManager : Manager {
 
 	public void SetInfiniteEnergy () {
 		// Starts a new window from now; it does not extend a window that is still running.
-		this.infinity_end = Misc.GetTimeStampDouble () + (double)Manager.Get<ModelManager> ().energy.infiniteEnergyTime;
+		this.infinity_end = Misc.GetTimeStampDouble () + Manager.Get<ModelManager> ().energy.infiniteEnergyTime;
 	}
 
 	public TimeSpan GetTimeToInfinityEnd () {
@@ -102,7 +102,7 @@ public class EnergyManager : Manager {
 	}
 
 	private void Update () {
-		bool flag = false;
+		bool refilled = false;
 		// Catches up on all intervals missed while the game was closed. Example: 25 minutes away
 		// with 10-minute refills gives 3 iterations. The timer advances even at max energy, so the
 		// time spent full is not banked. A refill time of zero or less would loop forever.
@@ -112,9 +112,9 @@ public class EnergyManager : Manager {
 			if (this.currentEnergy.Value != value) {
 				this.currentEnergy.Value = value;
 			}
-			flag = true;
+			refilled = true;
 		}
-		if (flag) {
+		if (refilled) {
 			this.Save ();
 		}
 	}
@@ -176,7 +176,7 @@ public class EnergyManager : Manager {
 	}
 
 	public double GetRecoveryTime () {
-		return (double)Manager.Get<ModelManager> ().energy.refillTime;
+		return Manager.Get<ModelManager> ().energy.refillTime;
 	}
 
 	public void ScheduleEnergyNotification () {
@@ -186,10 +186,8 @@ public class EnergyManager : Manager {
 		}
 		// The delay is the time to full energy: refill time × missing points. For example, 600 s ×
 		// 3 = 30 minutes. It ignores time already elapsed on the current timer.
-		DateTime date = DateTime.Now.Add (TimeSpan.FromSeconds (this.GetRecoveryTime () * (double)(this.GetMaxEnergy () - this.currentEnergy.Value)));
-		Debug.LogFormat ("Schedule notfication for: {0}", new object[] {
-			date
-		});
+		DateTime date = DateTime.Now.Add (TimeSpan.FromSeconds (this.GetRecoveryTime () * (this.GetMaxEnergy () - this.currentEnergy.Value)));
+		Debug.LogFormat ("Schedule notfication for: {0}", date);
 		this.notification_key = Manager.Get<LocalNotificationsManager> ().ScheduleNotificationQuick ("energyNotification", Manager.Get<TranslationsManager> ().GetText ("energy.push.title", "Energy recovered"), Manager.Get<TranslationsManager> ().GetText ("energy.push.body", "Your energy was recovered!"), date, string.Empty);
 	}
 }
