@@ -41,7 +41,7 @@ public class LevelDownloadManager : Manager {
 					this.data = this.DownloadRawData (url, webClient);
 				}
 				// The archive path is not used; extraction works from the downloaded bytes in memory.
-				this.ExtractTGZ (Path.Combine (persistentDataPath, "Levels.tar.gz"), persistentDataPath);
+				this.ExtractTGZ (Path.Combine (persistentDataPath, filename), persistentDataPath);
 			} catch (Exception ex) {
 				UnityEngine.Debug.Log (ex.ToString ());
 				this.isUnpacked = true;
@@ -111,18 +111,17 @@ public class LevelDownloadManager : Manager {
 	/// </summary>
 	private void LoadWithoutExtracting (Stream gzipStream) {
 		using (TarInputStream tarInputStream = new TarInputStream (gzipStream)) {
-			int num = 0;
+			int bytesRead = 0;
 			for (;;) {
 				TarEntry nextEntry = tarInputStream.GetNextEntry ();
 				if (nextEntry == null) {
 					break;
 				}
 				if (!nextEntry.IsDirectory) {
-					byte[] array = new byte[nextEntry.Size];
-					tarInputStream.Read (array, 0, (int)nextEntry.Size);
-					num += (int)nextEntry.Size;
-					string s = Encoding.ASCII.GetString (array);
-					UnityEngine.Debug.Log (s);
+					byte[] bytes = new byte[nextEntry.Size];
+					tarInputStream.Read (bytes, 0, (int)nextEntry.Size);
+					bytesRead += (int)nextEntry.Size;
+					UnityEngine.Debug.Log (Encoding.ASCII.GetString (bytes));
 				}
 			}
 		}
