@@ -99,26 +99,22 @@ public class ContentManager : Common.Managers.Manager
 
     public GameObject GetOutOfEnergyContent()
     {
-        var popupContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.OutOfEnergy));
-        return popupContent;
+        return UnityEngine.Object.Instantiate(LoadContent(ContentType.OutOfEnergy));
     }
 
     public GameObject GetOutOfExitContent()
     {
-        var popupContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.ExitLevel));
-        return popupContent;
+        return UnityEngine.Object.Instantiate(LoadContent(ContentType.ExitLevel));
     }
 
     public GameObject GetNoDiamondsContent()
     {
-        var popupContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.NoDiamonds));
-        return popupContent;
+        return UnityEngine.Object.Instantiate(LoadContent(ContentType.NoDiamonds));
     }
 
     public GameObject GetNoIntenet()
     {
-        var popupContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.NoConnection));
-        return popupContent;
+        return UnityEngine.Object.Instantiate(LoadContent(ContentType.NoConnection));
     }
 
     public GameObject GetWinContent(MinigameModel.LevelReward reward)
@@ -142,18 +138,18 @@ public class ContentManager : Common.Managers.Manager
 
     public GameObject GetCoinContent(int coins)
     {
-        var windContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.WinCoins));
-        var coinComponent = windContent.GetComponentInChildren<CoinContent>();
+        var winContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.WinCoins));
+        var coinComponent = winContent.GetComponentInChildren<CoinContent>();
         coinComponent.Animate(coins);
-        return windContent;
+        return winContent;
     }
 
     public GameObject GetCurrencyContent(int coins, int diamonds)
     {
-        var windContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.WinCurrency));
-        var coinComponent = windContent.GetComponentInChildren<CurrencyContent>();
+        var winContent = UnityEngine.Object.Instantiate(LoadContent(ContentType.WinCurrency));
+        var coinComponent = winContent.GetComponentInChildren<CurrencyContent>();
         coinComponent.Animate(coins, diamonds);
-        return windContent;
+        return winContent;
     }
 
     public void ShowOutOfEnergy(Action onSuccess)
@@ -174,7 +170,7 @@ public class ContentManager : Common.Managers.Manager
         int costOfEnergy = Manager.Get<ModelManager>().currency.extraEnergyPrice;
         // The localized header is formatted with the displayed level number, so the translation
         // may contain a {0} placeholder.
-        GenericPopup.GenericPopupParam goalParams = new GenericPopup.GenericPopupParam(
+        GenericPopup.GenericPopupParam popupParams = new GenericPopup.GenericPopupParam(
                     String.Format(Common.Managers.Manager.Get<TranslationsManager>().GetText("gameplay.noenergy", "OUT OF ENERGY"), Manager.Get<MinigameManager>().GetLevelNumberToShow()),
                     String.Format("{0} <sprite=\"diamondIcon\" index=0>", costOfEnergy),
                     Manager.Get<ContentManager>().GetOutOfEnergyContent(),
@@ -204,7 +200,7 @@ public class ContentManager : Common.Managers.Manager
                     null,
                     null
                 );
-        Manager.Get<StateMachineManager>().PushState<GenericPopup>(goalParams);
+        Manager.Get<StateMachineManager>().PushState<GenericPopup>(popupParams);
     }
 
     public void ShowOutOfEnergyAD(Action onSuccess)
@@ -216,7 +212,7 @@ public class ContentManager : Common.Managers.Manager
             onSuccess.Invoke();
         };
         States.WatchAd.WatchAdStartParameter adParam = new States.WatchAd.WatchAdStartParameter(successAt, null, successAt);
-        GenericPopup.GenericPopupParam goalParams = new GenericPopup.GenericPopupParam(
+        GenericPopup.GenericPopupParam popupParams = new GenericPopup.GenericPopupParam(
             String.Format(Common.Managers.Manager.Get<TranslationsManager>().GetText("gameplay.noenergy", "OUT OF ENERGY"),Manager.Get<MinigameManager>().GetLevelNumberToShow()),
             Common.Managers.Manager.Get<TranslationsManager>().GetText("gameplay.noenergy.watchad", "WATCH AD"),
             Manager.Get<ContentManager>().GetOutOfEnergyContent(),
@@ -237,7 +233,7 @@ public class ContentManager : Common.Managers.Manager
             null,
             null
         );
-        Manager.Get<StateMachineManager>().PushState<GenericPopup>(goalParams);
+        Manager.Get<StateMachineManager>().PushState<GenericPopup>(popupParams);
     }
 
     public void ShowOutOfMoves(Action atStart, Action onSuccess, Action onFail)
@@ -267,7 +263,7 @@ public class ContentManager : Common.Managers.Manager
                                                                         },
                                                                         onSuccess
                                                                         );
-        GenericPopup.GenericPopupParam goalParams = new GenericPopup.GenericPopupParam(
+        GenericPopup.GenericPopupParam popupParams = new GenericPopup.GenericPopupParam(
             Manager.Get<TranslationsManager>().GetText("minigame.level.outofmoves", "OUT OF MOVES"),
             Manager.Get<TranslationsManager>().GetText("minigame.level.watchadd", "WATCH ADD <sprite=\"tvIcon\" index=0>"),
             Manager.Get<ContentManager>().GetOutOffMovesContent(true),
@@ -290,14 +286,14 @@ public class ContentManager : Common.Managers.Manager
             null,
             null
         );
-        Manager.Get<StateMachineManager>().PushState<GenericPopup>(goalParams);
+        Manager.Get<StateMachineManager>().PushState<GenericPopup>(popupParams);
     }
 
     void ShowOutOfMovesHC(Action atStart, Action onSuccess, Action onFail)
     {
         atStart.Invoke();
         int costOfMoves = Manager.Get<ModelManager>().currency.moreMovesPrice;
-        GenericPopup.GenericPopupParam goalParams = new GenericPopup.GenericPopupParam(
+        GenericPopup.GenericPopupParam popupParams = new GenericPopup.GenericPopupParam(
             Manager.Get<TranslationsManager>().GetText("minigame.level.outofmoves", "OUT OF MOVES"),
             String.Format("{0} <sprite=\"diamondIcon\" index=0>", costOfMoves),
             Manager.Get<ContentManager>().GetOutOffMovesContent(true),
@@ -346,12 +342,12 @@ public class ContentManager : Common.Managers.Manager
             null,
             null
         );
-        Manager.Get<StateMachineManager>().PushState<GenericPopup>(goalParams);
+        Manager.Get<StateMachineManager>().PushState<GenericPopup>(popupParams);
     }
 
     public void ShowNoDiamonds(Action<bool> onFinish, ShopStartParam shopParam)
     {
-        GenericPopup.GenericPopupParam goalParams = new GenericPopup.GenericPopupParam(
+        GenericPopup.GenericPopupParam popupParams = new GenericPopup.GenericPopupParam(
             Common.Managers.Manager.Get<TranslationsManager>().GetText("no.diamonds.header", "NO DIAMONDS"),
             Common.Managers.Manager.Get<TranslationsManager>().GetText("no.diamonds.button", "GO TO SHOP"),
             GetNoDiamondsContent(),
@@ -369,7 +365,7 @@ public class ContentManager : Common.Managers.Manager
             null,
             null
         );
-        Common.Managers.Manager.Get<StateMachineManager>().PushState<GenericPopup>(goalParams);
+        Common.Managers.Manager.Get<StateMachineManager>().PushState<GenericPopup>(popupParams);
     }
 
     public void ShowNoInternetConnection(Action<bool> onFinish)
