@@ -31,10 +31,10 @@ public class ActionHighlightBooster : ActionInfo
 
     public override void Deserialize(XElement xml)
     {
-        var a = xml.Attribute("boosterName");
+        var attribute = xml.Attribute("boosterName");
          // A missing attribute leaves boosterName unchanged.
-         if (a != null)
-            boosterName = a.Value;
+         if (attribute != null)
+            boosterName = attribute.Value;
     }
 
     public override void Serialize(XElement xml)

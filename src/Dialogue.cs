@@ -141,16 +141,12 @@ public class Dialogue : ILiveContent, IAnimated
     #region Static methods
     public static List<ActionInfo> GetActionList(string name)
     {
-        var actions = new List<ActionInfo>();
-        
         var dialogueFile = Resources.Load("Dialogues/" + name) as TextAsset;
         // A missing resource yields no actions, so the dialogue only shows and hides.
         if (dialogueFile == null)
             return new List<ActionInfo>();
         
-        var dialogueText = dialogueFile.text;
-        
-        return CreateActionList(dialogueText);
+        return CreateActionList(dialogueFile.text);
     }
 
     public static List<ActionInfo> CreateActionList(string text)

@@ -51,8 +51,7 @@ public class TutorialManager : Common.Managers.Manager
 
     public void Save()
     {
-        string result = JsonConvert.SerializeObject(_tutorial);
-        PlayerPrefs.SetString(SAVE_KEY, result);
+        PlayerPrefs.SetString(SAVE_KEY, JsonConvert.SerializeObject(_tutorial));
     }
 
     /// <summary>
@@ -112,7 +111,7 @@ public class TutorialManager : Common.Managers.Manager
         int currentStepVal = (int)tutorial.currentStep;
         // The step value is capped at 4, so calls after the last step keep it there instead of
         // going past the end of the enum.
-        tutorial.currentStep = (TutorialEnum)Mathf.Min(currentStepVal + 1, 4);
+        tutorial.currentStep = (TutorialEnum)Mathf.Min(currentStepVal + 1, (int)TutorialEnum.Finish);
         // The tutorial is saved to player data only on reaching Finish, and only if that manager
         // exists. The local PlayerPrefs save happens on every step.
         if (tutorial.currentStep == TutorialEnum.Finish && Common.Managers.Manager.Contains<PlayerDataManager>())
