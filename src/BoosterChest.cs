@@ -101,8 +101,7 @@ public class BoosterChest : Chest
             return;
         }
 
-        double curTime = Common.Utils.Misc.GetTimeStampDouble();
-        timerData.timeOfActivation = curTime;
+        timerData.timeOfActivation = Common.Utils.Misc.GetTimeStampDouble();
         timerData.boosterEnd = timeActive + timerData.timeOfActivation;
     }
 

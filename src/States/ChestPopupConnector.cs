@@ -91,7 +91,7 @@ namespace States
             mainText.SetText(data.GetRequierment());
             if (data.showContent)
             {
-                CreateContentItemsItems();
+                CreateContentItems();
             }
         }
         
@@ -99,7 +99,7 @@ namespace States
         /// Static preview of the chest contents, each tile forced to 80 by 80 through its
         /// LayoutElement.
         /// </summary>
-        public void CreateContentItemsItems( )
+        public void CreateContentItems( )
         {
             foreach (KeyValuePair<string, int> element in data.GetContent().realContent)
             {
