@@ -78,8 +78,8 @@ public class GenericPopup : HomeDesignState<GenericPopupConnector> {
         connector.transform.SetAsLastSibling();
         connector.ribbon.color = GetRibbonColor(startParam.ribbonColor, startParam.overiddeColor);
         if (startParam.popupHeader != null) {
-            GameObject obj = GameObject.Instantiate(startParam.popupHeader, connector.ribbon.transform);
-            obj.transform.localScale = Vector3.one;
+            GameObject header = GameObject.Instantiate(startParam.popupHeader, connector.ribbon.transform);
+            header.transform.localScale = Vector3.one;
         }
     }
 

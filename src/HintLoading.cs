@@ -33,15 +33,15 @@ public class HintLoading : HomeDesignState<HintLoadingConnector> {
     public override void StartState(Common.Managers.States.StartParameter startParameter) {
         base.StartState(startParameter);
         HintLoadingStart param = startParameter as HintLoadingStart;
-        HintEnum fig = param.hintToShow;
+        HintEnum hint = param.hintToShow;
         // A hint without a prefab returns before connector.Init, so no timer starts and neither
         // onWait nor onFinish is called.
-        if ((int) fig >= hints.Count) {
+        if ((int) hint >= hints.Count) {
             return;
         }
         connector.hintParent.DestroyAllChildren();
-        GameObject obj = GameObject.Instantiate(hints[(int) fig], connector.hintParent);
-        obj.transform.localScale = Vector3.one;
+        GameObject hintObject = GameObject.Instantiate(hints[(int) hint], connector.hintParent);
+        hintObject.transform.localScale = Vector3.one;
         connector.Init(param);
     }
 

@@ -14,7 +14,6 @@ public class HintLoadingConnector : UIConnector {
     /// onWait and onFinish are invoked directly and must not be null.
     /// </summary>
     public void Init(HintLoading.HintLoadingStart param) {
-        Image i = GetComponent<Image>();
         FloatAnimator.CreateNewAnimation(v => {
                 Shader.SetGlobalFloat("_Transition", v);
         }, 1, 0, 1,() => param.onWait(), true, EaseType.InOutQuad);

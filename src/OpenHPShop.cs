@@ -7,8 +7,7 @@ public class OpenHPShop : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        Button button = GetComponent<Button>();
         // The HP shop is pushed on top of the current state rather than replacing it.
-        button.AddClickListener(() => {Manager.Get<StateMachineManager>().PushState<HPShop>(); });
+        GetComponent<Button>().AddClickListener(() => {Manager.Get<StateMachineManager>().PushState<HPShop>(); });
 	}
 }

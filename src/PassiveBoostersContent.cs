@@ -23,8 +23,7 @@ public class PassiveBoostersContent : MonoBehaviour
         passiveBoosterCounters = new List<PassiveBoosterCounter>(boosters.Count);
         foreach (var booster in boosters)
         {
-            GameObject temp = Instantiate(prefab, goalParent.transform);
-            var counter = temp.GetComponent<PassiveBoosterCounter>();
+            var counter = Instantiate(prefab, goalParent.transform).GetComponent<PassiveBoosterCounter>();
             // Selection callbacks go straight to the caller, so this list does not track which
             // boosters are chosen.
             counter.Init(level, booster, onBoosterSelected, onBoosterRemoved);
