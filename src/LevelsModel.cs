@@ -37,9 +37,9 @@ public class LevelsModel : ModelModule
     /// A missing or non-numeric value gives 0.
     /// </summary>
     public int GetLevelMoves(string levelName) {
-        int n = 0;
-        bool b = int.TryParse(settings.GetString(GetLevelMovesKey(levelName), string.Empty), out n);
-        return b ? n : 0;
+        int moves = 0;
+        bool parsed = int.TryParse(settings.GetString(GetLevelMovesKey(levelName), string.Empty), out moves);
+        return parsed ? moves : 0;
     }
 
     /// <summary>

@@ -51,8 +51,7 @@ public class PlayerDataManager : Manager {
 
     public void AsyncGetFullData(Action<PlayerData> onFinish)
     {
-        var urlController = url;
-        var fullUrl = string.Format("{0}/{1}", controllerUrl, "getfullplayerdata");
+        var path = string.Format("{0}/{1}", controllerUrl, "getfullplayerdata");
 
         var param = new Dictionary<string, object>()
         {
@@ -60,7 +59,7 @@ public class PlayerDataManager : Manager {
             { "playerId", PlayerId.GetId() },
         };
 
-        SimpleRequestMaker.MakeRequest(urlController, fullUrl, param, (www) =>
+        SimpleRequestMaker.MakeRequest(url, path, param, (www) =>
         {
             var response = JsonConvert.DeserializeObject<PlayerData>(www.text);
             onFinish(response);
@@ -73,8 +72,7 @@ public class PlayerDataManager : Manager {
 
     public void SaveCurrency()
     {
-        var urlController = url;
-        var fullUrl = string.Format("{0}/{1}", controllerUrl, "setfullcurrency");
+        var path = string.Format("{0}/{1}", controllerUrl, "setfullcurrency");
 
         var param = new Dictionary<string, object>()
         {
@@ -84,7 +82,7 @@ public class PlayerDataManager : Manager {
             { "sc", Get<CurrencyManager>().currency.Value }
         };
 
-        SimpleRequestMaker.MakeRequest(urlController, fullUrl, param, (www) =>
+        SimpleRequestMaker.MakeRequest(url, path, param, (www) =>
         {
 
         }, (error) =>
@@ -95,8 +93,7 @@ public class PlayerDataManager : Manager {
 
     public void SaveHC()
     {
-        var urlController = url;
-        var fullUrl = string.Format("{0}/{1}", controllerUrl, "setcurrency");
+        var path = string.Format("{0}/{1}", controllerUrl, "setcurrency");
 
         var param = new Dictionary<string, object>()
         {
@@ -106,7 +103,7 @@ public class PlayerDataManager : Manager {
             { "type", "hc" }
         };
 
-        SimpleRequestMaker.MakeRequest(urlController, fullUrl, param, (www) =>
+        SimpleRequestMaker.MakeRequest(url, path, param, (www) =>
         {
 
         }, (error) =>
@@ -117,8 +114,7 @@ public class PlayerDataManager : Manager {
 
     public void SaveSC()
     {
-        var urlController = url;
-        var fullUrl = string.Format("{0}/{1}", controllerUrl, "setcurrency");
+        var path = string.Format("{0}/{1}", controllerUrl, "setcurrency");
 
         var param = new Dictionary<string, object>()
         {
@@ -128,7 +124,7 @@ public class PlayerDataManager : Manager {
             { "type", "sc" }
         };
 
-        SimpleRequestMaker.MakeRequest(urlController, fullUrl, param, (www) =>
+        SimpleRequestMaker.MakeRequest(url, path, param, (www) =>
         {
 
         }, (error) =>
@@ -160,8 +156,7 @@ public class PlayerDataManager : Manager {
 
     private void SendSaveRequest(string request, object value)
     {
-        var urlController = url;
-        var fullUrl = string.Format("{0}/{1}", controllerUrl, request);
+        var path = string.Format("{0}/{1}", controllerUrl, request);
 
         var param = new Dictionary<string, object>()
         {
@@ -170,7 +165,7 @@ public class PlayerDataManager : Manager {
             { "value", value },
         };
 
-        SimpleRequestMaker.MakeRequest(urlController, fullUrl, param, (www) =>
+        SimpleRequestMaker.MakeRequest(url, path, param, (www) =>
         {
 
         }, (error) =>
