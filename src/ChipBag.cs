@@ -14,7 +14,7 @@ public class ChipBag : Singleton<ChipBag> {
 
 	public RandomBag typeBag;
 
-	public int bagSize = 0x64;
+	public int bagSize = 100;
 
 	public float simpleChipProb = 99f;
 
@@ -59,15 +59,15 @@ public class ChipBag : Singleton<ChipBag> {
 	public void SimpleInit () {
 		// Every color in the session mask gets the same weight. With 4 colors, each gets 0.25. An
 		// empty mask divides by zero and gives an infinite weight.
-		float num = 1f / (float)SessionInfo.current.colorMask.Count;
-		List<object> list = new List<object> ();
-		List<float> list2 = new List<float> ();
-		foreach (KeyValuePair<ItemColor, ItemColor> current in SessionInfo.current.colorMask) {
-			list.Add (current.Value);
-			list2.Add (num);
+		float colorWeight = 1f / SessionInfo.current.colorMask.Count;
+		List<object> colors = new List<object> ();
+		List<float> colorWeights = new List<float> ();
+		foreach (KeyValuePair<ItemColor, ItemColor> maskEntry in SessionInfo.current.colorMask) {
+			colors.Add (maskEntry.Value);
+			colorWeights.Add (colorWeight);
 		}
 		this.colorBag = new RandomBag ();
-		this.colorBag.Initialize (list, list2, this.bagSize, this.colorSequenceSize);
+		this.colorBag.Initialize (colors, colorWeights, this.bagSize, this.colorSequenceSize);
 		// The type codes are compared as strings in CreateChip and RemoveBrooms, so these
 		// spellings must match there.
 		this.typeArray = new List<object> {
@@ -92,12 +92,12 @@ public class ChipBag : Singleton<ChipBag> {
 	/// index -1 and throws.
 	/// </summary>
 	public void RemoveBrooms () {
-		int num = this.typeArray.FindIndex ((object type) => (string)type == "B");
-		int num2 = this.typeArray.FindIndex ((object type) => (string)type == "SC");
+		int broomIndex = this.typeArray.FindIndex ((object type) => (string)type == "B");
+		int simpleChipIndex = this.typeArray.FindIndex ((object type) => (string)type == "SC");
 		// The broom weight goes to simple chips, so the total weight does not change.
-		this.weightsArray [num2] += this.weightsArray [num];
-		this.typeArray.RemoveAt (num);
-		this.weightsArray.RemoveAt (num);
+		this.weightsArray [simpleChipIndex] += this.weightsArray [broomIndex];
+		this.typeArray.RemoveAt (broomIndex);
+		this.weightsArray.RemoveAt (broomIndex);
 		this.typeBag.Initialize (this.typeArray, this.weightsArray, this.bagSize, 100);
 	}
 
@@ -121,16 +121,16 @@ public class ChipBag : Singleton<ChipBag> {
 		// A color is drawn even for brooms, which ignore it and always use Dust, so the color bag
 		// advances on every spawn.
 		ItemColor color = (ItemColor)this.colorBag.GetItem ();
-		string text = (string)this.typeBag.GetItem ();
-		if (text.Equals ("SB")) {
+		string type = (string)this.typeBag.GetItem ();
+		if (type.Equals ("SB")) {
 			this.CreateSimpleBomb (slot, offset, color);
 			return;
 		}
-		if (text.Equals ("GB")) {
+		if (type.Equals ("GB")) {
 			this.CreateGrayBomb (slot, offset, color);
 			return;
 		}
-		if (text.Equals ("B")) {
+		if (type.Equals ("B")) {
 			this.CreateBroom (slot, offset);
 			return;
 		}
