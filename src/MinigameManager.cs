@@ -48,37 +48,37 @@ public class MinigameManager : Manager {
 		this.indexToFile = new Dictionary<int, string> ();
 		this.nameToIndex = new Dictionary<string, int> ();
 		this.indexToName = new Dictionary<int, string> ();
-		string value;
+		string json;
 		string path = Path.Combine (Application.persistentDataPath, "levelMap");
 		// A map in persistent data, such as one from a downloaded pack, overrides the built-in
 		// resource.
 		if (new FileInfo (path).Exists) {
-			value = File.ReadAllText (path);
+			json = File.ReadAllText (path);
 		} else {
-			value = Resources.Load<TextAsset> ("levelMap").text;
+			json = Resources.Load<TextAsset> ("levelMap").text;
 		}
-		List<MinigameManager.LevelInfo> list = JsonConvert.DeserializeObject<List<MinigameManager.LevelInfo>> (value);
-		foreach (MinigameManager.LevelInfo current in list) {
+		List<MinigameManager.LevelInfo> levelInfos = JsonConvert.DeserializeObject<List<MinigameManager.LevelInfo>> (json);
+		foreach (MinigameManager.LevelInfo info in levelInfos) {
 			// Later duplicates overwrite earlier ones for the same name or number.
-			this.nameToFile[current.levelName] = current.fileName;
-			this.indexToFile[current.levelNumber] = current.fileName;
-			this.nameToIndex[current.levelName] = current.levelNumber;
-			this.indexToName[current.levelNumber] = current.levelName;
+			this.nameToFile[info.levelName] = info.fileName;
+			this.indexToFile[info.levelNumber] = info.fileName;
+			this.nameToIndex[info.levelName] = info.levelNumber;
+			this.indexToName[info.levelNumber] = info.levelName;
 		}
 	}
 
 	public MinigameManager.MinigameData Load () {
-		string @string = PlayerPrefs.GetString ("minigame_save_key", string.Empty);
+		string json = PlayerPrefs.GetString (MINIGAME_SAVE_KEY, string.Empty);
 		// No save starts at level 1 with zero streaks.
-		if (string.IsNullOrEmpty (@string)) {
+		if (string.IsNullOrEmpty (json)) {
 			return new MinigameManager.MinigameData (1);
 		}
-		return JsonConvert.DeserializeObject<MinigameManager.MinigameData> (@string);
+		return JsonConvert.DeserializeObject<MinigameManager.MinigameData> (json);
 	}
 
 	public void Save () {
-		string value = JsonConvert.SerializeObject (this.currentData);
-		PlayerPrefs.SetString ("minigame_save_key", value);
+		string json = JsonConvert.SerializeObject (this.currentData);
+		PlayerPrefs.SetString (MINIGAME_SAVE_KEY, json);
 	}
 
 	public void OnFail () {
@@ -208,46 +208,46 @@ public class MinigameManager : Manager {
 			stringBuilder.Append (",");
 			stringBuilder.Append (this.levelName);
 			stringBuilder.Append (",");
-			List<string> list = new List<string> (this.goals);
-			list.Sort ();
-			bool flag = false;
-			foreach (string current in list) {
-				if (!this.filterNames.Contains (current)) {
-					stringBuilder.Append (current);
+			List<string> goalNames = new List<string> (this.goals);
+			goalNames.Sort ();
+			bool anyWritten = false;
+			foreach (string goal in goalNames) {
+				if (!this.filterNames.Contains (goal)) {
+					stringBuilder.Append (goal);
 					stringBuilder.Append ("|");
-					flag = true;
+					anyWritten = true;
 				}
 			}
-			if (flag) {
+			if (anyWritten) {
 				// Drops the trailing "|" only when something was written.
 				stringBuilder.Length--;
 			}
 			stringBuilder.Append (",");
-			List<string> list2 = new List<string> (this.obstacles);
-			list2.Sort ();
-			flag = false;
-			foreach (string current2 in list2) {
-				if (!this.filterNames.Contains (current2)) {
-					stringBuilder.Append (current2);
+			List<string> obstacleNames = new List<string> (this.obstacles);
+			obstacleNames.Sort ();
+			anyWritten = false;
+			foreach (string obstacle in obstacleNames) {
+				if (!this.filterNames.Contains (obstacle)) {
+					stringBuilder.Append (obstacle);
 					stringBuilder.Append ("|");
-					flag = true;
+					anyWritten = true;
 				}
 			}
-			if (flag) {
+			if (anyWritten) {
 				stringBuilder.Length--;
 			}
 			stringBuilder.Append (",");
-			List<string> list3 = new List<string> (this.extensions);
-			list3.Sort ();
-			flag = false;
-			foreach (string current3 in list3) {
-				if (!this.filterNames.Contains (current3)) {
-					stringBuilder.Append (current3);
+			List<string> extensionNames = new List<string> (this.extensions);
+			extensionNames.Sort ();
+			anyWritten = false;
+			foreach (string extension in extensionNames) {
+				if (!this.filterNames.Contains (extension)) {
+					stringBuilder.Append (extension);
 					stringBuilder.Append ("|");
-					flag = true;
+					anyWritten = true;
 				}
 			}
-			if (flag) {
+			if (anyWritten) {
 				stringBuilder.Length--;
 			}
 			return stringBuilder.ToString ();
