@@ -34,12 +34,12 @@ class CrossBooster : IMultipleUseBooster
 
         var length = bezierS.Count;
 
-        // The spline ends on bmp. Its start is shifted by (-3.5, 0.5) from the prefab's own start
+        // The spline ends on selectedSlot. Its start is shifted by (-3.5, 0.5) from the prefab's own start
         // point.
-        bezierS[length - 1].position = bmp.transform.position;
+        bezierS[length - 1].position = selectedSlot.transform.position;
         bezierS[0].position = bezierS[0].position.Add(-3.5f, 0.5f, 0);
 
-        targetInstance.transform.position = bmp.transform.position;
+        targetInstance.transform.position = selectedSlot.transform.position;
 
         FloatAnimator.CreateNewAnimation(v =>
         {
@@ -65,16 +65,16 @@ class CrossBooster : IMultipleUseBooster
     public override System.Collections.IEnumerator Run()
     {
         exploded = false;
-        var color = bmp.color;
+        var color = selectedSlot.color;
 
         var possibleTargets = (Slot.allActive.Values.ToList());
         foreach (var interactive in Slot.GetInteractiveSlots())
         {
             possibleTargets.Add(interactive);
         }             
-        // Keeps only slots sharing bmp's column (x) or row (y). Distinct then drops slots listed
+        // Keeps only slots sharing selectedSlot's column (x) or row (y). Distinct then drops slots listed
         // as both active and interactive. The set is fixed before the flight starts.
-        possibleTargets.RemoveAll(x => x.position.x != bmp.position.x && x.position.y != bmp.position.y);
+        possibleTargets.RemoveAll(x => x.position.x != selectedSlot.position.x && x.position.y != selectedSlot.position.y);
             possibleTargets = possibleTargets.Distinct().ToList();
 
         CreateRocketAndSpline();
@@ -85,13 +85,13 @@ class CrossBooster : IMultipleUseBooster
         foreach (var target in possibleTargets)
         {
             var effect = Content.Emit(strikeEffect);
-            effect.transform.position = bmp.transform.position;
+            effect.transform.position = selectedSlot.transform.position;
             effect.Repaint(color);
             effect.SetTarget(target.transform);
             effect.Play();
             effect.onReach += target.HitAndScore;
         }
-        bmp.HitAndScore();
+        selectedSlot.HitAndScore();
 
         SessionInfo.current.rule.matchDate++;
 

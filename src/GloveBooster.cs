@@ -22,34 +22,34 @@ internal class GloveBooster : IMultipleUseBooster
 
 	private void CreateParticle()
 	{
-		if (bmp != null)
+		if (selectedSlot != null)
 		{
 			hammer = Instantiate<GameObject>(hammerToSpawn);
 			// The hammer starts offset by (0, -10, -3) from the target tile and flies to it in
 			// 0.4s.
-			hammer.transform.position = bmp.transform.position.Add(0f, -10f, -3f);
+			hammer.transform.position = selectedSlot.transform.position.Add(0f, -10f, -3f);
 			Vector3 pos = hammer.transform.position;
-			// Positions are captured by value because Run clears bmp at 1.5s, while the return
+			// Positions are captured by value because Run clears selectedSlot at 1.5s, while the return
 			// flight only starts at about 1.55s.
-			Vector3 targetPosition = bmp.transform.position;
+			Vector3 targetPosition = selectedSlot.transform.position;
 			FloatAnimator.CreateNewAnimation(delegate(float f)
 			{
 				hammer.transform.position = Vector3.Lerp(pos, targetPosition, f);
 			}, 0f, 1f, 0.4f, delegate
 			{
 				hammer.GetComponent<Animator>().SetTrigger("play");
-				// The strike lands about 0.4 + 0.65 = 1.05s after launch, before Run clears bmp.
+				// The strike lands about 0.4 + 0.65 = 1.05s after launch, before Run clears selectedSlot.
 				Observable.Timer(TimeSpan.FromSeconds(0.64999997615814209)).Subscribe(delegate
 				{
 					clickParticleInstance = Instantiate<GameObject>(clickParticle);
-					clickParticleInstance.transform.position = bmp.transform.position;
+					clickParticleInstance.transform.position = selectedSlot.transform.position;
 					UtilScript.EndEmitAndDestroy(clickParticleInstance, 0.1f, 1.5f);
 					MonoBehaviourSingleton<PerlinShake>.get.ActivateShake(0.25f, 16f, 0.45f);
 					// The particles and shake always play; only the hit and the matchDate count
 					// depend on the booster not being canceled.
 					if (!IsCanceled())
 					{
-						bmp.HitAndScore();
+						selectedSlot.HitAndScore();
 						SessionInfo.current.rule.matchDate++;
 					}
 					Observable.Timer(TimeSpan.FromSeconds(0.5)).Subscribe(delegate
@@ -82,7 +82,7 @@ internal class GloveBooster : IMultipleUseBooster
 		// hammer destroys itself afterwards.
 		yield return new WaitForSeconds(1.5f);
 		ControlAssistant.main.ChangeMode(ControlAssistant.ControlMode.Regular);
-		bmp = null;
+		selectedSlot = null;
 		MonoBehaviourAssistant<BoosterAssistant>.main.boosterMode = null;
 		SessionInfo.current.rule.SetMode(PlayingMode.Gravity);
 	}

@@ -3,13 +3,13 @@ using UnityEngine;
 
 public abstract class IMultipleUseBooster : IBooster {
 
-	protected Slot bmp = null;
+	protected Slot selectedSlot = null;
     private bool canceled = false;
 
     public override void Initialize ()
 	{
 		canceled = false;
-		bmp = null;
+		selectedSlot = null;
 	}
 
 	public virtual void Cancel() {
@@ -28,10 +28,10 @@ public abstract class IMultipleUseBooster : IBooster {
         ControlAssistant.main.onClick += OnClick;
 
         // Polls every 0.1 s until a slot is picked or the booster is cancelled.
-        while (!bmp && !IsCanceled())
+        while (!selectedSlot && !IsCanceled())
             yield return new WaitForSeconds(0.1f);
 
-        // Click mode and handler are released before Run, so later clicks no longer change bmp.
+        // Click mode and handler are released before Run, so later clicks no longer change selectedSlot.
         ControlAssistant.main.ChangeMode(ControlAssistant.ControlMode.Regular);
         ControlAssistant.main.onClick -= OnClick;
         if (!IsCanceled())
@@ -41,7 +41,7 @@ public abstract class IMultipleUseBooster : IBooster {
 
 	protected void OnClick (Slot slot) {
 		if (Slot.GetInteractiveSlots().Contains(slot))
-			bmp = slot;
+			selectedSlot = slot;
     }
 
 

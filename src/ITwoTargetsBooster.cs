@@ -19,8 +19,8 @@ public abstract class ITwoTargetsBooster : IMultipleUseBooster {
 
     private void CreateParticle () {
         selectParticleInstance = Instantiate(selectParticle);
-        if (bmp != null)
-            selectParticleInstance.transform.position = bmp.transform.position;
+        if (selectedSlot != null)
+            selectParticleInstance.transform.position = selectedSlot.transform.position;
     }
 
     public override void Cancel() {
@@ -42,7 +42,7 @@ public abstract class ITwoTargetsBooster : IMultipleUseBooster {
 
     void OnClickTarget (Slot slot) {
         // The second pick must differ from the first and be an unblocked target holding a chip.
-        if (!slot.block && slot.chip && bmp != slot && targets.Contains(slot))
+        if (!slot.block && slot.chip && selectedSlot != slot && targets.Contains(slot))
             slotTarget = slot;
     }
 
@@ -64,11 +64,11 @@ public abstract class ITwoTargetsBooster : IMultipleUseBooster {
 
         // OnClick accepts any interactive slot, so this keeps waiting until the pick is also a
         // target.
-        while ((!bmp || !targets.Contains(bmp)) && !IsCanceled())
+        while ((!selectedSlot || !targets.Contains(selectedSlot)) && !IsCanceled())
             yield return new WaitForSeconds(0.1f);
 
-        if (bmp != null)
-            bmp.Unlight();
+        if (selectedSlot != null)
+            selectedSlot.Unlight();
         if (!IsCanceled())
             CreateParticle();
 

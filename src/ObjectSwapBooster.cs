@@ -29,7 +29,7 @@ internal class ObjectSwapBooster : ITwoTargetsBooster
     public override IEnumerator Run()
     {
         yield return StartCoroutine(
-            TeleportChip(bmp, slotTarget, () =>
+            TeleportChip(selectedSlot, slotTarget, () =>
                 {
                     SessionInfo.current.rule.matchDate++;
                     SessionInfo.current.rule.SetMode(PlayingMode.Gravity, false);
