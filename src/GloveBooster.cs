@@ -39,7 +39,7 @@ internal class GloveBooster : IMultipleUseBooster
 			{
 				hammer.GetComponent<Animator>().SetTrigger("play");
 				// The strike lands about 0.4 + 0.65 = 1.05s after launch, before Run clears selectedSlot.
-				Observable.Timer(TimeSpan.FromSeconds(0.64999997615814209)).Subscribe(delegate
+				Observable.Timer(TimeSpan.FromSeconds(0.65f)).Subscribe(delegate
 				{
 					clickParticleInstance = Instantiate<GameObject>(clickParticle);
 					clickParticleInstance.transform.position = selectedSlot.transform.position;

@@ -39,11 +39,11 @@ internal class ObjectSwapBooster : ITwoTargetsBooster
 
     IEnumerator TeleportChip(Slot source, Slot target, Action onFinish)
     {
-        bool sourceIsDestroyable = source.chip is IDestroyable && (source.chip as IDestroyable).destroying;
-        bool targetIsDestroyable = target.chip is IDestroyable && (target.chip as IDestroyable).destroying;
+        bool sourceIsDestroying = source.chip is IDestroyable && (source.chip as IDestroyable).destroying;
+        bool targetIsDestroying = target.chip is IDestroyable && (target.chip as IDestroyable).destroying;
 
         // If either chip is already being destroyed, the booster ends without swapping.
-        if (sourceIsDestroyable || targetIsDestroyable)
+        if (sourceIsDestroying || targetIsDestroying)
         {
             MonoBehaviourAssistant<BoosterAssistant>.main.boosterMode = null;
             yield break;

@@ -5,7 +5,7 @@ using Yurowm.GameCore;
 class PearlBooster : ISingleUseBooster, ILevelRuleExclusive {
 
     public override string FirstMessage() {
-        return Yurowm.GameCore.MonoBehaviourAssistant<LocalizationAssistant>.main[FirstMessageLocalizedKey()];
+        return MonoBehaviourAssistant<LocalizationAssistant>.main[FirstMessageLocalizedKey()];
     }
 
     /// <summary>
