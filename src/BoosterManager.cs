@@ -183,9 +183,9 @@ public class BoosterManager : Manager
         // most- and least-used lookups have entries to choose from.
         if (_usedBoosters.Count == 0)
         {
-            foreach (var vb in boosterName)
+            foreach (var booster in boosterName)
             {
-                _usedBoosters[vb] = 0;
+                _usedBoosters[booster] = 0;
             }
         }
     }
@@ -200,9 +200,9 @@ public class BoosterManager : Manager
     public void Clear()
     {
         _playerBoosters = new Dictionary<string, int>();
-        foreach (var vb in boosterName)
+        foreach (var booster in boosterName)
         {
-            _playerBoosters[vb] = 0;
+            _playerBoosters[booster] = 0;
         }
 
         Save(true);

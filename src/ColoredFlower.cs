@@ -46,12 +46,12 @@ public class ColoredFlower : ColoredSandwich
             // Layers already shown are skipped, so each reveal effect plays once.
             if (layerObjects[i].IsActive()) continue;
 
-            var a = layerObjects[i].GetComponentInChildren<IEffect>(true);
-            if (a)
+            var effect = layerObjects[i].GetComponentInChildren<IEffect>(true);
+            if (effect)
             {
-                a.gameObject.SetActive(true);
-                a.transform.SetParent(null);
-                a.Play();
+                effect.gameObject.SetActive(true);
+                effect.transform.SetParent(null);
+                effect.Play();
             }
 
             layerObjects[i].SetActive(true);

@@ -359,10 +359,10 @@ public class MatchStatSender : Singleton<MatchStatSender>
     {
         // The cost goes in as the premium-currency delta, and energy and gold deltas stay zero.
         // The sign of the cost is kept exactly as the caller passes it.
-        BoosterBoughtEvent boosterUseEvent = new BoosterBoughtEvent(
+        BoosterBoughtEvent boosterBoughtEvent = new BoosterBoughtEvent(
             GetBaseMatchStat(0, 0, cost), room_name, level_id, level_number, moves_available, moves_left, ads_shown, booster_name, booster_amount);
-        UnityEngine.Debug.Log(JsonConvert.SerializeObject(boosterUseEvent));
-        statsManager.EnqueueStat(boosterUseEvent);
+        UnityEngine.Debug.Log(JsonConvert.SerializeObject(boosterBoughtEvent));
+        statsManager.EnqueueStat(boosterBoughtEvent);
     }
 
     public void MinigameFinish(string room_name, string level_id, int level_number, string finish_state_name,

@@ -99,8 +99,8 @@ public class MinigameStatusPanel : MonoBehaviour {
         if(enable)
         {
             boosterName.SetText($"<#FF70AD> {Manager.Get<BoosterManager>().GetBoosterTitle(booster)} </color>");
-            var counter = boosterDescription.GetComponentInChildren<TextMeshProUGUI>();
-            counter.SetText(Manager.Get<BoosterManager>().GetBoosterDescription(booster));
+            var descriptionText = boosterDescription.GetComponentInChildren<TextMeshProUGUI>();
+            descriptionText.SetText(Manager.Get<BoosterManager>().GetBoosterDescription(booster));
 
             boosterIcon.sprite = Manager.Get<BoosterManager>().GetBoosterIcon(booster);
         }
