@@ -64,10 +64,10 @@ public class SmallGenerator : IBlock, ISpawnObjects, INeedToBeSetup, IRockedChip
 		animator.Play("Hit");
 		sound.Play("Hit");
 		// Spawning runs before base.Hit.
-		EditPearl();
+		SpawnReference();
 		return base.Hit(context);
 	}
-	private void EditPearl () {
+	private void SpawnReference () {
 		Debug.Log("Przed");
 		// Stays unset when no flag is true, so nothing spawns.
 		if (!reference) return;
