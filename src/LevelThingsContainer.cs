@@ -114,7 +114,7 @@ public class LevelThingsContainer : MonoBehaviour {
     /// Starts the level-entry camera flight. PrepareForLevelStart runs first so that the spline
     /// begins at the camera's present position before the motor is activated.
     /// </summary>
-    public void StatLevel() {
+    public void StartLevel() {
         PrepareForLevelStart();
 
         ActivateLevelEnter();

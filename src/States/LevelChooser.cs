@@ -208,7 +208,7 @@ namespace States
 
             DisableChangeLevelButtons();
             connector.GetComponent<Animator>().SetTrigger("Hide");
-            levelThings.StatLevel();
+            levelThings.StartLevel();
             // Detached and stopped so existing particles fade out while the camera moves;
             // destroyed after 1.5 s.
             cloudFx.transform.parent = null;
